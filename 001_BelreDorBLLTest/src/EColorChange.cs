@@ -1,0 +1,11 @@
+namespace BelreDor.BLL.Test
+{
+    internal enum EColorChange
+    {
+        One,
+
+        Two,
+
+        Three
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Xml;
+
+namespace SoldeTia.Language
+{
+    internal interface ISettingsSerialiser
+    {
+        void SaveToXml(XmlDocument targetDocument, XmlElement targetElement);
+        Boolean ExtractFromXml(XmlElement parentElement);
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace ObnoVan
+{
+    public interface IActiveAware
+    {
+        bool IsActive { get; set; }
+        event EventHandler IsActiveChanged;
+    }
+}

@@ -1,0 +1,8 @@
+namespace ObnoVan.Interaction
+{
+    class MovePoint
+    {
+        public int x { get; set; }
+        public int y { get; set; }
+    }
+}

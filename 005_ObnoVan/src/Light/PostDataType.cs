@@ -1,0 +1,11 @@
+using System;
+
+namespace ObnoVan.Light
+{
+    public enum PostDataType
+    {
+        String,
+        Byte,
+        FilePath
+    }
+}

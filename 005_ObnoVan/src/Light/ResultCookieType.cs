@@ -1,0 +1,9 @@
+using System;
+
+namespace ObnoVan.Light
+{
+    public enum ResultCookieType
+    {
+        String, CookieCollection
+    }
+}

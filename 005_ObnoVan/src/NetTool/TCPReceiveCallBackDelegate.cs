@@ -1,0 +1,4 @@
+namespace ObnoVan.NetTool
+{
+    public delegate void TCPReceiveCallBackDelegate(byte[] byData, string strIp);
+}

@@ -1,0 +1,4 @@
+namespace ObnoVan.NetTool
+{
+    public delegate void UDPReceiveCallBackDelegate(byte[] data, string ip);
+}
