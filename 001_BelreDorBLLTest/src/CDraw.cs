@@ -413,6 +413,7 @@ namespace BelreDor.BLL.Test
         private void DrawGrayBar(Graphics g)
         {
             g.Clear(_blackColor);
+            _color = _count;
             int Width = _ctrl.Size.Width;
             int Height = _ctrl.Size.Height;
             string pattern = _resources.GetString("String1");

@@ -72,7 +72,7 @@ namespace BelreDor.BLL.Test
 
             if (_count >= 255)
             {
-                _count = 0;
+                _count = -1;
                 _type++;
             }
 

@@ -1,5 +1,3 @@
-using C_Test;
-
 using BelreDor.BLL.Test.FileRead;
 using System;
 using System.ComponentModel;
@@ -502,7 +500,7 @@ namespace BelreDor.BLL.Test
             if (_frmMain.Visible)
                 _frmMain.Hide();
             _cGrayTest.Stop();
-            new FrmLocationTest().Show();
+            new LocationTest().Show();
         }
     }
 }

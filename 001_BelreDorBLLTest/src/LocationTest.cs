@@ -78,6 +78,7 @@ namespace BelreDor.BLL.Test {
         }
         private void LocationTest_Paint(object sender, PaintEventArgs e) {
             var g = e.Graphics;
+            _color = _count;
             this.CreateGraphics();
             // The three text lines sit 200 pixels from the right edge and 100, 80 and 60 pixels
             // from the bottom, so they stack 20 pixels apart in the lower-right corner.
