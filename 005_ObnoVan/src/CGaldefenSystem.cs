@@ -753,7 +753,6 @@ namespace ObnoVan
                         if (!bStatus) return false;
                         if (bw != null) bw.ReportProgress(nEraseIndex + i, WorkState.Progress);
                     }
-                    return true;
                 }
                 else
                 {
@@ -977,7 +976,6 @@ namespace ObnoVan
                         if (!bStatus) return false;
                         if (bw != null) bw.ReportProgress(nEraseIndex + i, WorkState.Progress);
                     }
-                    return true;
                 }
                 else
                 {

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using BridaTro.Controls;
 using ObnoVan;
-using ObnoVan.LinkScreen;
 
 namespace BridaTro.GigabitAdvanced
 {

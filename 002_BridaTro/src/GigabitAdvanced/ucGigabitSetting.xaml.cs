@@ -16,8 +16,6 @@ using System.Windows.Media.Effects;
 using ObnoVan;
 using ObnoVan.GigabitAdvanced;
 using BridaTro.Controls;
-using BridaTro.Diagram;
-using BelreDor.DAllocate;
 
 using Aga.Diagrams;
 

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using BridaTro.Controls;
 using SoldeTia.Interaction;
-using SoldeTia.Maps.Config;
 using ObnoVan.Interaction;
 
 namespace BridaTro.Interaction

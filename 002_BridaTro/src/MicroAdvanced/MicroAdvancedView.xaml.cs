@@ -3,12 +3,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using BridaTro.Controls;
-using ObnoVan.MicroAdvanced_Micro;
 using ObnoVan.MicroAdvanced;
 using GalaSoft.MvvmLight.Messaging;
 using BridaTro.WorkProgress;
 using BridaTro.MicroAdvanced.Table;
-using BridaTro.Message;
 using BridaTro.Aptitude;
 using BelreDor.UControl;
 

@@ -6,8 +6,6 @@ using GalaSoft.MvvmLight.Messaging;
 
 using BridaTro.Controls;
 using ObnoVan;
-using ObnoVan.MicroAdvanced_Micro;
-using ObnoVan.ShowPanel;
 
 namespace BridaTro.MicroAdvanced
 {

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using ObnoVan.MicroAdvanced_Micro;
 using BridaTro.Controls;
 using GalaSoft.MvvmLight.Messaging;
 

@@ -6,7 +6,6 @@ using GalaSoft.MvvmLight.Messaging;
 using BridaTro.Controls;
 
 using ObnoVan;
-using ObnoVan.MicroAdvanced_Micro;
 
 namespace BridaTro.MicroAdvanced
 {

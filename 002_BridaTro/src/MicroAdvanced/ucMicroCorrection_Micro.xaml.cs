@@ -6,14 +6,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Aga.Diagrams;
-using BelreDor.AddInStore;
-using BelreDor.ContextMenu;
-using BelreDor.Converter;
 using BridaTro.Controls;
 using ObnoVan;
 using ObnoVan.MicroAdvanced;
 using GalaSoft.MvvmLight.Messaging;
-using MeasureBLL.AnalysisTest;
 using Microsoft.WindowsAPICodePack.Dialogs;
 
 namespace BridaTro.MicroAdvanced
@@ -100,7 +96,7 @@ namespace BridaTro.MicroAdvanced
             dialog.Filters.Add(new CommonFileDialogFilter("Correction files", "*.txt;*.vu3"));
 
             Window parentWindow = VisualHelper.FindParent<Window>(this);
-            if (dialog.ShowDialog(parentWindow) == CommonFileDialogResult.OK)
+            if (dialog.ShowDialog(parentWindow) == CommonFileDialogResult.Ok)
             {
                 if (((MicroCorrectionViewModel)this.DataContext).ImportFile(dialog.FileName))
                 {
@@ -121,7 +117,7 @@ namespace BridaTro.MicroAdvanced
             dialog.IsFolderPicker = false;
             dialog.Filters.Add(new CommonFileDialogFilter("Correction files", "*.txt;*.vu3"));
             Window parentWindow = VisualHelper.FindParent<Window>(this);
-            if (dialog.ShowDialog(parentWindow) == CommonFileDialogResult.OK)
+            if (dialog.ShowDialog(parentWindow) == CommonFileDialogResult.Ok)
             {
                 if (((MicroCorrectionViewModel)this.DataContext).ImportBoxFile(dialog.FileName))
                 {

@@ -172,6 +172,7 @@ namespace SoldeTia.MainDevice
 
         private int m_nDisTypeIndex;
 
+        [System.Xml.Serialization.XmlIgnore]
         public int DisTypeIndex
         {
             get { return m_nDisTypeIndex; }

@@ -193,7 +193,7 @@ namespace SolsaVo.Utilities
                 }
                 else
                 {
-                    return "0,0,0,0";
+                    return "0.0.0.0";
                 }
             }
             catch
@@ -204,7 +204,7 @@ namespace SolsaVo.Utilities
                 }
                 else
                 {
-                    return "0,0,0,0";
+                    return "0.0.0.0";
                 }
             }
         }

@@ -7,7 +7,6 @@ using ObnoVan.LedConnect;
 using System.Drawing;
 using System.Data;
 using System.Collections.ObjectModel;
-using SoldeTia.Commands;
 using ObnoVan.Utilities;
 
 namespace ObnoVan.Aptitude

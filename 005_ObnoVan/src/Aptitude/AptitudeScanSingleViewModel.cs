@@ -9,7 +9,6 @@ using ObnoVan.LedConnect;
 using ObnoVan.MicroAdvanced;
 using System.Drawing;
 using System.Data;
-using SoldeTia.Commands;
 
 namespace ObnoVan.Aptitude
 {

@@ -9,9 +9,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Xml.Serialization;
 using System.Threading;
-using SoldeTia.Fpga;
 using ObnoVan.Utilities;
-using SoldeTia.Edid;
 
 namespace ObnoVan.Edid
 {

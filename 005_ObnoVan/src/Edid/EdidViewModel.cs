@@ -15,7 +15,6 @@ using System.ComponentModel;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using System.IO;
-using SoldeTia.Edid;
 using ObnoVan.Utilities;
 
 namespace ObnoVan.Edid

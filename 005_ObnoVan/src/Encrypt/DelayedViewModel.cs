@@ -13,13 +13,9 @@ using System.Windows.Input;
 using ObnoVan.Commands;
 using System.ComponentModel;
 using GalaSoft.MvvmLight.Messaging;
-using SoldeTia.DevicePassword;
 using SoldeTia.Encrypt;
-using ObnoVan.Wpc;
-using ObnoVan.WpcTouch;
 using System.Collections.Generic;
 using ObnoVan.Utilities;
-using SoldeTia.WpcPageTouch;
 using ObnoVan.WorkProgress;
 
 namespace ObnoVan.Encrypt
@@ -83,7 +79,7 @@ namespace ObnoVan.Encrypt
                         strCheckMsg = MainViewModel.GetTextValue("CheckCodeInput");
                         // The localized message goes out on the "CheckCodeError" token to
                         // whichever view has registered for it.
-                        Messenger.Default.Send(strCheckMsg, "CheckCodeError");
+                        Messenger.Default.Send<object>(strCheckMsg, "CheckCodeError");
                         return;
                     }
 
@@ -99,7 +95,7 @@ namespace ObnoVan.Encrypt
                     lstMsg.Add(MainViewModel.GetTextValue("SendFail"));
                     CircularWaitingBoxViewModel vm = new CircularWaitingBoxViewModel(m_bwSendData,
                         lstMsg, false);
-                    Messenger.Default.Send(vm, "SendDelayedData");
+                    Messenger.Default.Send<object>(vm, "SendDelayedData");
                 });
             }
         }        

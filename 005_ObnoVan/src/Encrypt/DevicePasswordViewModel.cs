@@ -13,11 +13,11 @@ using GalaSoft.MvvmLight;
 using System.ComponentModel;
 using System.Windows.Input;
 using ObnoVan.Commands;
-using SoldeTia.Station;
 using GalaSoft.MvvmLight.Messaging;
 using System.Windows.Threading;
 using ObnoVan.Light;
 using SoldeTia.Encrypt;
+using ObnoVan.Utilities;
 
 namespace ObnoVan.Encrypt
 {
@@ -160,7 +160,7 @@ namespace ObnoVan.Encrypt
         private void ShowCurTime()
         {
             DateTime dtCur = CTimeMethod.GetNetDateTime();
-            if (dtCur.ToString() == "2011/1/1 0:00:00")  
+            if (dtCur == CTimeMethod.m_dtFail)  
             {
                 CurTime = "获取网络时间失败!";
                 CurTime = MainViewModel.GetTextValue("CheckCodeInput");

@@ -14,12 +14,8 @@ using System.Windows.Input;
 using ObnoVan.Commands;
 using System.ComponentModel;
 using GalaSoft.MvvmLight.Messaging;
-using SoldeTia.DevicePassword;
 using SoldeTia.Encrypt;
-using ObnoVan.Wpc;
-using ObnoVan.WpcTouch;
 using ObnoVan.Light;
-using SoldeTia.WpcPageTouch;
 using System.Collections.Generic;
 using ObnoVan.Utilities;
 using ObnoVan.WorkProgress;
@@ -112,7 +108,7 @@ namespace ObnoVan.Encrypt
 
                         CircularWaitingBoxViewModel vm = new CircularWaitingBoxViewModel(m_bwSendData,
                                lstMsg, false);
-                        Messenger.Default.Send(vm, "SendProgress");
+                        Messenger.Default.Send<object>(vm, "SendProgress");
                     }
                 });
             }
@@ -130,14 +126,14 @@ namespace ObnoVan.Encrypt
                     {
                         string strCheckMsg = "SN输入错误!";
                         strCheckMsg = MainViewModel.GetTextValue("SNError");
-                        Messenger.Default.Send(strCheckMsg, "CheckCodeError");
+                        Messenger.Default.Send<object>(strCheckMsg, "CheckCodeError");
                         return;
                     }
 
-                    calculate = true;
                     // If the worker is busy, nothing starts and no waiting box is shown.
                     if (!m_bwSendData.IsBusy)
                     {
+                        calculate = true;
                         m_bwSendData.RunWorkerAsync();
 
                         List<string> lstMsg = new List<string>();
@@ -156,10 +152,8 @@ namespace ObnoVan.Encrypt
                         CircularWaitingBoxViewModel vm = new CircularWaitingBoxViewModel(m_bwSendData,
                             lstMsg,
                             false);
-                        Messenger.Default.Send(vm, "SendProgress");
+                        Messenger.Default.Send<object>(vm, "SendProgress");
                     }
-
-                    calculate = false;
                 });
             }
         }
@@ -253,7 +247,7 @@ namespace ObnoVan.Encrypt
         bool CalculateCheckCode()
         {
             DateTime dtCur = CTimeMethod.GetNetDateTime();
-            if (dtCur.ToString() != "2011/1/1 0:00:00")
+            if (dtCur != CTimeMethod.m_dtFail)
             {
                 byte[] byCheck1 = CalculateCheckCode(dtCur);
                 // Bytes 5 down to 0 are printed as two lowercase hex digits each, so {0x01, 0x02,

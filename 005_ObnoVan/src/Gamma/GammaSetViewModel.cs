@@ -11,7 +11,6 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using ObnoVan.Utilities;
 using ObnoVan.WorkProgress;
-using SoldeTia.Scan.ScanAdv;
 
 namespace ObnoVan.Gamma
 {

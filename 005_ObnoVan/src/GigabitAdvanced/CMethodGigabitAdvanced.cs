@@ -8,7 +8,6 @@ using ObnoVan.Utilities;
 using System.Collections.ObjectModel;
 using ObnoVan.GigabitAdvanced.Method;
 using SoldeTia.MicroAdvanced.Table;
-using SoldeTia.Micro.Speed;
 using SoldeTia.Gamma;
 using ObnoVan.Utilities.ReadWriteFile;
 using SoldeTia.MicroAdvanced;

@@ -2,7 +2,6 @@ using log4net;
 using System;
 using System.Windows.Forms;
 using ObnoVan.Interaction;
-using SoldeTia.Calibration;
 using Newtonsoft.Json;
 using SoldeTia.Interaction;
 using System.Net;

@@ -6,7 +6,6 @@ using GalaSoft.MvvmLight;
 using ObnoVan.Commands;
 using GalaSoft.MvvmLight.Messaging;
 using SoldeTia.Interaction;
-using SoldeTia.Micro;
 using ObnoVan.WorkProgress;
 using System.IO;
 using ObnoVan.Utilities;

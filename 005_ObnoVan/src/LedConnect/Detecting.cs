@@ -92,7 +92,14 @@ namespace ObnoVan.LedConnect
 
         private void SendLight(bool power)
         {
-            ui.SendPowerStateParameter(galdefen, power, mainviewModel.detectSetModel.SpecialLight);
+            foreach (var main in mainviewModel.ListMainInfo)
+            {
+                if (main.ConnectedNormal && galdefen.OpenSerial(main.SerialPortName, main.MainType))
+                {
+                    ui.SendPowerStateParameter(galdefen, power, mainviewModel.detectSetModel.SpecialLight);
+                }
+                galdefen.CloseSerial();
+            }
         }
 
         private void TemperatureAndHumidityDetect()

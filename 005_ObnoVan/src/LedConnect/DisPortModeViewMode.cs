@@ -143,6 +143,7 @@ namespace ObnoVan.LedConnect
 
         private void ExecuteAddDisPortMode()
         {
+            bool bSwap = false;
             try
             {
                 if (SelectDisMode.ModeName.Trim().Equals(""))
@@ -165,6 +166,7 @@ namespace ObnoVan.LedConnect
                 CCalculate cal = new CCalculate();
                 if (SelectDisMode.Rotation == 1 || SelectDisMode.Rotation == 3)
                 {
+                    bSwap = true;
                     int temp = SelectDisMode.SizeX;
                     SelectDisMode.SizeX = SelectDisMode.SizeY;
                     SelectDisMode.SizeY = temp;
@@ -223,6 +225,16 @@ namespace ObnoVan.LedConnect
             }
             catch
             { }
+            finally
+            {
+                //编辑中的尺寸还原，再次添加时不会又被交换
+                if (bSwap)
+                {
+                    int temp = SelectDisMode.SizeX;
+                    SelectDisMode.SizeX = SelectDisMode.SizeY;
+                    SelectDisMode.SizeY = temp;
+                }
+            }
         }
 
         private void ExecuteDeletePortMode()

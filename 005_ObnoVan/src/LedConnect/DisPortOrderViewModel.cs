@@ -140,7 +140,7 @@ namespace ObnoVan.LedConnect
             m_dtDistributorOrder = Data2Control();
 
             m_nRotation = m_cDisPortMode.DisPortOrder.Rotation[0];
-            m_nPhyAddr = m_cDisPortMode.DisPortOrder.PhyAddress[0];
+            m_nPhyAddr = m_cDisPortMode.DisPortOrder.PhyAddress[0] + 1;
             m_nStartX = m_cDisPortMode.DisPortOrder.ViewAddress[0].X;
             m_nStartY = m_cDisPortMode.DisPortOrder.ViewAddress[0].Y;
         }

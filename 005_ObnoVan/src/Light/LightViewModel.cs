@@ -4,7 +4,6 @@ using System.Windows.Input;
 using System.Management;
 using GalaSoft.MvvmLight.Messaging;
 using SoldeTia.Light;
-using SoldeTia.Communication;
 using ObnoVan.Commands;
 using Galdefen.Serial;
 

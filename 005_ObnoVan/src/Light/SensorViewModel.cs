@@ -7,7 +7,6 @@ using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using SoldeTia.Light;
-using SoldeTia.Communication;
 using ObnoVan.Utilities;
 
 namespace ObnoVan.Light

@@ -644,7 +644,7 @@ namespace ObnoVan.MicroAdvanced
         /// <param name="byMicroType"></param>
         /// <param name="select"></param>
         /// <returns></returns>
-        public bool ReadAdvanceDataFromMicro(SolsaVo.CGaldefenSystem galdefen,byte byDisType, string strFileName,
+        public bool ReadAdvanceDataFromMicro(ObnoVan.CGaldefenSystem galdefen,byte byDisType, string strFileName,
             byte byMicroType,
             SoldeTia.MicroAdvanced.SelectMicroData select)
         {

@@ -27,7 +27,7 @@ namespace ObnoVan.NetTool
     public class AsyncUdpClient
     {
         public static bool messageSent = false;
-        private const int remotePort = 5760;
+        private int remotePort = Utilities.CConstant.m_nUdpPort;
         IPEndPoint remoteEP;
         UdpClient udpSend;
         UdpState udpSendState;
@@ -41,7 +41,7 @@ namespace ObnoVan.NetTool
 
         public AsyncUdpClient()
         {
-            remoteEP = new IPEndPoint(IPAddress.Parse("255.255.255.255"), remotePort);
+            remoteEP = new IPEndPoint(IPAddress.Parse(Utilities.CConstant.m_strBroadcastIP), remotePort);
             udpSend = new UdpClient();
             udpSendState = new UdpState();
             udpSendState.ipEndPoint = remoteEP;
@@ -55,7 +55,7 @@ namespace ObnoVan.NetTool
         public AsyncUdpClient(byte[] TxData, int count)
         {
             sendData = TxData;
-            remoteEP = new IPEndPoint(IPAddress.Parse("255.255.255.255"), remotePort);
+            remoteEP = new IPEndPoint(IPAddress.Parse(Utilities.CConstant.m_strBroadcastIP), remotePort);
             udpSend = new UdpClient();
             udpSendState = new UdpState();
             udpSendState.ipEndPoint = remoteEP;

@@ -6,7 +6,6 @@ using System.Threading;
 
 namespace ObnoVan.NetTool
 {
-    public delegate void UDPReceiveCallBackDelegate(byte[] data, string strip);
     public class SyncUdpClient
     {
         public static Boolean messageSent;

@@ -8,9 +8,9 @@ namespace ObnoVan.Utilities
         public static bool m_isNetwork { get; set; }                              //是否联网
         public static int WholeWidth = 3*1280, WholeWidthC5M = 1920, WholeHight = 1920, WholeSize = 614400;
         public const int m_nMaxAreaSize = 4096;
-        public const int m_nUdpPort = 5760;           //udp通信端口
+        public static int m_nUdpPort = 5760;           //udp通信端口
         public const int m_nSearchPort = 8080;        //查找建模机端口
-        public const string m_strBroadcastIP = "255.255.255.255";   //广播IP
+        public static string m_strBroadcastIP = "255.255.255.255";   //广播IP
         public static int m_ERASE_64K = 1, m_ERASE_4K = 0;
         public const int m_nDelayTime = 6000;
         public const int InteractionDataForMCU = 0x10500500; // MCU

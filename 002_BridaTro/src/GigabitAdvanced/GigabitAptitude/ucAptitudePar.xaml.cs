@@ -8,7 +8,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using BridaTro.Controls;
-using BridaTro.Diagram;
 using GalaSoft.MvvmLight.Messaging;
 using BelreDor.UControl;
 using Aga.Diagrams;

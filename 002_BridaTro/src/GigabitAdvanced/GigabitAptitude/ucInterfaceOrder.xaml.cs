@@ -6,7 +6,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using BridaTro.Controls;
-using BridaTro.Diagram;
 using GalaSoft.MvvmLight.Messaging;
 using BelreDor.UControl;
 using ObnoVan.Aptitude;

@@ -8,7 +8,6 @@ using ObnoVan.Base;
 using SoldeTia.MicroAdvanced.Table;
 using ObnoVan.Utilities;
 using SoldeTia.MicroAdvanced;
-using SoldeTia.Protocol;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace ObnoVan.MicroAdvanced.Table

@@ -1,0 +1,32 @@
+using SoldeTia;
+using SoldeTia.Language;
+
+namespace ObnoVan
+{
+    /// <summary>
+    /// 全局共用的视图模型：当前语言（由MainModel加载，进程内只建一次）
+    /// </summary>
+    public class CommonViewModel : ViewModelBase
+    {
+        private static readonly CommonViewModel m_cCurrent = new CommonViewModel();
+        private MainModel m_cMainModel;
+
+        private CommonViewModel()
+        {
+            m_cMainModel = new MainModel();
+        }
+
+        public static CommonViewModel Current
+        {
+            get { return m_cCurrent; }
+        }
+
+        /// <summary>
+        /// 当前语言的界面文字
+        /// </summary>
+        public UILanguageDefn LanguageDefn
+        {
+            get { return m_cMainModel.CurrentLanguage; }
+        }
+    }
+}
