@@ -2,9 +2,10 @@
 // boards); not a real device. It answers on loopback what 004_SolsaVo's frames ask and ObnoVan's
 // CMainDevice expects: the handshake (DD C6), main-page writes (DD 80) and reads (DD 80, data, sum),
 // keeping the pages in memory. Main page 0 is the FPGA register page (a write holds addr/value pairs;
-// register 0x24 selects the main ports). A card frame written to main page 0x2000 is applied to that
+// register 0x24 selects the main ports; main page 0x10500500, the interaction settings, takes tag/value
+// pairs too and keeps the value of tag t at byte t). A card frame written to main page 0x2000 is applied to that
 // card's RAM or flash (write, erase), and a card read is answered in 0x100 + 512*port (55 55 FB, index
-// at 8-9, data at 12, sum at 268). The validity/lock fields of page 0x10000000 (dates, password, check
+// at 8-9, data at 12, sum at 268; Cards may limit which cards answer). The validity/lock fields of page 0x10000000 (dates, password, check
 // code) and the password page 0x10000800 are never changed: the device stays locked and unpaid.
 // It also answers the network search ("AND" 01 50 01 ...) with "AND" 02 50, name length at 10, name at 12.
 using System;
@@ -30,6 +31,11 @@ namespace DeviceStub
         private readonly Dictionary<uint, byte> m_dictMain = new Dictionary<uint, byte>();
         private readonly Dictionary<string, Dictionary<uint, byte[]>> m_dictCards = new Dictionary<string, Dictionary<uint, byte[]>>();
         private byte[] m_byLastMicroFlashRead;
+        /// <summary>
+        /// Cards that answer reads, as CardKey(port, frame) keys; null: every card answers.
+        /// A read to a card that is not there leaves no answer (the port's answer area is cleared).
+        /// </summary>
+        public HashSet<string> Cards;
         private TcpListener m_listener;
         private UdpClient m_udpSearch;
         private volatile bool m_bRun;
@@ -195,6 +201,15 @@ namespace DeviceStub
                 }
                 return;
             }
+            if (uAddr == 0x10500500)
+            {
+                // interaction MCU settings: tag/value pairs, the value of tag t is kept at byte t
+                for (int i = 0; i + 1 < nLen; i += 2)
+                {
+                    if (data[nStart + i] != 0) m_dictMain[uAddr + data[nStart + i]] = data[nStart + i + 1];
+                }
+                return;
+            }
             if (uAddr == 0x2000 && nLen >= 269 && data[nStart] == Flags.MainFlag && data[nStart + 1] == Flags.MainFlag
                 && data[nStart + 2] == Flags.FrameDelimiterDown)
             {
@@ -251,6 +266,11 @@ namespace DeviceStub
                 }
                 else
                 {
+                    if (Cards != null && !Cards.Contains(CardKey(nPort, frame)))
+                    {
+                        for (uint i = 0; i < 269; i++) m_dictMain.Remove((uint)(0x100 + 512 * nPort) + i);
+                        continue;
+                    }
                     bool bFlash = byOp == 0x03;
                     byte[] byData;
                     if (!Pages(bFlash ? strFlash : strRam).TryGetValue(uPage, out byData))
@@ -270,6 +290,11 @@ namespace DeviceStub
                     for (int i = 0; i < 269; i++) m_dictMain[uReplyAddr + (uint)i] = byReply[i];
                 }
             }
+        }
+
+        public static string CardKey(int nPort, byte[] frame)
+        {
+            return nPort + "/" + frame[5].ToString("X2") + frame[6].ToString("X2") + frame[7].ToString("X2");
         }
 
         private static bool SameTarget(byte[] a, byte[] b)

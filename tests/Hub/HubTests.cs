@@ -8,7 +8,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
-using System.Windows.Input;
 using DeviceStub;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Win32;

@@ -194,6 +194,7 @@ namespace SoldeTia.LedMonitor
             m_strMcuHardWare = model.m_strMcuHardWare;
             m_strMcuFirmWare = model.m_strMcuFirmWare;
             m_strDeviceIdentifier = model.m_strDeviceIdentifier;
+            m_strDeviceSN = model.m_strDeviceSN;
             if (model.ListMonitorNodes != null)
             {
                 m_listMonitorNodes = new ObservableCollection<CMonitorNodeModel>();

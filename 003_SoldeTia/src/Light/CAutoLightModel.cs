@@ -210,6 +210,8 @@ namespace SoldeTia.Light
             this.m_bStartColor = model.m_bStartColor;
             this.m_bStartSensor = model.m_bStartSensor;
             this.m_bStartTiming = model.m_bStartTiming;
+            this.m_bEnableColor = model.m_bEnableColor;
+            this.m_nLedIndex = model.m_nLedIndex;
             m_listTimingModel = new ObservableCollection<CTimingModel>();
             for (int i = 0; i < model.m_listTimingModel.Count; i++)
             {

@@ -9,5 +9,7 @@ namespace SoldeTia.MainDevice
         Mdea2_Plus,//4
         Mdea1,//5
         Mdea3,//6
+        Succar2200,//7 多功能卡（定时电源）
+        NetControl,//8 多功能卡（手动电源）
     }
 }

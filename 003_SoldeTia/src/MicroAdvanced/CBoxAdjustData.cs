@@ -211,9 +211,9 @@ namespace SoldeTia.MicroAdvanced
             try
             {
                 byte[] rcvData = File.ReadAllBytes(strFileName);
-                byte[] nCodeIndex = new byte[10];
-                Array.Copy(rcvData, nCodeIndex, 10);
-                if (Encoding.Default.GetString(nCodeIndex).ToLower() != "ydeaadjust") { return false; }
+                byte[] nCodeIndex = new byte[14];
+                Array.Copy(rcvData, nCodeIndex, 14);
+                if (Encoding.Default.GetString(nCodeIndex).ToLower() != "galdefenadjust") { return false; }
 
                 m_ptStart = new Point(0, 0);
                 m_ptEnd = new Point(rcvData[16] * 256 + rcvData[17] - 1, rcvData[18] * 256 + rcvData[19] - 1);

@@ -36,6 +36,38 @@ namespace SoldeTia.OnlineUpgrade
         Scan_S58B,                    //扫描模块 //27
         Scan_S60,                    //扫描模块  //28
         Scan_S65,                    //扫描模块  //29
-        Scan_S30                     //扫描模块  //30
+        Scan_S30,                    //扫描模块  //30
+
+        // 升级方法（CUpgradeMethod）按烧写方式区分的类型
+        eUpgradeType_ImpMcu,
+        eUpgradeType_RelayMcu,
+        eUpgradeType_ImpFpga,
+        eUpgradeType_RelayFpga,
+        eUpgradeType_MdeaMcu,
+        eUpgradeType_MdeaFpga,
+        eUpgradeType_DistributorA,
+        eUpgradeType_DistributorB,
+        eUpgradeType_DistributorC,
+        eUpgradeType_IGI,
+        eUpgradeType_Id,
+        eUpgradeType_IgeGrid,
+        eUpgradeType_IGWGrid,
+        eUpgradeType_ScanIdGrid,
+        eUpgradeType_ScanImpGrid,
+        eUpgradeType_ScanImpMcu,
+        eUpgradeType_ScanRelayMcu,
+        eUpgradeType_ScanImpFpga,
+        eUpgradeType_ScanRelayFpga,
+        eUpgradeType_ImpDpeMcu,
+        eUpgradeType_RelayDpeMcu,
+        eUpgradeType_ImpGrid,
+        eUpgradeType_IdGrid,
+        eUpgradeType_ImpGridFPGA,
+        eUpgradeType_RelayGridFPGA,
+        eUpgradeType_IdcGrid,
+        eUpgradeType_IdcGridFPGA,
+        eUpgradeType_highVoltageGrid,
+        eUpgradeType_softBrakeGrid,
+        eUpgradeType_autorotationGrid,
     }
 }

@@ -161,10 +161,12 @@ namespace ObnoVan.Aptitude
             m_bInitEnd = false;
             int nX = m_listCellGroup[m_listCellGroup.Count - 1].X;
             int nY = m_listCellGroup[m_listCellGroup.Count - 1].Y;
-            m_listCellGroup.Remove(new Point(nX, nY));
+            m_listCellGroup.RemoveAt(m_listCellGroup.Count - 1);
             m_nIndex--;
             m_bInitEnd = true;
-            this.GroupTable.Rows[nY][nX] = "";
+            string strCellValue = this.GroupTable.Rows[nY][nX].ToString();
+            int nPos = strCellValue.LastIndexOf(',');
+            this.GroupTable.Rows[nY][nX] = nPos < 0 ? "" : strCellValue.Substring(0, nPos);
             Messenger.Default.Send<object>(0, "BackDrawGroup");
         }
 

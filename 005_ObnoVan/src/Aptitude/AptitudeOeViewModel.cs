@@ -130,6 +130,11 @@ namespace ObnoVan.Aptitude
             }
             m_tmChangeState.Stop();
             Messenger.Default.Send<object>(0, "OeState");
+            m_cMicroAdvanceData.m_nOEPolarity = Oe1Index == 1 ? 0 : 1;  //OE顺序存入数据并发送极性
+            if (!m_bwSendOe.IsBusy)
+            {
+                m_bwSendOe.RunWorkerAsync();
+            }
             return true;
         }
 

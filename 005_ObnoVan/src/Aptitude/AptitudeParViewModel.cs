@@ -63,6 +63,8 @@ namespace ObnoVan.Aptitude
         private bool m_isOffline;
         //发送数据线程
         private BackgroundWorker m_bwSendDefault;
+        //发送结束信号
+        private System.Threading.ManualResetEvent m_evSendEnd = new System.Threading.ManualResetEvent(true);
 
         /// <summary>
         /// IC类型
@@ -400,7 +402,7 @@ namespace ObnoVan.Aptitude
             m_vmMain = main;
             InitParamete(data);
             m_bwSendDefault = new BackgroundWorker();
-            m_bwSendDefault.DoWork += new DoWorkEventHandler(bwSendDefault_DoWork);
+            m_bwSendDefault.DoWork += (s, e) => { try { bwSendDefault_DoWork(s, e); } finally { m_evSendEnd.Set(); } };
         }
 
         /// <summary>
@@ -424,7 +426,7 @@ namespace ObnoVan.Aptitude
                 DataLineTypeIndex = data.m_nDataLineType;
                 //设置好了数据线输出形式要先刷新数据线参数
                 RefreshDataGroupCombo();
-                if (data.m_nDataLineType == 3)//MIX24和MIX8赋值不同
+                if (data.m_nDataLineType != 3)//MIX24和MIX8赋值不同
                 {
                     if (data.m_nDataGroup < 1 || data.m_nDataGroup > 24)
                     {
@@ -682,6 +684,7 @@ namespace ObnoVan.Aptitude
                 return false;
             }
             this.m_bSendResult = false;
+            m_evSendEnd.Reset();
             this.m_bwSendDefault.RunWorkerAsync();
             List<string> listProgressBoxContent = new List<string>();
             listProgressBoxContent.Add(MainViewModel.GetTextValue("SendingData"));
@@ -689,6 +692,7 @@ namespace ObnoVan.Aptitude
             listProgressBoxContent.Add(MainViewModel.GetTextValue("SendFail"));
             CircularWaitingBoxViewModel vmCircle = new CircularWaitingBoxViewModel(m_bwSendDefault, listProgressBoxContent, false);
             Messenger.Default.Send<object>(vmCircle, "SendParProgress");
+            m_evSendEnd.WaitOne();//等待发送结束再取结果
             return this.m_bSendResult;
         }
 
@@ -759,7 +763,7 @@ namespace ObnoVan.Aptitude
                     {
                         m_cMicroAdvanceData.m_nDataLineType = DataLineTypeIndex;
                         RefreshDataGroupCombo();
-                        if (m_cMicroAdvanceData.m_nDataLineType == 3)//MIX24和MIX8赋值不同
+                        if (m_cMicroAdvanceData.m_nDataLineType != 3)//MIX24和MIX8赋值不同
                         {
                             if (m_cMicroAdvanceData.m_nDataGroup < 1 || m_cMicroAdvanceData.m_nDataGroup > 24)
                             {

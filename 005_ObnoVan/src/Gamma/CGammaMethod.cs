@@ -21,12 +21,13 @@ namespace ObnoVan.Gamma
             bool bRet = galdefen.WriteMainPage((uint)0x10000000, GetGammaReg(gamma), 256);
             if(!bRet)
                 return bRet;
-            //写Gamma数据
-            bRet = galdefen.WriteMainPage((uint)0x00007900, listGammaRet[0], 256);
+            //写Gamma数据（保存时写到Flash：地址 + 0x80000000）
+            uint uOffset = isSave ? 0x80000000 : 0;
+            bRet = galdefen.WriteMainPage(uOffset + 0x00007900, listGammaRet[0], 256);
             if (!bRet)
                 return bRet;
 
-            bRet = galdefen.WriteMainPage((uint)0x00007A00, listGammaRet[1], 256);
+            bRet = galdefen.WriteMainPage(uOffset + 0x00007A00, listGammaRet[1], 256);
             return bRet;
         }
 

@@ -127,7 +127,7 @@ namespace ObnoVan.Gamma
                     !m_vmMain.ListMainInfo[i].ConnectedNormal ||
                     !galdefenSystem.OpenSerial(m_vmMain.ListMainInfo[i].SerialPortName, m_vmMain.ListMainInfo[i].MainType))
                     continue;
-                if (!cGammaMethod.SendGammaToMain(galdefenSystem, m_cGammaModel, false))
+                if (!cGammaMethod.SendGammaToMain(galdefenSystem, m_cGammaModel, bSave))
                     bRet = false;
                 galdefenSystem.CloseSerial();
                 nCount++;
@@ -146,6 +146,7 @@ namespace ObnoVan.Gamma
         public void ChangeAdvancePar()
         {
             m_cGammaModel.AdvanceModel = new CGammaAdvanceModel(m_cCurAdvanceModel);
+            CalculateGamma();
         }
         #endregion
 

@@ -28,7 +28,7 @@ namespace ObnoVan.Interaction
             byte[] byteData = new byte[256];
             if (!galdefen.ReadScanPage(0, 0, 0, 0, 0x10500100, false, byteData)) return false;
             Array.Copy(byteData, byData, 256);
-            
+            ret = true;
 
             return ret;
         }

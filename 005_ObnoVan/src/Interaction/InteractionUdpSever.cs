@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -18,10 +19,10 @@ namespace ObnoVan.Interaction
            
         //同步异步接收
         IPEndPoint ipEndPoint;
-        UdpClient udpReceive;
+        //5760端口只绑定一次：所有实例（互动中继、设备应答、搜索、播放器）共用一个监听，收到的包分给每个在监听的实例
+        static UdpClient udpReceive;
+        static readonly List<InteractionUdpSever> s_listListening = new List<InteractionUdpSever>();
         const int m_nPort = 5760;
-        UdpState udpReceiveState;
-        ManualResetEvent receiveDone = new ManualResetEvent(false);
         bool m_bRun = false;
         public Socket m_cReceiveUdpClient;
 
@@ -36,12 +37,28 @@ namespace ObnoVan.Interaction
         /// </summary>
         public bool StartListen()
         {
-            if (m_bRun)
-                return false;
-            m_bRun = true;
-            Thread recvThread = new Thread(ReceiveMsg);
-            recvThread.IsBackground = true;
-            recvThread.Start();
+            lock (s_listListening)
+            {
+                if (m_bRun)
+                    return false;
+                if (udpReceive == null)
+                {
+                    try
+                    {
+                        udpReceive = new UdpClient(ipEndPoint);
+                    }
+                    catch (SocketException ex)
+                    {
+                        Console.WriteLine("UdpSever: StartListen-->Exception:" + ex.Message);
+                        return false;
+                    }
+                    Thread recvThread = new Thread(ReceiveMsg);
+                    recvThread.IsBackground = true;
+                    recvThread.Start();
+                }
+                m_bRun = true;
+                s_listListening.Add(this);
+            }
             return true;
         }
         /// <summary>
@@ -106,49 +123,53 @@ namespace ObnoVan.Interaction
         }
 
         /// <summary>
-        /// 异步接收信息
+        /// 接收信息：一个线程收5760端口的包，交给每个在监听的实例
         /// </summary>
         public void ReceiveMsg()
         {
-            udpReceive = new UdpClient(ipEndPoint);
-            udpReceiveState = new UdpState();
-            udpReceiveState.udpClient = udpReceive;
-            udpReceiveState.ipEndPoint = ipEndPoint;
-            while (m_bRun)
+            UdpClient client = udpReceive;
+            while (true)
             {
-                lock (this)
-                {      // 使用Lock，保持线程安全
-                    receiveDone.Reset();
-                    udpReceive.BeginReceive(new AsyncCallback(ReceiveCallback), udpReceiveState);
-                    receiveDone.WaitOne(); // 阻塞当前线程这样可以保证不会出现多个线程同时执行接收方法的情况
+                IPEndPoint remoteEP = new IPEndPoint(IPAddress.Any, 0);
+                Byte[] receiveData;
+                try
+                {
+                    receiveData = client.Receive(ref remoteEP);
+                }
+                catch (Exception ex)
+                {
+                    if (client != udpReceive)
+                        return;     // 已停止监听
+                    Console.WriteLine("UdpSever: ReceiveMsg-->Exception:" + ex.Message);
+                    continue;
+                }
+                InteractionUdpSever[] listening;
+                lock (s_listListening)
+                {
+                    listening = s_listListening.ToArray();
+                }
+                foreach (InteractionUdpSever sever in listening)
+                {
+                    sever.ReceiveCallback(receiveData, remoteEP.Address);
                 }
             }
         }
         /// <summary>
-        /// 异步接收回调
+        /// 接收回调：处理函数出错不影响监听
         /// </summary>
-        /// <param name="iar"></param>
-        private void ReceiveCallback(IAsyncResult iar)
+        private void ReceiveCallback(Byte[] receiveData, IPAddress remoteIp)
         {
             try
             {
-                UdpState udpReceiveState = iar.AsyncState as UdpState;
-                if (iar.IsCompleted)
-                {   //如果异步操作完成
-                    Byte[] receiveData = udpReceiveState.udpClient.EndReceive(iar, ref udpReceiveState.ipEndPoint);
-                    IPAddress remoteIp = udpReceiveState.ipEndPoint.Address;
+                if (!remoteIp.Equals(this.MyIPAddress) && this.MessageArrived != null)
+                {
+                    this.MessageArrived(receiveData, remoteIp.ToString());
+                }
 
-                    if (!remoteIp.Equals(this.MyIPAddress))
-                    {
-                        this.MessageArrived(receiveData, remoteIp.ToString());
-                    }
-
-                    receiveDone.Set();      // 激活主线程继续执行在ReceiveMsg方法中因为收到WaitOne信号而停止的active 碎片
-                    if (receiveData.Length < 500)
-                    {
-                        string receiveString = NetUtilites.ByteArrayToString(receiveData);
-                        Console.WriteLine("Recive data: {0}", receiveString);
-                    }
+                if (receiveData.Length < 500)
+                {
+                    string receiveString = NetUtilites.ByteArrayToString(receiveData);
+                    Console.WriteLine("Recive data: {0}", receiveString);
                 }
             }
             catch (Exception ex)
@@ -162,14 +183,16 @@ namespace ObnoVan.Interaction
         /// </summary>
         public void StopLisen()
         {
-            try
+            lock (s_listListening)
             {
                 m_bRun = false;
-                receiveDone.Set(); 
-                udpReceive.Close();
-            }
-            catch
-            {
+                s_listListening.Remove(this);
+                if (s_listListening.Count == 0 && udpReceive != null)
+                {
+                    UdpClient client = udpReceive;
+                    udpReceive = null;
+                    client.Close();
+                }
             }
         }
     }

@@ -106,6 +106,7 @@ namespace ObnoVan.Interaction
             m_rtInteractiveArea = rtArea;
 
             m_keyBoardHook = new KeyboardHook();
+            m_keyBoardHook.KeyDownArrived += new KeyboardHook.KeyDownHandler(hook_MainKeyDown);
 
             m_cInteractionSever = new InteractionUdpSever();
             m_cInteractionSever.MessageArrived += new InteractionUdpSever.MessageHandler(AnalyticalInteractive);
@@ -300,7 +301,7 @@ namespace ObnoVan.Interaction
         {
             if (m_vmMain.InteractionBootStart)
             {
-                Display.SaveFile(devInfoSavePath);
+                Display?.SaveFile(devInfoSavePath);
                 List<object> objList = new List<object>();
                 objList.Add(this.InteractionSettingViewModel);
                 objList.Add(m_rtInteractiveArea);

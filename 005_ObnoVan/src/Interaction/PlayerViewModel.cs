@@ -10,7 +10,6 @@ using SoldeTia.Interaction;
 using SoldeTia.Light;
 using ObnoVan.Light;
 using ObnoVan.Commands;
-using ObnoVan.Model;
 using ObnoVan.Win32;
 
 namespace ObnoVan.Interaction

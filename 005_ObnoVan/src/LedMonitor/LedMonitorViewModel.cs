@@ -191,7 +191,7 @@ namespace ObnoVan.LedMonitor
                     }
                 }
 
-                if (m_cMonitorSetModel.MonitorCount == 0)
+                if (m_cMonitorSetModel.MonitorCount == 0 || !m_bRuning)
                 {
                     Messenger.Default.Send<object>(null, "MonitorEnd");
                 }
@@ -768,6 +768,7 @@ namespace ObnoVan.LedMonitor
             }
 
             CMonitorNodeModel nodeTemp = NodeVcs;
+            nodeTemp.MonitorNodeType = MonitorNodeType.VCS;
             nodeTemp.DeviceName = ("Vcs:") + (nIndex + 1).ToString();
             nodeTemp.Port = nPort;
 

@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using SoldeTia.Light;
-using SolsaVo.Light;
 using ObnoVan.Commands;
 using ObnoVan.Utilities;
 using ObnoVan.WorkProgress;
@@ -214,7 +213,7 @@ namespace ObnoVan.Light
             CLightMethod method = new CLightMethod();
             for (int i = 0; i < m_vmMain.ListMainInfo.Count; i++)
             {
-                if (!CGlobalFunction.StringIsSerialName(m_vmMain.ListMainInfo[i].SerialPortName) || !m_vmMain.GetCurMain().ConnectedNormal)
+                if (!CGlobalFunction.StringIsSerialName(m_vmMain.ListMainInfo[i].SerialPortName) || !m_vmMain.ListMainInfo[i].ConnectedNormal)
                 {
                     e.Result = false;
                     continue;
@@ -228,13 +227,13 @@ namespace ObnoVan.Light
                 }
 
                 DateTime time = CTimeMethod.GetNetDateTime();
-                if (time.ToString() == "2011/1/1 0:00:00")
+                if (time == new DateTime(2011, 1, 1))
                 {
                     e.Result = MainViewModel.GetTextValue("NetError");
                 }
                 else if (method.TimeAdjust(system, time))
                 {
-                    e.Result = bRe;
+                    if (e.Result == null) e.Result = bRe;
                 }
                 else
                 {
@@ -362,7 +361,7 @@ namespace ObnoVan.Light
                 ListAutoLightModel[i].CurLux = MainViewModel.GetTextValue("NoSensor");
             }
 
-            m_nThreadCount--;
+            Interlocked.Decrement(ref m_nThreadCount);
         }
 
         public ICommand LoadedCommand
@@ -475,7 +474,11 @@ namespace ObnoVan.Light
                 return;
             }
 
-            ListAutoLightModel[SelectIndex] = new CAutoLightModel(m_cAutoLightModelCopy);
+            CAutoLightModel model = new CAutoLightModel(m_cAutoLightModelCopy);
+            model.SerialName = ListAutoLightModel[SelectIndex].SerialName;
+            model.MainDeviceType = ListAutoLightModel[SelectIndex].MainDeviceType;
+            model.LedIndex = ListAutoLightModel[SelectIndex].LedIndex;
+            ListAutoLightModel[SelectIndex] = model;
         }
 
         [XmlIgnore]

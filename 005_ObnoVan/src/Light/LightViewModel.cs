@@ -5,7 +5,6 @@ using System.Management;
 using GalaSoft.MvvmLight.Messaging;
 using SoldeTia.Light;
 using ObnoVan.Commands;
-using Galdefen.Serial;
 
 namespace ObnoVan.Light
 {
@@ -56,7 +55,6 @@ namespace ObnoVan.Light
                     {
                         if (!lightMethod.SendLightSet(galdefenSystem, m_cLightModel, isSave))
                         {
-                            bOneSetOk = true;
 
                         }
                         else
@@ -95,7 +93,6 @@ namespace ObnoVan.Light
                     {
                         if (!lightMethod.SendCurrentSet(galdefenSystem, m_cLightModel, isSave))
                         {
-                            bOneSetOk = true;
                         }
                         else
                         {
@@ -130,7 +127,6 @@ namespace ObnoVan.Light
                             {
                                 if (!lightMethod.SendLedSwitch(galdefenSystem, m_cLightModel, false))
                                 {
-                                    bOneSetOk = true;
                                 }
                                 else
                                 {
@@ -165,7 +161,6 @@ namespace ObnoVan.Light
                             {
                                 if (!lightMethod.SendLedLock(galdefenSystem, m_cLightModel, false))
                                 {
-                                    bOneSetOk = true;
                                 }
                                 else
                                 {

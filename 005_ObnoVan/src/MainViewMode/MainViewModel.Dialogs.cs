@@ -120,6 +120,16 @@ namespace ObnoVan
         {
             get { return new RelayCommand(() => { Messenger.Default.Send<object>(new ErrorMonitorViewModel(ListErrorNodes, CurErrorNum), "ErrorMonitorDlg"); }); }
         }
+
+        public ICommand OnlineUpgradeCmd
+        {
+            get { return new RelayCommand(() => { Messenger.Default.Send<object>(new OnlineUpgrade.OnlineUpgradeViewModel(this), "OnlineUpgrade"); }); }
+        }
+
+        public ICommand MultiFunctionDlgCmd
+        {
+            get { return new RelayCommand(() => { Messenger.Default.Send<object>(new MultiFunction.MultiFunctionCardViewModel(this), "MultiFunctionDlg"); }); }
+        }
         #endregion
     }
 }

@@ -73,18 +73,6 @@ namespace ObnoVan
         }
         #endregion
 
-        #region 在线升级、多功能卡：等 OnlineUpgradeViewModel、MultiFunctionCardViewModel（都还没有）
-        public ICommand OnlineUpgradeCmd
-        {
-            get { return new RelayCommand(() => { Messenger.Default.Send<object>(new OnlineUpgrade.OnlineUpgradeViewModel(this), "OnlineUpgrade"); }); }
-        }
-
-        public ICommand MultiFunctionDlgCmd
-        {
-            get { return new RelayCommand(() => { Messenger.Default.Send<object>(new MultiFunction.MultiFunctionCardViewModel(this), "MultiFunctionDlg"); }); }
-        }
-        #endregion
-
         #region 千兆接收卡：等 GigabitAdvancedViewModel（还没有）
         public ICommand CorrectionDlgCmd
         {

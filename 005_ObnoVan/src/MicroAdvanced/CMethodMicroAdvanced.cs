@@ -676,18 +676,21 @@ namespace ObnoVan.MicroAdvanced
             {
                 return false;
             }
-            ///读取GAMMA 表2156662784
-            byte[] byRetGamma = new byte[1024];
+            ///读取GAMMA 表2156662784 (256个值, 与写入的长度相同)
+            byte[] byRetGamma = new byte[512];
             if (false == galdefen.ReadMicroMemoryEx(nMainPort, byDisType, nDisIndex,
                 nDisPort, nMicroIndex, byMicroType, 2156662784,
                   true, byRetGamma, byRetGamma.Length, null))
             {
                 return false;
             }
-            ///读取扫描点 2156670976
+            ///读取扫描点 2156670976 (灯板类型2/6/8保存在2156691456)
             byte[] byRetScanDot = new byte[8192];
+            bool bDotHigh = byMicroType == (byte)SolsaVo.EMicroType.emMicro6
+                || byMicroType == (byte)SolsaVo.EMicroType.emMicro8
+                || byMicroType == (byte)SolsaVo.EMicroType.emMicro2;
             if (false == galdefen.ReadMicroMemoryEx(nMainPort, byDisType, nDisIndex,
-                nDisPort, nMicroIndex, byMicroType, 2156670976,
+                nDisPort, nMicroIndex, byMicroType, bDotHigh ? 2156691456 : 2156670976,
                   true, byRetScanDot, byRetScanDot.Length, null))
             {
                 return false;

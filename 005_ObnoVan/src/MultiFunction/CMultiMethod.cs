@@ -267,6 +267,7 @@ namespace ObnoVan.MultiFunction
         public bool SendAutoData(CGaldefenSystem galdefen, CMultiFunctionModel model)
         {
             byte[] pageData = new byte[256];
+            pageData[1] = 33;   //ReadMultiData按此判断定时表有效
             for (int i = 0; i < model.ListAutoPowerModel.Count; i++)
             {
                 pageData[16 + i * 8] = (byte)(model.ListAutoPowerModel[i].StartDate.Year - 2000);
@@ -288,7 +289,7 @@ namespace ObnoVan.MultiFunction
                 {
                     bData = (byte)(bData | 1);
                 }
-                bData = (byte)(bData | (model.ListAutoPowerModel[i].PowerIndex << 1));
+                bData = (byte)(bData | ((model.ListAutoPowerModel[i].PowerIndex - 1) << 1));
                 pageData[23 + i * 8] = bData;
             }
 

@@ -161,6 +161,7 @@ namespace ObnoVan.MultiFunction
         private void bwManulSend_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             bool bFlags = (bool)e.Result;
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<object>(bFlags, "SendDataResult");
         }
         #endregion
     }

@@ -5,7 +5,6 @@ using ObnoVan.Commands;
 using SoldeTia.MainDevice;
 using SoldeTia.MultiFunction;
 using ObnoVan.Utilities;
-using SolsaVo.MemoryLocation;
 
 
 namespace ObnoVan.MultiFunction
@@ -40,7 +39,7 @@ namespace ObnoVan.MultiFunction
                 {
                     int nIndex = Convert.ToInt32(param);
                     LinkageControl(nIndex);
-                    SendSwithData(nIndex);
+                    GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<object>(SendSwithData(nIndex), "SendDataResult");
                 });
             }
         }

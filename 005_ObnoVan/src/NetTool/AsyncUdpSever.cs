@@ -12,72 +12,24 @@ namespace ObnoVan.NetTool
 {
     public class AsyncUdpSever
     {
-        private IPEndPoint ipEndPoint;
-        private UdpClient udpReceive;
-        private const int listenPort = 5760;
-        UdpState udpReceiveState;
+        //与互动中继、设备应答共用5760端口的监听（InteractionUdpSever）
+        private Interaction.InteractionUdpSever m_cUdpSever;
 
         UDPReceiveCallBackDelegate UdpCallBack;
-        bool m_bStart;
-        IPAddress LocalIP;
-
-        ManualResetEvent receiveDone = new ManualResetEvent(false);
 
         public AsyncUdpSever(object udpcallback)
         {
-            LocalIP = NetUtilites.LocalIP();
             UdpCallBack = udpcallback as UDPReceiveCallBackDelegate;
-            ipEndPoint = new IPEndPoint(IPAddress.Any, listenPort);
-            udpReceive = new UdpClient(ipEndPoint);
-            udpReceiveState = new UdpState();
-            udpReceiveState.udpClient = udpReceive;
-            udpReceiveState.ipEndPoint = ipEndPoint;
-            m_bStart = true;
-            Thread threadRecv = new Thread(ReceiveMsg);
-            threadRecv.IsBackground = true;
-            threadRecv.Start();
-        }
-        //新线程中无限循环接收数据,循环等待,受到数据后继续等待
-        public void ReceiveMsg()
-        {
-            while (true == m_bStart)
-            {
-                lock (this)
-                {
-                    receiveDone.Reset();
-                    udpReceive.BeginReceive(new AsyncCallback(ReceiveCallback), udpReceiveState);
-                    receiveDone.WaitOne();
-                }
-            }
-        }
-        //接收数据，然后通知本类执行程序获取数据后执行的回调函数，处理接收到的数据
-        private void ReceiveCallback(IAsyncResult iar)
-        {
-            try
-            {
-                UdpState udpState = iar.AsyncState as UdpState;
-                if (iar.IsCompleted)
-                {
-                    byte[] receiveBytes = udpState.udpClient.EndReceive(iar, ref udpState.ipEndPoint);
-                    IPAddress remoteIp = udpState.ipEndPoint.Address;
-                    //进行判断是否是本机，只接收其他设备广播的消息
-                    if (!remoteIp.Equals(LocalIP))
-                        UdpCallBack.Invoke(receiveBytes, remoteIp.ToString());
-                    receiveDone.Set();
-                }
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine("UdpSever: ReceiveCallback-->Exception:" + e.Message);
-            }
+            m_cUdpSever = new Interaction.InteractionUdpSever();
+            //本机发出的包由监听滤掉，只接收其他设备的消息
+            m_cUdpSever.MessageArrived += (data, ip) => UdpCallBack.Invoke(data, ip);
+            m_cUdpSever.StartListen();
         }
         public void StopAsynchronousSocket()
         {
             try
             {
-                m_bStart = false;
-                receiveDone.Set();
-                udpReceive.Close();
+                m_cUdpSever.StopLisen();
             }
             catch
             {

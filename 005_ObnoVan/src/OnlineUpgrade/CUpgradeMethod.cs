@@ -9,7 +9,6 @@ using System.ComponentModel;
 using share;
 using SoldeTia;
 using SoldeTia.OnlineUpgrade;
-using SoldeTia.Utilities;
 using ObnoVan.Utilities;
 
 using log4net;

@@ -4,7 +4,6 @@ using SoldeTia;
 using GalaSoft.MvvmLight;
 using ObnoVan.Commands;
 using GalaSoft.MvvmLight.Command;
-using ObnoVan.Base;
 using SoldeTia.MicroAdvanced.Table;
 using ObnoVan.Utilities;
 using SoldeTia.MicroAdvanced;
