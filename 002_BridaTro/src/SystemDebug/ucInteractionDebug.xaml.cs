@@ -1,7 +1,7 @@
 /*
  * An interaction debug control. Read asks for a save path, forces a .dat extension and has the
- * MainDebugViewModel in DataContext read main data into that file. Import picks one .dat
- * configuration file and passes its path to the same view model as the file to write. For each
+ * InteractionDebugViewModel in DataContext save its last frame into that file. Import picks one .dat
+ * configuration file and passes its path to the same view model, which shows it as hex. For each
  * dialog the parent Window is looked up so that the dialog opens owned by the hosting window. Each
  * handler catches every exception and logs only a fixed console line.
  */
@@ -40,7 +40,7 @@ namespace BridaTro.SystemDebug
                     {
                         filename = filename + ".dat";
                     }
-                    (this.DataContext as ObnoVan.SystemDebug.MainDebugViewModel).ReadMainData(filename);
+                    (this.DataContext as ObnoVan.SystemDebug.InteractionDebugViewModel).ReadMainData(filename);
                 }
             }
             catch
@@ -64,7 +64,7 @@ namespace BridaTro.SystemDebug
                 var window = Aga.Diagrams.VisualHelper.FindParent<Window>(this);
                 if (OpenFileDialog.ShowDialog(window) == CommonFileDialogResult.Ok)
                 {
-                    (this.DataContext as ObnoVan.SystemDebug.MainDebugViewModel).SetWriteFile(OpenFileDialog.FileName);
+                    (this.DataContext as ObnoVan.SystemDebug.InteractionDebugViewModel).SetWriteFile(OpenFileDialog.FileName);
                 }
             }
             catch

@@ -45,6 +45,7 @@ namespace ObnoVan.Interaction
                 {
                     try
                     {
+                        ipEndPoint.Address = IPAddress.Parse(Utilities.CConstant.m_strListenIP);
                         udpReceive = new UdpClient(ipEndPoint);
                     }
                     catch (SocketException ex)

@@ -1,13 +1,18 @@
+using System.Drawing;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using ObnoVan.Edid;
 using ObnoVan.Encrypt;
 using ObnoVan.Gamma;
+using ObnoVan.Interaction;
 using ObnoVan.LedConnect;
 using ObnoVan.LedMonitor;
+using ObnoVan.Light;
+using ObnoVan.MicroAdvanced;
 using ObnoVan.SystemDebug;
 using ObnoVan.UpgradeFile;
+using SoldeTia.LedConnect;
 
 namespace ObnoVan
 {
@@ -129,6 +134,64 @@ namespace ObnoVan
         public ICommand MultiFunctionDlgCmd
         {
             get { return new RelayCommand(() => { Messenger.Default.Send<object>(new MultiFunction.MultiFunctionCardViewModel(this), "MultiFunctionDlg"); }); }
+        }
+        #endregion
+
+        #region 亮度、自动亮度：等 LightViewModel、AutoLightViewModel
+        /// <summary>
+        /// 亮度设置（灯光参数即配置文件中的参数）
+        /// </summary>
+        public LightViewModel m_vmLight
+        {
+            get
+            {
+                LightViewModel vm = new LightViewModel(this);
+                vm.LightModel = m_cConfigFile.m_cLightModel;
+                return vm;
+            }
+        }
+
+        public ICommand LightSetDlgCmd
+        {
+            get { return new RelayCommand(() => { Messenger.Default.Send<object>(m_vmLight, "LightSetDlg"); }); }
+        }
+
+        public ICommand AutoLightDlgCmd
+        {
+            get { return new RelayCommand(() => { Messenger.Default.Send<object>(new AutoLightViewModel(this), "AutoLightDlg"); }); }
+        }
+        #endregion
+
+        #region 微板高级设置：等 MicroAdvancedViewModel
+        public ICommand MicroAdvancedDlgCmd
+        {
+            get { return new RelayCommand(() => { Messenger.Default.Send<object>(new MicroAdvancedViewModel(this), "MicroAdvancedDlg"); }); }
+        }
+        #endregion
+
+        #region 屏幕互动：等 InteractionViewModel
+        public ICommand InteractionDlgCmd
+        {
+            get
+            {
+                return new RelayCommand(() =>
+                {
+                    //互动区域：所有箱体所占的范围
+                    Rectangle rtArea = Rectangle.Empty;
+                    foreach (CLedConnectData data in LedConnectData)
+                    {
+                        foreach (CMainPortData port in data.MainPortData)
+                        {
+                            foreach (ShapeBase shape in port.ListShapes)
+                            {
+                                Rectangle rt = new Rectangle(shape.Location, shape.Size);
+                                rtArea = rtArea.IsEmpty ? rt : Rectangle.Union(rtArea, rt);
+                            }
+                        }
+                    }
+                    Messenger.Default.Send<object>(new InteractionViewModel(this, rtArea, LedConnectData), "InteractionDlg");
+                });
+            }
         }
         #endregion
     }

@@ -290,7 +290,7 @@ namespace ObnoVan.SystemDebug
             {
                 return false;
             }
-            if (String.IsNullOrEmpty(FileName) || !File.Exists(FileName))
+            if (m_bFileSelect && (String.IsNullOrEmpty(FileName) || !File.Exists(FileName)))
             {
                 return false;
             }
@@ -389,7 +389,7 @@ namespace ObnoVan.SystemDebug
                 }
                 int nPageCount = (int)Math.Ceiling((double)OprLength / 256) * 256;
                 int nDistributorIndex = Convert.ToInt32(DistributorIndex, 16);
-                if (IsRead)
+                if (e.Argument != null)//读写方向由按下的按钮决定(读取时带文件名)
                 {
                     byte[] data = new byte[nPageCount];
                     String strFileName = e.Argument as String;

@@ -1,6 +1,7 @@
 using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
 using SoldeTia;
@@ -78,6 +79,7 @@ namespace ObnoVan.SystemDebug
                 }
                 resultInfo = sb.ToString();
                 StrOprData = resultInfo;
+                m_byLastFrame = reciveData[0];
                 reciveData[0] = new byte[5120];
             }
             InteractionData(mainPortIndex, byData);
@@ -86,6 +88,41 @@ namespace ObnoVan.SystemDebug
 
         List<byte[]> reciveData;//组帧之后信息
         List<byte> flag;//数据分包帧计数器
+        byte[] m_byLastFrame;//最近显示的一帧
+
+        /// <summary>
+        /// 把最近显示的一帧存为文件(.dat)
+        /// </summary>
+        public bool ReadMainData(string strFileName)
+        {
+            try
+            {
+                File.WriteAllBytes(strFileName, m_byLastFrame);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// 导入数据文件(.dat)并按十六进制显示(每行40字节)
+        /// </summary>
+        public bool SetWriteFile(string strFileName)
+        {
+            try
+            {
+                byte[] byData = File.ReadAllBytes(strFileName);
+                StrOprData = string.Join("\n", Enumerable.Range(0, (byData.Length + 39) / 40)
+                    .Select(i => string.Concat(byData.Skip(i * 40).Take(40).Select(b => b.ToString("X2") + " "))));
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
 
         #region 获取收到命令(保存到相应的内存块当中)
 

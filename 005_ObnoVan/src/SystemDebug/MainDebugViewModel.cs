@@ -316,7 +316,7 @@ namespace ObnoVan.SystemDebug
                     return;
                 }
 
-                if (IsRead)
+                if (e.Argument != null)//读写方向由按下的按钮决定(读取时带文件名)
                 {
                     string strFileName = e.Argument as string;
 

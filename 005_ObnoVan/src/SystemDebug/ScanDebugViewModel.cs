@@ -512,7 +512,7 @@ namespace ObnoVan.SystemDebug
             {
                 return new DelegateCommand<object>((dummy) =>
                 {
-                    RegSetViewModel mview = new RegSetViewModel();
+                    RegSetViewModel mview = new RegSetViewModel(this);
                     Messenger.Default.Send<object>(mview, "RegSetDlg");
                 });
             }
@@ -689,7 +689,7 @@ namespace ObnoVan.SystemDebug
                 // stays 256 and 0 stays 0.
                 int nScanPageCount = (int)(Math.Ceiling(OprLength / 256.0)) * 256;
                 int nSidAddr = Convert.ToInt32(ScanIndex, 16);
-                if (IsRead)
+                if (e.Argument != null)//读写方向由按下的按钮决定(读取时带文件名)
                 {
                     //读闪存中数据
                     byte[] byDebugData = new byte[nScanPageCount];
@@ -842,6 +842,14 @@ namespace ObnoVan.SystemDebug
             byBuf[0] = (byte)'#';
             byBuf[1] = 1;
 
+            return WriteScanPage(byBuf);
+        }
+
+        /// <summary>
+        /// 写一页(256字节)到所选扫描卡/灯板的地址0(RAM), 如初始化命令或(寄存器,值)对
+        /// </summary>
+        internal bool WriteScanPage(byte[] byBuf)
+        {
             if (m_vmMain.ListMainInfo.Count == 0 ||
                  !CGlobalFunction.StringIsSerialName(m_vmMain.GetCurMain().SerialPortName) ||
                  !m_vmMain.GetCurMain().ConnectedNormal)

@@ -107,7 +107,7 @@ namespace ObnoVan.SystemDebug
         {
             if (File.Exists(debugSavePath))
             {
-                vmModel = (CAllUIModel)CUtilities.LoadFromXml(debugSavePath, typeof(CAllUIModel));
+                vmModel = (CAllUIModel)CUtilities.LoadFromXml(debugSavePath, typeof(CAllUIModel)) ?? new CAllUIModel();
             }
             else
             {
