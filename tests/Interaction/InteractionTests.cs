@@ -141,6 +141,7 @@ namespace Tests.Interaction
             string got;
             try
             {
+                relay.StopLisen();
                 Assert.True(relay.StartListen());
                 search = new AsyncUdpSever(new UDPReceiveCallBackDelegate((data, ip) => searchGot.Add(ip + " " + data[0])));
                 for (byte n = 1; n <= 2; n++)

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using GalaSoft.MvvmLight.Messaging;
 using ObnoVan;
@@ -258,6 +260,41 @@ namespace Tests.MicroAdvanced
             Assert.Equal(new byte[] { 127, 0, 0, 0, 255, 0, 0, 0, 255, 200, 0, 0, 0, 255, 0, 0, 0, 255 }, ReadBoard(vmScan, 1, "2", 3, "4", "20000", 256).Take(18));
             Assert.Equal(new byte[] { 255, 0, 0, 0, 255, 0, 0, 0, 255, 255, 0, 0, 0, 51, 0, 0, 0, 200 }, ReadBoard(vmScan, 1, "2", 3, "5", "20000", 256).Take(18));
             Assert.Equal(new byte[] { 0x49, 0x0B }, ReadBoard(vmScan, 1, "2", 3, "5", "0", 256).Take(2));   // correction on, 8 bits, chroma
+        }
+
+        [Fact]
+        public void InteractionTabShowsEachPortsFramesSavesTheShownFrameAndImportsAFile()
+        {
+            string strListenIP = CConstant.m_strListenIP;
+            CConstant.m_strListenIP = "127.0.0.1";
+            SystemDebugViewModel vmDebug = new SystemDebugViewModel(m_main);
+            InteractionDebugViewModel vm = vmDebug.InteractionDebugViewModel;
+            string strFile = Path.Combine(m_strDir, "frame.dat");
+            try
+            {
+                vmDebug.SelectionChanged.Execute(3);
+                using (UdpClient sender = new UdpClient(new IPEndPoint(IPAddress.Parse(DeviceStubFixture.Address), 0)))
+                {
+                    // main port 2, block 0x0A: counter 1 carries 8 bytes, counter 2 shows them
+                    foreach (byte n in new byte[] { 1, 2 })
+                    {
+                        byte[] frame = new byte[] { 0x55, 0x55, 0xFB, 0xAF, 2, 0, 0, 0, 0, 0, 0, 0, 0x0A, n }.Concat(Enumerable.Repeat((byte)(0x11 * n), 8)).ToArray();
+                        sender.Send(frame, frame.Length, new IPEndPoint(IPAddress.Loopback, 5760));
+                        Thread.Sleep(100);
+                    }
+                }
+                Assert.True(SpinWait.SpinUntil(() => vm.StrOprData.StartsWith("11 11 11 11 11 11 11 11 00 "), 5000), vm.StrOprData);
+                Assert.True(vm.ReadMainData(strFile));
+            }
+            finally
+            {
+                vmDebug.Closing.Execute(null);
+                CConstant.m_strListenIP = strListenIP;
+            }
+            Assert.Equal(5120, File.ReadAllBytes(strFile).Length);
+            File.WriteAllBytes(strFile, Enumerable.Range(0, 41).Select(i => (byte)i).ToArray());
+            Assert.True(vm.SetWriteFile(strFile));
+            Assert.Equal(string.Concat(Enumerable.Range(0, 40).Select(i => i.ToString("X2") + " ")) + "\n28 ", vm.StrOprData);
         }
 
         [Fact]

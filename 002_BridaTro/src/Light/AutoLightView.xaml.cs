@@ -12,7 +12,6 @@ using System.Windows.Controls;
 using BridaTro.Controls;
 using BridaTro.WorkProgress;
 using SoldeTia;
-using ObnoVan.Device.Elements;
 using ObnoVan.Light;
 
 namespace BridaTro.Light
@@ -31,8 +30,8 @@ namespace BridaTro.Light
             this.DataContext = dataContext;
             // Any other data context type makes the as-cast yield null, and the property access
             // then throws.
-            m_pSensor = new PageSensor((this.DataContext as AutoLightViewModel).SelectSensor as Sensor);
-            m_pTiming = new PageTiming((this.DataContext as AutoLightViewModel).SelectTiming as Timing);
+            m_pSensor = new PageSensor((this.DataContext as AutoLightViewModel).SelectSensor);
+            m_pTiming = new PageTiming((this.DataContext as AutoLightViewModel).SelectTiming);
 
             // Each token is unregistered on Unloaded, so a closed window no longer reacts to these
             // messages.
@@ -58,7 +57,7 @@ namespace BridaTro.Light
             // missing.
             if (m_pTiming == null)
             {
-                m_pTiming = new PageTiming((this.DataContext as AutoLightViewModel).SelectTiming as Timing);
+                m_pTiming = new PageTiming((this.DataContext as AutoLightViewModel).SelectTiming);
             }
             // Every switch reuses the same page instance, so values entered on it survive toggling
             // between modes, and only the hosting Frame is new.
@@ -69,7 +68,7 @@ namespace BridaTro.Light
         {
             if (m_pSensor == null)
             {
-                m_pSensor = new PageSensor((this.DataContext as AutoLightViewModel).SelectSensor as Sensor);
+                m_pSensor = new PageSensor((this.DataContext as AutoLightViewModel).SelectSensor);
             }
             SelectLed.Content = new Frame { Content = m_pSensor };
         }

@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 using ObnoVan.GigabitAdvanced.Method;
 using SoldeTia.MicroAdvanced.Table;
 using SoldeTia.Gamma;
-using ObnoVan.Utilities.ReadWriteFile;
 using SoldeTia.MicroAdvanced;
 using System.Windows;
 
@@ -17,7 +16,7 @@ namespace ObnoVan.GigabitAdvanced
 {
     class CMethodGigabitAdvanced
     {
-        ParameterCalculation calculate;
+        ParameterCalculation calculate = new ParameterCalculation();
 
         public bool SendAdjustToScan(CGaldefenSystem galdefen, CGigabitAdvancedData ScanData, byte[] byAdjustData, int nMainPort, int nScanIndex, bool isSave)
         {
@@ -66,7 +65,7 @@ namespace ObnoVan.GigabitAdvanced
                 return false;
             }
         }
-        public bool SendAdjustEn(CGaldefenSystem galdefen, CGigabitAdvancedData ScanData)
+        public bool SendAdjustEn(CGaldefenSystem galdefen, CGigabitAdvancedData ScanData, byte[] byRegImage)
         {
             byte[] data = new byte[256];
             data[0] = 0x49;
@@ -102,13 +101,13 @@ namespace ObnoVan.GigabitAdvanced
                 return false;
             }
 
-            return SaveScanCardReg(galdefen, ScanData);
+            return SaveScanCardReg(galdefen, ScanData, byRegImage);
         }
 
-        public bool SaveScanCardReg(CGaldefenSystem galdefen, CGigabitAdvancedData ScanData)
+        public bool SaveScanCardReg(CGaldefenSystem galdefen, CGigabitAdvancedData ScanData, byte[] byRegImage)
         {
             byte channel = 0xFF;
-            byte[] data = new byte[256];
+            byte[] data = byRegImage;//保存的寄存器映像（GenRegDataForSend(isSave)），只改0x49
             if (ScanData.m_bCorrection)
             {
                 data[0x49] = 1;
@@ -133,7 +132,7 @@ namespace ObnoVan.GigabitAdvanced
             }
 
             uint address = 0x808C0000u;
-            return galdefen.WriteScanMemoryEx(0, 0xFF, 0x1FF, 0xFF, channel, address, true, data, 256, null); 
+            return galdefen.WriteScanMemoryEx(0, 0xFF, 0x1FF, 0xFF, channel, address, true, data, data.Length, null); 
         }
 
         public bool InitionScan(CGaldefenSystem galdefen, CGigabitAdvancedData ScanData, bool bSave)
@@ -191,9 +190,10 @@ namespace ObnoVan.GigabitAdvanced
         private bool SendData(MainViewModel m_vmMain, CGaldefenSystem galdefen, CGigabitSettingData ScanData, bool isSave, int ScanIndex, SelectGigabitData select)
         {
             uint address = 0u;
+            int nMainPort = select.m_isAllGigabit ? 0xFF : select.m_nMainPort;
             GigabitMethodProtocol rp = new GigabitMethodProtocol();
             byte[] reData = rp.GenRegDataForSend(m_vmMain,false, ScanData);
-            if (!galdefen.WriteScanMemoryEx(0, 0xFF, ScanIndex, 0x00, 0x09, address, false, reData, reData.Length, null))
+            if (!galdefen.WriteScanMemoryEx(0, nMainPort, ScanIndex, 0x00, 0x09, address, false, reData, reData.Length, null))
             {
                 return false;
             }
@@ -202,7 +202,7 @@ namespace ObnoVan.GigabitAdvanced
                 address = 0x808C0000u;
                
                 reData = rp.GenRegDataForSend(m_vmMain,isSave, ScanData);
-                if (!galdefen.WriteScanMemoryEx(0, 0xFF, ScanIndex, 0x00, 0x09, address, true, reData, reData.Length, null))
+                if (!galdefen.WriteScanMemoryEx(0, nMainPort, ScanIndex, 0x00, 0x09, address, true, reData, reData.Length, null))
                 {
                     return false;
                 }

@@ -6,6 +6,8 @@ using GalaSoft.MvvmLight;
 using SoldeTia.MicroAdvanced.Table;
 using SoldeTia.Gamma;
 using SoldeTia.GigabitAdvanced;
+using GalaSoft.MvvmLight.Messaging;
+using ObnoVan.Utilities;
 
 
 namespace ObnoVan.GigabitAdvanced
@@ -87,6 +89,17 @@ namespace ObnoVan.GigabitAdvanced
         {
             try
             {
+                //伽马参数取自配置文件(.ycfg)
+                CGigabitSettingData data = CUtilities.LoadFromXml(strFileName, typeof(CGigabitSettingData)) as CGigabitSettingData;
+                if (data == null)
+                {
+                    return false;
+                }
+                GammaTableModel.GammaValue = data.m_nGammaValue;
+                GammaTableModel.GammaLevel = data.m_nGammaLevel;
+                GammaTableModel.StartValue = data.m_nGammaStart;
+                GammaTableModel.IsLine = data.m_nGammaLiner == 1;
+                method.CalculateGamma(GammaTableModel);
                 return true;
             }
             catch
@@ -97,7 +110,7 @@ namespace ObnoVan.GigabitAdvanced
 
         private bool GraySelectChanged()
         {
-            int value = (int)Math.Pow(2, GammaTableModel.GrayLevel) - 1;
+            int value = (int)Math.Pow(2, GammaTableModel.GrayLevel + 12) - 1;
             if (GammaTableModel.StartValue > value)
             {
                 GammaTableModel.StartValue = 0;
@@ -105,6 +118,24 @@ namespace ObnoVan.GigabitAdvanced
             GammaTableModel.EndValue = value;
             GammaTableModel.GammaMaxValue = value;
             return true;
+        }
+
+        /// <summary>
+        /// 把伽马设置与曲线写回千兆网卡设置
+        /// </summary>
+        private void SaveToSetting()
+        {
+            method.CalculateGamma(GammaTableModel);
+            m_cgigabitSettingData.GrayLevel = GammaTableModel.GrayLevel;
+            m_cgigabitSettingData.m_nGammaValue = GammaTableModel.GammaValue;
+            m_cgigabitSettingData.m_nGammaLevel = GammaTableModel.GammaLevel;
+            m_cgigabitSettingData.m_nGammaStart = GammaTableModel.StartValue;
+            m_cgigabitSettingData.m_nGammaLiner = GammaTableModel.IsLine ? 1 : 0;
+            for (int i = 0; i < GammaTableModel.ListGammaData.Count; i++)
+            {
+                m_cgigabitSettingData.m_byGamaTable[i * 2] = (byte)GammaTableModel.ListGammaData[i].RED;
+                m_cgigabitSettingData.m_byGamaTable[i * 2 + 1] = (byte)(GammaTableModel.ListGammaData[i].RED >> 8);
+            }
         }
         #endregion
 
@@ -129,6 +160,17 @@ namespace ObnoVan.GigabitAdvanced
                     {
                         GraySelectChanged();
                     }
+                });
+            }
+        }
+        public System.Windows.Input.ICommand OKCmd
+        {
+            get
+            {
+                return new DelegateCommand<object>((param) =>
+                {
+                    SaveToSetting();
+                    Messenger.Default.Send<object>(null, "On_OK");
                 });
             }
         }

@@ -135,6 +135,11 @@ namespace ObnoVan
         {
             get { return new RelayCommand(() => { Messenger.Default.Send<object>(new MultiFunction.MultiFunctionCardViewModel(this), "MultiFunctionDlg"); }); }
         }
+
+        public ICommand CorrectionDlgCmd
+        {
+            get { return new RelayCommand(() => { Messenger.Default.Send<object>(new GigabitAdvanced.GigabitAdvancedViewModel(this), "CorrectionDlg"); }); }
+        }
         #endregion
 
         #region 亮度、自动亮度：等 LightViewModel、AutoLightViewModel

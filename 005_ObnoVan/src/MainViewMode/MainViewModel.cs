@@ -156,6 +156,11 @@ namespace ObnoVan
                 m_cInteractionMonitor = new InteractionMonitor(this);
             }
             m_cInteractionMonitor.Start(null);
+            //开机启动播放器：打开互动窗口，窗口注册"ShowPlayerWindow"后由InteractionViewModel.StartInteraction发出，不会丢失
+            if (InteractionBootStart)
+            {
+                InteractionDlgCmd.Execute(null);
+            }
         }
         #endregion
 

@@ -69,18 +69,18 @@ namespace ObnoVan.SystemDebug
                 flag[mainPortIndex] = byData[13];
                 string resultInfo = string.Empty;
                 StringBuilder sb = new StringBuilder();
-                for (int i = 0; i < reciveData[0].Length; i++)
+                for (int i = 0; i < reciveData[mainPortIndex].Length; i++)
                 {
                     if (i != 0 && i % 40 == 0)
                     {
                         sb.Append("\n");
                     }
-                    sb.Append(reciveData[0][i].ToString("X2") + " ");
+                    sb.Append(reciveData[mainPortIndex][i].ToString("X2") + " ");
                 }
                 resultInfo = sb.ToString();
                 StrOprData = resultInfo;
-                m_byLastFrame = reciveData[0];
-                reciveData[0] = new byte[5120];
+                m_byLastFrame = reciveData[mainPortIndex];
+                reciveData[mainPortIndex] = new byte[5120];
             }
             InteractionData(mainPortIndex, byData);
         }

@@ -57,7 +57,7 @@ namespace ObnoVan.GigabitAdvanced.Method
 
         public byte CRouteMode(CGigabitSettingData data)
         {
-            return (byte)((byte)((byte)((byte)((byte)((byte)((byte)(0 | data.F8DotOrder) | (byte)(data.B8DotOrder << 1)) | (byte)(data.F8B8DotSwap << 2)) | (byte)(data.F8B8DotLine << 3)) | (byte)(data.F16B16DotLine << 4)) | (byte)(data.ScanDirection << 5)) | (byte)(data.Unidirection << 6));
+            return (byte)((byte)((byte)((byte)((byte)((byte)((byte)(0 | data.F8DotOrder) | (byte)(data.B8DotOrder << 1)) | (byte)(data.F8B8DotSwap << 2)) | (byte)(data.F8B8DotLine << 3)) | (byte)(data.F16B16DotLine << 4)) | (byte)(data.ScanOrder << 5)) | (byte)(data.Unidirection << 6));
         }
 
         public byte CInterfaceOrder(int order)
