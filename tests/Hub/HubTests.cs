@@ -59,7 +59,8 @@ namespace Tests.Hub
             m_stub.Start();
             foreach (string token in new[] { "InitialSoftVersion", "InitialCommunicationType", "AddMainDeviceError", "AddSuccess", "AddFailure",
                 "GammaSetDlg", "EdidDlg", "SystemMonitor", "PackageDlg", "SystemDebugDlg", "DevicePasswordDlg", "DetectSetDlg", "ErrorMonitorDlg",
-                "ProductDlg", "DisPortModeDlg", "BatchDlg", "AboutDlg", "AddMainDeviceDlg", "MainDeviceDetailDlg", "ChangeConnectOrder" })
+                "ProductDlg", "DisPortModeDlg", "BatchDlg", "AboutDlg", "AddMainDeviceDlg", "MainDeviceDetailDlg", "ChangeConnectOrder",
+                "LightSetDlg", "AutoLightDlg", "MicroAdvancedDlg", "CorrectionDlg", "OnlineUpgrade", "MultiFunctionDlg" })
             {
                 string t = token;
                 Messenger.Default.Register<object>(this, t, o => { lock (m_listSent) m_listSent.Add(new KeyValuePair<string, object>(t, o)); }, true);
@@ -288,6 +289,12 @@ namespace Tests.Hub
                 Tuple.Create(m_vm.BatchDlgCmd, "BatchDlg", typeof(BatchAddViewModel)),
                 Tuple.Create(m_vm.AddMainDeviceDlgCmd, "AddMainDeviceDlg", typeof(AddDeviceViewModel)),
                 Tuple.Create(m_vm.MainDeviceDetailDlgCmd, "MainDeviceDetailDlg", typeof(MainInfomationModel)),
+                Tuple.Create(m_vm.LightSetDlgCmd, "LightSetDlg", typeof(ObnoVan.Light.LightViewModel)),
+                Tuple.Create(m_vm.AutoLightDlgCmd, "AutoLightDlg", typeof(ObnoVan.Light.AutoLightViewModel)),
+                Tuple.Create(m_vm.MicroAdvancedDlgCmd, "MicroAdvancedDlg", typeof(ObnoVan.MicroAdvanced.MicroAdvancedViewModel)),
+                Tuple.Create(m_vm.CorrectionDlgCmd, "CorrectionDlg", typeof(ObnoVan.GigabitAdvanced.GigabitAdvancedViewModel)),
+                Tuple.Create(m_vm.OnlineUpgradeCmd, "OnlineUpgrade", typeof(ObnoVan.OnlineUpgrade.OnlineUpgradeViewModel)),
+                Tuple.Create(m_vm.MultiFunctionDlgCmd, "MultiFunctionDlg", typeof(ObnoVan.MultiFunction.MultiFunctionCardViewModel)),
             };
             foreach (var dialog in dialogs)
             {
