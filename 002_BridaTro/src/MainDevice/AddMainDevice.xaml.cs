@@ -47,8 +47,8 @@ namespace BridaTro.MainDevice
         }
 
         /// <summary>
-        /// The XAML wires both the search button and the OK button to this handler, and either one
-        /// closes a dialog shown with ShowDialog as accepted.
+        /// The XAML wires the OK button to this handler (the search button runs the view model's
+        /// search); it closes a dialog shown with ShowDialog as accepted.
         /// </summary>
         private void FButton_Click(object sender, RoutedEventArgs e)
         {
