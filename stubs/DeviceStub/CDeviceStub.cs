@@ -234,7 +234,6 @@ namespace DeviceStub
             if (CMainProtocol.GenCheckSum(frame, 3, 268) != frame[268]) return;
             bool bDistributor = (frame[5] & 0xC0) == 0x40, bMicro = (frame[5] & 0x80) != 0;
             uint uPage = (uint)(frame[8] << 16 | frame[9] << 8 | frame[10]);
-            string strCard = frame[5].ToString("X2") + frame[6].ToString("X2") + frame[7].ToString("X2");
             byte byOp = frame[4];
 
             if (bMicro)
@@ -248,7 +247,7 @@ namespace DeviceStub
             for (int nPort = 0; nPort < 4; nPort++)
             {
                 if ((ReadMainByte(0x24) & (1 << nPort)) == 0) continue;
-                string strRam = nPort + "/" + strCard + "/R", strFlash = nPort + "/" + strCard + "/F";
+                string strRam = CardKey(nPort, frame) + "/R", strFlash = CardKey(nPort, frame) + "/F";
                 if (frame[3] == Flags.Write_Opr)
                 {
                     if (byOp == 0x20 || byOp == 0xD8)

@@ -11,7 +11,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
 {
     public enum CommonFileDialogResult
     {
-        None = 0,
         Ok = 1,
         Cancel = 2
     }
@@ -28,7 +27,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         }
     }
 
-    public abstract class CommonFileDialog : IDisposable
+    public abstract class CommonFileDialog
     {
         public Collection<CommonFileDialogFilter> Filters { get; private set; }
         public string FileName { get; protected set; }
@@ -56,10 +55,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         protected static bool? RunFile(Microsoft.Win32.FileDialog dlg, Window owner)
         {
             return owner != null ? dlg.ShowDialog(owner) : dlg.ShowDialog();
-        }
-
-        public void Dispose()
-        {
         }
     }
 

@@ -19,14 +19,7 @@ namespace Tests.Aptitude
     [Collection("Device")]
     public class AptitudeTests
     {
-        private readonly MainViewModel m_main = new MainViewModel();
-
-        public AptitudeTests()
-        {
-            m_main.ChangeCommunication(true);
-            m_main.ListMainInfo.Add(new MainInfomationModel { SerialPortName = DeviceStubFixture.Address, MainType = MainType.Main_C6, ConnectedNormal = true });
-            m_main.SelectMainIndex = 0;
-        }
+        private readonly MainViewModel m_main = Devices.Main(DeviceStubFixture.Address);
 
         // What this thread sends on the token while act runs.
         private static List<object> Capture(string token, Action act)

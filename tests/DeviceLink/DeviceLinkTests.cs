@@ -32,15 +32,10 @@ namespace Tests.DeviceLink
             CConstant.m_isNetwork = m_bNetwork;
         }
 
-        private static byte[] Pattern(int nLen, int nSeed)
-        {
-            return Enumerable.Range(0, nLen).Select(i => (byte)(i * nSeed + 1)).ToArray();
-        }
-
         [Fact]
         public void MainPageWrittenIsReadBack()
         {
-            byte[] data = Pattern(256, 7);
+            byte[] data = Devices.Pattern(256, 7);
             Assert.True(m_cSystem.WriteMainPage(0x10500100, data, 256));
 
             byte[] read = new byte[256];
@@ -51,7 +46,7 @@ namespace Tests.DeviceLink
         [Fact]
         public void DistributorPageWrittenIsReadBackOnItsMainPort()
         {
-            byte[] data = Pattern(256, 3);
+            byte[] data = Devices.Pattern(256, 3);
             Assert.True(m_cSystem.SwitchPortEx(1));
             Assert.True(m_cSystem.WriteDisPage(0x01, 2, 0x300, false, data));
 
@@ -64,7 +59,7 @@ namespace Tests.DeviceLink
         [Fact]
         public void ScanCardFlashBlockWrittenIsReadBackAndTheWriteReportsItsEnd()
         {
-            byte[] data = Pattern(300, 5);
+            byte[] data = Devices.Pattern(300, 5);
             ConcurrentQueue<WorkState> states = new ConcurrentQueue<WorkState>();
             BackgroundWorker bw = new BackgroundWorker { WorkerReportsProgress = true };
             bw.ProgressChanged += (s, e) => states.Enqueue((WorkState)e.UserState);
@@ -79,7 +74,7 @@ namespace Tests.DeviceLink
         [Fact]
         public void MicroBoardFlashBlockWrittenIsReadBack()
         {
-            byte[] data = Pattern(300, 11);
+            byte[] data = Devices.Pattern(300, 11);
             Assert.True(m_cSystem.WriteMicroMemoryEx(0, 0, 0x01, 4, 2, 5, 0, 0x2000, true, data, data.Length, null));
 
             byte[] read = new byte[data.Length];

@@ -4,7 +4,6 @@ using System.Linq;
 using DeviceStub;
 using ObnoVan;
 using ObnoVan.Edid;
-using Tests.Light;
 using Xunit;
 
 namespace Tests.Edid

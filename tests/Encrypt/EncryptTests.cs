@@ -21,16 +21,8 @@ namespace Tests.Encrypt
     [Collection("Device")]
     public class EncryptTests : IDisposable
     {
-        private readonly CDeviceStub m_stub = new CDeviceStub("127.0.0.14", 5761, 0, 0);
-        private readonly MainViewModel m_main = new MainViewModel();
-
-        public EncryptTests()
-        {
-            m_stub.Start();
-            m_main.ChangeCommunication(true);
-            m_main.ListMainInfo.Add(new MainInfomationModel { SerialPortName = "127.0.0.14", MainType = MainType.Main_C6, ConnectedNormal = true });
-            m_main.SelectMainIndex = 0;
-        }
+        private readonly CDeviceStub m_stub = Devices.Stub("127.0.0.14");
+        private readonly MainViewModel m_main = Devices.Main("127.0.0.14");
 
         public void Dispose()
         {
@@ -59,16 +51,7 @@ namespace Tests.Encrypt
         public void DevicePasswordPageShowsDongleRefusalAndReadsNoLockState()
         {
             DevicePasswordViewModel vm = new DevicePasswordViewModel(m_main);
-            object result = null, recipient = new object();
-            ManualResetEventSlim done = new ManualResetEventSlim();
-            Messenger.Default.Register<object>(recipient, "CheckDogResult", o => { result = o; done.Set(); }, true);
-            try
-            {
-                vm.LoadedCmd.Execute(null);
-                Assert.True(done.Wait(10000));
-            }
-            finally { Messenger.Default.Unregister<object>(recipient, "CheckDogResult"); }
-            Assert.Equal(false, result);
+            Assert.Equal(false, Devices.Await("CheckDogResult", () => vm.LoadedCmd.Execute(null), 10000));
             // the stand-in device is locked: had the page been read, the lock panel would say so
             Assert.False(vm.EncryptViewModel.EncryptModel.IsEncrypt);
         }

@@ -4,7 +4,6 @@ using DeviceStub;
 using ObnoVan;
 using ObnoVan.Gamma;
 using SoldeTia.Gamma;
-using Tests.Light;
 using Xunit;
 
 namespace Tests.Gamma

@@ -17,7 +17,6 @@ using SoldeTia;
 using SoldeTia.GigabitAdvanced;
 using SoldeTia.MainDevice;
 using Tests.DeviceLink;
-using Tests.LedConnect;
 using Xunit;
 
 namespace Tests.Gigabit
@@ -43,11 +42,7 @@ namespace Tests.Gigabit
         {
             SynchronizationContext.SetSynchronizationContext(null);
             Directory.CreateDirectory(m_strDir);
-            m_vmMain = LayoutTests.NewMain(SoftVersion.C6C, 0);
-            m_vmMain.ChangeCommunication(true);
-            m_vmMain.ListMainInfo[0].SerialPortName = DeviceStubFixture.Address;
-            m_vmMain.ListMainInfo[0].MainType = MainType.Main_C6;
-            m_vmMain.ListMainInfo[0].ConnectedNormal = true;
+            m_vmMain = Devices.Main(DeviceStubFixture.Address);
             m_vm = Sent<GigabitAdvancedViewModel>("CorrectionDlg", () => m_vmMain.CorrectionDlgCmd.Execute(null));
             // the card selection dialog as the user fills it in
             foreach (string token in new[] { "SelectGigabit", "ReadGigabit" })

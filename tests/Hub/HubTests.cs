@@ -151,7 +151,7 @@ namespace Tests.Hub
                 SoftVersion = SoftVersion.C6M, m_isNetwork = true, m_isBootUp = true, m_InteractionBootStart = true, m_FreeTime = 7,
                 m_EDID = "1920 * 1080", m_nDisMaxPortNum = 6, m_nSelectMainIndex = 0,
                 m_cMonitorSet = new CMonitorSetModel(), m_cLightModel = new CLightModel(),
-                m_cGammaModel = new CGammaModel(), m_detectSetModel = new DetectSetModel(),
+                m_cGammaModel = new CGammaModel(), m_detectSetModel = new DetectSetModel { ThresholdTemperature = 55 },
                 m_listMainInfo = new ObservableCollection<MainInfomationModel> { new MainInfomationModel { SerialPortName = "COM3", MainType = MainType.Mdea2, DeviceIndex = 0, ConnectedNormal = true } },
                 m_cLedConnectData = new ObservableCollection<CLedConnectData> { new CLedConnectData() },
                 m_listProductModelAll = new ObservableCollection<CProductModel> { new CProductModel { ProductName = "P", Width = 64, Height = 32 } },
@@ -161,6 +161,7 @@ namespace Tests.Hub
             config.m_listDisPortSelected = new ObservableCollection<CDistributorPortModel>(config.m_listDisPortModelAll);
             config.m_cLightModel.Light = 77;
             config.m_cLedConnectData[0].MainPortData[2].ListShapes.Add(new ShapeBase { Index = 4, Location = new Point(64, 32), Size = new Size(64, 32) });
+            config.m_cLedConnectData[0].MainPortData[2].IndexOrder = 5;   // numbering goes on where it stopped
             string strIn = Path.GetTempFileName(), strOut = Path.GetTempFileName();
             try
             {

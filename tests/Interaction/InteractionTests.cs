@@ -29,8 +29,8 @@ namespace Tests.Interaction
     public class InteractionTests : IDisposable
     {
         private const string Address = "127.0.0.12";
-        private readonly CDeviceStub m_stub = new CDeviceStub(Address, 5761, 0, 0);
-        private readonly MainViewModel m_main = new MainViewModel();
+        private readonly CDeviceStub m_stub = Devices.Stub(Address);
+        private readonly MainViewModel m_main = Devices.Main(Address);
         private readonly UdpClient m_sender = new UdpClient(new IPEndPoint(IPAddress.Parse(Address), 0));
 
         private readonly string m_strListenIP = CConstant.m_strListenIP;
@@ -38,11 +38,6 @@ namespace Tests.Interaction
         public InteractionTests()
         {
             CConstant.m_strListenIP = "127.0.0.1";      // the 5760 listener on loopback
-            m_stub.Start();
-            m_main.ChangeCommunication(true);
-            m_main.ListMainInfo.Add(new MainInfomationModel { SerialPortName = Address, MainType = MainType.Main_C6, ConnectedNormal = true });
-            m_main.LedConnectData.Add(new CLedConnectData());
-            m_main.SelectMainIndex = 0;
         }
 
         public void Dispose()

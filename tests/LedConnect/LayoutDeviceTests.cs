@@ -38,11 +38,8 @@ namespace Tests.LedConnect
 
         private static MainViewModel NewConnectedMain(int nPort, List<ShapeBase> block)
         {
-            MainViewModel vm = LayoutTests.NewMain(SoftVersion.C6C, nPort);
-            vm.ChangeCommunication(true);
-            vm.ListMainInfo[0].SerialPortName = Address;
-            vm.ListMainInfo[0].MainType = MainType.Main_C6;
-            vm.ListMainInfo[0].ConnectedNormal = true;
+            MainViewModel vm = Devices.Main(Address);
+            vm.ListMainInfo[0].SelectPort = nPort;
             LayoutTests.ChooseProduct(vm, 64, 32, 1);
             block.AddRange(LayoutTests.Block(vm, 128, 64, 2, 2));
             return vm;

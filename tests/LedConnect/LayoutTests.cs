@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using GalaSoft.MvvmLight.Messaging;
 using ObnoVan;
@@ -149,28 +148,6 @@ namespace Tests.LedConnect
         }
 
         [Fact]
-        public void EachZButtonNumbersTheSelectionOnItsPortAfterTheHandNumbers()
-        {
-            HashSet<string> numberings = new HashSet<string>();
-            for (int z = 0; z < 8; z++)
-            {
-                MainViewModel vm = NewMain(SoftVersion.C6C, 2);
-                ChooseProduct(vm, 64, 64, 0);
-                vm.AddShapIndex(Block(vm, 0, 200, 1, 1)[0]);
-                List<ShapeBase> block = Block(vm, 0, 0, 2, 3);
-
-                // Z button -> "ChangeConnectOrder" -> ShapesController passes the selection of each port
-                object order = Capture<object>("ChangeConnectOrder", () => vm.ChangeConnectOrderCmd.Execute(z));
-                vm.CalculateConnectOrder(0, 2, block, (int)order);
-
-                Assert.Equal(Enumerable.Range(1, 6), block.Select(x => x.Index).OrderBy(i => i));
-                Assert.Equal(7, Port(vm, 2).IndexOrder);
-                numberings.Add(string.Join(",", block.Select(x => x.Index)));
-            }
-            Assert.Equal(8, numberings.Count);
-        }
-
-        [Fact]
         public void OverloadedPortIsReportedForMainAndDistributorLoad()
         {
             MainViewModel vm = NewMain(SoftVersion.C6C, 0);
@@ -214,38 +191,6 @@ namespace Tests.LedConnect
             Assert.Equal(new[] { 100, 22 }, new[] { vm.SelectArea.StartX, vm.SelectArea.StartY });
             area = Capture<CSelectArea>("SelectArea", () => vm.MoveSelectArea(5000, 0));
             Assert.Equal(4096 - 256, area.StartX);
-        }
-
-        [Fact]
-        public void LayoutFileKeepsShapesNumbersAndModes()
-        {
-            MainViewModel vm = NewMain(SoftVersion.C6C, 3);
-            ChooseProduct(vm, 64, 32, 0);
-            List<ShapeBase> block = Block(vm, 64, 32, 2, 2);
-            vm.AddShapIndex(block[3]);
-            vm.AddShapIndex(block[0]);
-            vm.FreeTime = 20;
-            vm.detectSetModel.ThresholdTemperature = 55;
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".CON");
-            try
-            {
-                Assert.True(vm.SaveConfig(path));
-                MainViewModel vm2 = new MainViewModel();
-                Assert.True(vm2.ImportConfig(path, false));
-
-                List<ShapeBase> shapes = vm2.LedConnectData[0].MainPortData[3].ListShapes.ToList();
-                Assert.Equal(block.Select(s => s.Location), shapes.Select(s => s.Location));
-                Assert.Equal(new[] { 1, -1, -1, 0 }, shapes.Select(s => s.Index));
-                Assert.Equal(new Size(64, 32), shapes[0].Size);
-                Assert.Equal("P64x32", vm2.ListProductSelected.Single().ProductName);
-                Assert.Equal(20, vm2.FreeTime);
-                Assert.Equal(55, vm2.detectSetModel.ThresholdTemperature);
-
-                // numbering goes on where it stopped
-                vm2.AddShapIndex(shapes[1]);
-                Assert.Equal(2, shapes[1].Index);
-            }
-            finally { File.Delete(path); }
         }
     }
 }

@@ -9,7 +9,6 @@ using ObnoVan.LedMonitor;
 using SolsaVo;
 using SoldeTia;
 using SoldeTia.LedMonitor;
-using Tests.Light;
 using Xunit;
 
 namespace Tests.LedMonitor

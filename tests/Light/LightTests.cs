@@ -1,92 +1,17 @@
 using System;
-using System.Diagnostics;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using DeviceStub;
-using GalaSoft.MvvmLight.Messaging;
 using ObnoVan;
 using ObnoVan.Light;
-using ObnoVan.WorkProgress;
-using SoldeTia.LedConnect;
 using SoldeTia.Light;
-using SoldeTia.MainDevice;
 using Xunit;
 
 namespace Tests.Light
 {
-    /// <summary>Controllers on the stand-in, and the waits the dialogs' workers need.</summary>
-    internal static class Devices
-    {
-        internal static CDeviceStub Stub(string address)
-        {
-            CDeviceStub stub = new CDeviceStub(address, 5761, 15781, 15782);
-            stub.Start();
-            return stub;
-        }
-
-        /// <summary>A MainViewModel on the network link with one connected controller per address.</summary>
-        internal static MainViewModel Main(params string[] addresses)
-        {
-            MainViewModel vm = new MainViewModel();
-            vm.ChangeCommunication(true);
-            foreach (string address in addresses)
-            {
-                vm.ListMainInfo.Add(new MainInfomationModel { SerialPortName = address, MainType = MainType.Main_C6, ConnectedNormal = true });
-                vm.LedConnectData.Add(new CLedConnectData());
-            }
-            vm.SelectMainIndex = 0;
-            return vm;
-        }
-
-        /// <summary>Writes a page to the controller at address (what the device itself would hold).</summary>
-        internal static void WritePage(string address, uint addr, params byte[] data)
-        {
-            CGaldefenSystem system = new CGaldefenSystem();
-            byte[] page = new byte[256];
-            data.CopyTo(page, 0);
-            Assert.True(system.OpenSerial(address, MainType.Main_C6) && system.WriteMainPage(addr, page, 256));
-            system.CloseSerial();
-        }
-
-        internal static byte[] Page(CDeviceStub stub, uint addr, int n)
-        {
-            return Enumerable.Range(0, n).Select(i => stub.ReadMainByte(addr + (uint)i)).ToArray();
-        }
-
-        /// <summary>Runs send and returns the first message on token (waits for it).</summary>
-        internal static object Await(string token, Action send)
-        {
-            object got = null, me = new object();
-            ManualResetEventSlim done = new ManualResetEventSlim();
-            Messenger.Default.Register<object>(me, token, o => { if (!done.IsSet) { got = o; done.Set(); } }, true);
-            try
-            {
-                send();
-                Assert.True(done.Wait(30000), token);
-            }
-            finally { Messenger.Default.Unregister<object>(me, token); }
-            return got;
-        }
-
-        /// <summary>The waiting box a worker command sends on token, once its work has ended.</summary>
-        internal static string Finished(string token, Action send)
-        {
-            CircularWaitingBoxViewModel box = (CircularWaitingBoxViewModel)Await(token, send);
-            WaitFor(() => box.CircularWaitingBoxModel.IsWorkEnd);
-            return box.CircularWaitingBoxModel.TextPrompt;
-        }
-
-        internal static void WaitFor(Func<bool> condition)
-        {
-            Stopwatch sw = Stopwatch.StartNew();
-            while (!condition() && sw.ElapsedMilliseconds < 30000) Thread.Sleep(10);
-            Assert.True(condition());
-        }
-    }
-
     public class LightTests : IDisposable
     {
         private readonly string m_strTimeUrl = CTimeMethod.m_strTimeUrl;

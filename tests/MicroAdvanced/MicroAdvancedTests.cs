@@ -30,15 +30,11 @@ namespace Tests.MicroAdvanced
     public class MicroAdvancedTests : IDisposable
     {
         private readonly bool m_bNetwork = CConstant.m_isNetwork;
-        private readonly MainViewModel m_main = LayoutTests.NewMain(SoftVersion.C6C, 0);
+        private readonly MainViewModel m_main = Devices.Main(DeviceStubFixture.Address);
         private readonly string m_strDir = Path.Combine(Path.GetTempPath(), "MicroTests" + Guid.NewGuid().ToString("N"));
 
         public MicroAdvancedTests()
         {
-            m_main.ChangeCommunication(true);
-            m_main.ListMainInfo[0].SerialPortName = DeviceStubFixture.Address;
-            m_main.ListMainInfo[0].MainType = MainType.Main_C6;
-            m_main.ListMainInfo[0].ConnectedNormal = true;
             Directory.CreateDirectory(m_strDir);
         }
 
@@ -46,19 +42,6 @@ namespace Tests.MicroAdvanced
         {
             CConstant.m_isNetwork = m_bNetwork;
             Directory.Delete(m_strDir, true);
-        }
-
-        /// <summary>Runs send and returns the first thing sent on token (null: nothing within the wait).</summary>
-        private static object Await(string token, Action send, int nWait = 30000)
-        {
-            object got = null, me = new object();
-            using (ManualResetEventSlim done = new ManualResetEventSlim())
-            {
-                Messenger.Default.Register<object>(me, token, o => { got = o; done.Set(); });
-                try { send(); done.Wait(nWait); }
-                finally { Messenger.Default.Unregister<object>(me, token); }
-            }
-            return got;
         }
 
         /// <summary>What SelectMicroView does: the user's choice, then its validation.</summary>
@@ -103,7 +86,7 @@ namespace Tests.MicroAdvanced
             vm.OprLength = nLen;
             vm.IsFlash = false;
             string strFile = Path.Combine(m_strDir, "board.dat");
-            Assert.Equal(true, Await("SystemDebugResult", () => vm.ReadScanData(strFile)));
+            Assert.Equal(true, Devices.Await("SystemDebugResult", () => vm.ReadScanData(strFile)));
             return File.ReadAllBytes(strFile);
         }
 
@@ -118,9 +101,9 @@ namespace Tests.MicroAdvanced
             vm.BaseRegViewModel.AllSelect = true;
             vm.BaseRegViewModel.AllSelectCmd.Execute(null);
             vm.TableIndex = 0;
-            Assert.Equal(true, Await("SendResult", () => vm.SendToCardCmd.Execute(null)));
+            Assert.Equal(true, Devices.Await("SendResult", () => vm.SendToCardCmd.Execute(null)));
             vm.TableIndex = 1;
-            Assert.Equal(true, Await("SendResult", () => vm.SendToCardCmd.Execute(null)));
+            Assert.Equal(true, Devices.Await("SendResult", () => vm.SendToCardCmd.Execute(null)));
 
             // the register table holds what the settings give, so every board got the settings' register page
             byte[] byGamma = vm.GammaTableViewModel.GammaTableModel.ListGammaData.SelectMany(g => BitConverter.GetBytes((ushort)g.RED)).ToArray();
@@ -185,7 +168,7 @@ namespace Tests.MicroAdvanced
             // closing saves the default file, the next window loads it
             vmAdvanced.ClosingCmd.Execute(null);
             MicroAdvancedViewModel vmNext = new MicroAdvancedViewModel(m_main);
-            CMicroAdvancedData shown = (CMicroAdvancedData)Await("EnableControls", () => vmNext.WindowLoadedCmd.Execute(null), 0);
+            CMicroAdvancedData shown = (CMicroAdvancedData)Devices.Await("EnableControls", () => vmNext.WindowLoadedCmd.Execute(null));
             Assert.Equal("Config.ycfg", vmNext.MicroSettingViewModel.FileName);
             Assert.Equal(300, shown.m_nLoadX);
         }
@@ -209,9 +192,9 @@ namespace Tests.MicroAdvanced
 
             // the button pressed decides, whichever radio button is set
             vm.IsRead = true;
-            Assert.Equal(true, Await("SystemDebugResult", () => vm.StartWriteCmd.Execute(null)));
+            Assert.Equal(true, Devices.Await("SystemDebugResult", () => vm.StartWriteCmd.Execute(null)));
             vm.IsRead = false;
-            Assert.Equal(true, Await("SystemDebugResult", () => vm.ReadScanData(strRead)));
+            Assert.Equal(true, Devices.Await("SystemDebugResult", () => vm.ReadScanData(strRead)));
             Assert.Equal(data, File.ReadAllBytes(strRead));
 
             // Config\debug.config keeps the tab for the next window

@@ -2,9 +2,7 @@
 // MainViewModel, against a device stand-in of their own.
 using System;
 using System.Linq;
-using System.Threading;
 using DeviceStub;
-using GalaSoft.MvvmLight.Messaging;
 using ObnoVan;
 using ObnoVan.MultiFunction;
 using SoldeTia.MainDevice;
@@ -17,35 +15,12 @@ namespace Tests.MultiFunction
     public class MultiFunctionTests : IDisposable
     {
         private const string Address = "127.0.0.131";
-        private readonly CDeviceStub m_stub = new CDeviceStub(Address, 5761, 0, 0);
-        private readonly MainViewModel m_main = new MainViewModel();
-
-        public MultiFunctionTests()
-        {
-            m_stub.Start();
-            m_main.ChangeCommunication(true);
-            m_main.ListMainInfo.Add(new MainInfomationModel { SerialPortName = Address, MainType = MainType.Main_C6, ConnectedNormal = true });
-            m_main.SelectMainIndex = 0;
-        }
+        private readonly CDeviceStub m_stub = Devices.Stub(Address);
+        private readonly MainViewModel m_main = Devices.Main(Address);
 
         public void Dispose()
         {
             m_stub.Dispose();
-        }
-
-        // The result a job sends on "SendDataResult" (from any thread), within 10 s.
-        private static object SendResult(Action act)
-        {
-            object got = null, recipient = new object();
-            ManualResetEventSlim done = new ManualResetEventSlim();
-            Messenger.Default.Register<object>(recipient, "SendDataResult", o => { got = o; done.Set(); });
-            try
-            {
-                act();
-                Assert.True(done.Wait(10000));
-            }
-            finally { Messenger.Default.Unregister<object>(recipient, "SendDataResult"); }
-            return got;
         }
 
         private CMultiControCardlModel[] ReadCards(int nCards)
@@ -76,11 +51,11 @@ namespace Tests.MultiFunction
             ManulPowerControlViewModel manual = vm.ManulPowerControlViewModel;
             manual.SelectChanged.Execute(manual.ListCardModel[0]);
             manual.FunctionModel.Power1 = false;
-            Assert.Equal(true, SendResult(() => manual.PowerSwithCmd.Execute("1")));
+            Assert.Equal(true, Devices.Await("SendDataResult", () => manual.PowerSwithCmd.Execute("1"), 10000));
             Assert.False(ReadCards(1)[0].Power1);
 
             manual.FunctionModel.Power6 = false;
-            Assert.Equal(true, SendResult(() => manual.PowerSwithCmd.Execute("6")));
+            Assert.Equal(true, Devices.Await("SendDataResult", () => manual.PowerSwithCmd.Execute("6"), 10000));
             Assert.False(ReadCards(1)[0].Power6);
         }
 
@@ -102,7 +77,7 @@ namespace Tests.MultiFunction
             auto.AddCmd.Execute(null);
             auto.AutoPowerModel = new CAutoPowerModel { StartDate = new DateTime(2025, 6, 1), StartTime = "08:30", PowerIndex = 1, PowerState = true };
             auto.AddCmd.Execute(null);
-            Assert.Equal(true, SendResult(() => auto.SendDataCmd.Execute(null)));
+            Assert.Equal(true, Devices.Await("SendDataResult", () => auto.SendDataCmd.Execute(null), 10000));
 
             // opened again: the schedule comes back from the controller, sorted by time
             MultiFunctionViewModel back = new MultiFunctionViewModel(m_main);

@@ -22,28 +22,19 @@ namespace Tests.Upgrade
     public class UpgradeTests : IDisposable
     {
         private const string Address = "127.0.0.132";
-        private readonly CDeviceStub m_stub = new CDeviceStub(Address, 5761, 0, 0);
-        private readonly MainViewModel m_main = new MainViewModel();
+        private readonly CDeviceStub m_stub = Devices.Stub(Address);
+        private readonly MainViewModel m_main = Devices.Main(Address);
         private readonly string m_strDir = Path.Combine(Path.GetTempPath(), "upgrade-" + Guid.NewGuid().ToString("N"));
 
         public UpgradeTests()
         {
-            m_stub.Start();
             Directory.CreateDirectory(m_strDir);
-            m_main.ChangeCommunication(true);
-            m_main.ListMainInfo.Add(new MainInfomationModel { SerialPortName = Address, MainType = MainType.Main_C6, ConnectedNormal = true });
-            m_main.SelectMainIndex = 0;
         }
 
         public void Dispose()
         {
             m_stub.Dispose();
             Directory.Delete(m_strDir, true);
-        }
-
-        private static byte[] Pattern(int nLen, int nSeed)
-        {
-            return Enumerable.Range(0, nLen).Select(i => (byte)(i * nSeed + 1)).ToArray();
         }
 
         // A firmware file packaged as the packaging dialog does (import, export); returns the package path.
@@ -90,11 +81,11 @@ namespace Tests.Upgrade
         [Fact]
         public void ThreeFilesArePackagedAndReadBackAndTheControllerIsUpgradedFromOne()
         {
-            byte[] mcu = Pattern(600, 7);
+            byte[] mcu = Devices.Pattern(600, 7);
             FilePackageViewModel package = new FilePackageViewModel();
             string strMcu = Package(package, "C6M", mcu);
-            string strFpga = Package(package, "C6F", Pattern(300, 3));
-            string strDis = Package(package, "D4A", Pattern(100, 5));
+            string strFpga = Package(package, "C6F", Devices.Pattern(300, 3));
+            string strDis = Package(package, "D4A", Devices.Pattern(100, 5));
 
             OnlineUpgradeViewModel vm = new OnlineUpgradeViewModel(m_main);
             Assert.True(vm.ImportUpgradeFile(strFpga));
@@ -137,13 +128,13 @@ namespace Tests.Upgrade
             OnlineUpgradeViewModel vm = new OnlineUpgradeViewModel(m_main);
 
             // no product of that name: refused at import, nothing is sent
-            Assert.False(vm.ImportUpgradeFile(Package(package, "readme", Pattern(300, 1))));
+            Assert.False(vm.ImportUpgradeFile(Package(package, "readme", Devices.Pattern(300, 1))));
             Assert.Equal(new[] { MainViewModel.GetTextValue("NoSupport") + "readme" }, vm.OnlineUpgradeModel.ListState);
             vm.UpgradeCmd.Execute(null);
             Assert.Equal(0, m_stub.ReadMainByte(0x10300000));
 
             // a D4B distributor's firmware while the controller has none: the upgrade fails
-            Assert.True(vm.ImportUpgradeFile(Package(package, "D4B", Pattern(300, 1))));
+            Assert.True(vm.ImportUpgradeFile(Package(package, "D4B", Devices.Pattern(300, 1))));
             Assert.Equal(false, RunUpgrade(vm, new List<WorkState>()));
             Assert.Equal(MainViewModel.GetTextValue("UpgradeFail"), vm.OnlineUpgradeModel.ListState.Last());
         }
@@ -151,7 +142,7 @@ namespace Tests.Upgrade
         [Fact]
         public void PackageHoldsHeaderFileAndSumAndABrokenOneIsNotTaken()
         {
-            byte[] data = Pattern(300, 9);
+            byte[] data = Devices.Pattern(300, 9);
             string strFile = Path.Combine(m_strDir, "firmware.bin"), strPackage = Path.Combine(m_strDir, "p.sbin");
             File.WriteAllBytes(strFile, data);
             FilePackageViewModel package = new FilePackageViewModel();

@@ -22,11 +22,6 @@ namespace ObnoVan.GigabitAdvanced
         public GigabitSettingViewModel GigabitSettingViewModel
         {
             get { return m_vmGigabitSetting; }
-            set
-            {
-                m_vmGigabitSetting = value;
-                OnPropertyChanged("GigabitSettingViewModel");
-            }
         }
 
         private GigabitCorrectionViewModel m_vmGigabitCorrection;
@@ -34,11 +29,6 @@ namespace ObnoVan.GigabitAdvanced
         public GigabitCorrectionViewModel GigabitCorrectionViewModel
         {
             get { return m_vmGigabitCorrection; }
-            set
-            {
-                m_vmGigabitCorrection = value;
-                OnPropertyChanged("GigabitCorrectionViewModel");
-            }
         }
 
         /// <summary>

@@ -25,11 +25,6 @@ namespace ObnoVan.GigabitAdvanced
         public CGigabitSettingData GigabitSettingData
         {
             get { return m_cGigabitSettingData; }
-            set
-            {
-                m_cGigabitSettingData = value;
-                OnPropertyChanged("GigabitSettingData");
-            }
         }
 
         /// <summary>

@@ -42,17 +42,10 @@ namespace ObnoVan.LedConnect
                 foreach (ShapeBase shape in port.ListShapes)
                 {
                     if (shape.Index < 0 || shape.Index >= m_nMaxScanNum) continue;
-                    CScanAddressB1_Data addr = new CScanAddressB1_Data();
-                    addr.port = (byte)p;
-                    addr.PhyAddress = shape.Index;
-                    addr.ViewAddressCol = shape.Location.X - ptStart.X;
-                    addr.ViewAddressRow = shape.Location.Y - ptStart.Y;
-                    addr.Rotation = shape.Rotation;
-
-                    int n = addr.PhyAddress * 8;
-                    byTable[n] = addr.port;
-                    byTable[n + 1] = addr.Rotation;
-                    SetWord(byTable, n + 2, addr.PhyAddress, addr.ViewAddressCol, addr.ViewAddressRow);
+                    int n = shape.Index * 8;
+                    byTable[n] = (byte)p;
+                    byTable[n + 1] = shape.Rotation;
+                    SetWord(byTable, n + 2, shape.Index, shape.Location.X - ptStart.X, shape.Location.Y - ptStart.Y);
                     nCount++;
                     nPages = Math.Max(nPages, n / 256 + 1);
                 }

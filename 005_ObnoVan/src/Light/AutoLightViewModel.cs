@@ -227,7 +227,7 @@ namespace ObnoVan.Light
                 }
 
                 DateTime time = CTimeMethod.GetNetDateTime();
-                if (time == new DateTime(2011, 1, 1))
+                if (time == CTimeMethod.m_dtFail)
                 {
                     e.Result = MainViewModel.GetTextValue("NetError");
                 }

@@ -10,7 +10,7 @@ namespace ObnoVan.Light
     public static class CTimeMethod
     {
         public static string m_strTimeUrl = "http://www.baidu.com";      //网络时间服务器(设置)
-        public static int m_nTimeOut = 3000;                             //超时(ms)
+        private const int m_nTimeOut = 3000;                             //超时(ms)
         public static readonly DateTime m_dtFail = new DateTime(2011, 1, 1);   //获取失败时的返回值
 
         /// <summary>

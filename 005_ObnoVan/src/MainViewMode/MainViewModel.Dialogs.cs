@@ -18,7 +18,6 @@ namespace ObnoVan
 {
     /// <summary>
     /// 打开各功能对话框的命令：建好对话框的视图模型，用主窗口注册的令牌发出
-    /// （视图模型还不能编译的对话框在 MainViewModel.DialogsPending.cs）
     /// </summary>
     public partial class MainViewModel
     {
@@ -142,7 +141,7 @@ namespace ObnoVan
         }
         #endregion
 
-        #region 亮度、自动亮度：等 LightViewModel、AutoLightViewModel
+        #region 亮度、自动亮度
         /// <summary>
         /// 亮度设置（灯光参数即配置文件中的参数）
         /// </summary>
@@ -167,14 +166,14 @@ namespace ObnoVan
         }
         #endregion
 
-        #region 微板高级设置：等 MicroAdvancedViewModel
+        #region 微板高级设置
         public ICommand MicroAdvancedDlgCmd
         {
             get { return new RelayCommand(() => { Messenger.Default.Send<object>(new MicroAdvancedViewModel(this), "MicroAdvancedDlg"); }); }
         }
         #endregion
 
-        #region 屏幕互动：等 InteractionViewModel
+        #region 屏幕互动
         public ICommand InteractionDlgCmd
         {
             get

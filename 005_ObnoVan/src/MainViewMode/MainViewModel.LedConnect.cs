@@ -184,11 +184,18 @@ namespace ObnoVan
         #endregion
 
         #region 放置、删除、编号
+        private CLedConnectData GetCurLedConnect()
+        {
+            if (SelectMainIndex < 0 || SelectMainIndex >= LedConnectData.Count) return null;
+            return LedConnectData[SelectMainIndex];
+        }
+
         private CMainPortData GetCurPort()
         {
             MainInfomationModel main = GetCurMain();
-            if (main == null || SelectMainIndex >= LedConnectData.Count) return null;
-            return LedConnectData[SelectMainIndex].MainPortData[main.SelectPort];
+            CLedConnectData data = GetCurLedConnect();
+            if (main == null || data == null) return null;
+            return data.MainPortData[main.SelectPort];
         }
 
         /// <summary>
@@ -231,8 +238,9 @@ namespace ObnoVan
         /// </summary>
         public void AddShapIndex(ShapeBase shap)
         {
-            if (SelectMainIndex < 0 || SelectMainIndex >= LedConnectData.Count) return;
-            foreach (CMainPortData port in LedConnectData[SelectMainIndex].MainPortData)
+            CLedConnectData data = GetCurLedConnect();
+            if (data == null) return;
+            foreach (CMainPortData port in data.MainPortData)
             {
                 if (port.AddShapeIndex(shap))
                 {
@@ -264,8 +272,9 @@ namespace ObnoVan
             {
                 return new RelayCommand(() =>
                 {
-                    if (SelectMainIndex < 0 || SelectMainIndex >= LedConnectData.Count) return;
-                    foreach (CMainPortData port in LedConnectData[SelectMainIndex].MainPortData)
+                    CLedConnectData data = GetCurLedConnect();
+                    if (data == null) return;
+                    foreach (CMainPortData port in data.MainPortData)
                     {
                         foreach (ShapeBase shape in port.ListShapes) shape.Index = -1;
                         port.IndexOrder = 0;

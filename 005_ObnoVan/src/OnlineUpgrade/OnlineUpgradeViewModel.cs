@@ -32,11 +32,6 @@ namespace ObnoVan.OnlineUpgrade
         public COnlineUpgradeModel OnlineUpgradeModel
         {
             get { return m_cOnlineUpgradeModel; }
-            set
-            {
-                m_cOnlineUpgradeModel = value;
-                OnPropertyChanged("OnlineUpgradeModel");
-            }
         }
         #endregion
 
@@ -76,12 +71,7 @@ namespace ObnoVan.OnlineUpgrade
                 }
                 byte[] byData = new byte[lLength];
                 Array.Copy(byFile, 256, byData, 0, lLength);
-                byte bySum = 0;
-                for (int i = 0; i < byData.Length; i++)
-                {
-                    bySum += byData[i];
-                }
-                if (bySum != byFile[byFile.Length - 1])
+                if (new UpgradeFile.FilePackageViewModel().SumCheckData(byData) != byFile[byFile.Length - 1])
                 {
                     OnlineUpgradeModel.ListState.Add(MainViewModel.GetTextValue("ParseError"));
                     return false;
