@@ -55,7 +55,7 @@ namespace Tests.Aptitude
         }
 
         [Fact]
-        public void StaticScanCabinetRunsEveryStepToAScanDotTableTheBoardsHold()
+        public void StaticScanCabinetRunsEveryStepToAScanDotTableAndRegistersTheBoardsHold()
         {
             CMicroAdvancedData data = new CMicroAdvancedData { m_nLoadX = 32, m_nLoadY = 16 };
             MicroSettingViewModel panel = new MicroSettingViewModel(data, m_main);
@@ -95,6 +95,7 @@ namespace Tests.Aptitude
             Assert.All(nDot.Skip(512), v => Assert.Equal(0xFFFF, v));
 
             Assert.Equal(data.m_byScanDotData.Take(1024), ReadBoards(0x2000, 1024));   // sent to the boards
+            Assert.Equal(data.GenRegDataForSend(), ReadBoards(0, 256));   // with the registers of the new RGB order
         }
 
         [Fact]

@@ -113,7 +113,7 @@ namespace ObnoVan.MicroAdvanced
         private AptitudeBaseViewModel m_vmAptitude;
 
         /// <summary>
-        /// 向导完成: 取回向导的参数副本, 算出的扫描点表(每点2字节, 低字节在前)存入m_byScanDotData并发送到灯板, 再按新参数刷新界面
+        /// 向导完成: 取回向导的参数副本, 算出的扫描点表(每点2字节, 低字节在前)存入m_byScanDotData, 与按新参数生成的寄存器(如RGB顺序)一起发送到灯板, 再按新参数刷新界面
         /// </summary>
         private void AptitudeFinished(object obj)
         {
@@ -137,6 +137,7 @@ namespace ObnoVan.MicroAdvanced
                 if (galdefen.OpenSerial(main.SerialPortName, main.MainType))
                 {
                     new CMethodMicroAdvanced().SendDebugScanDot(galdefen, main.DistributorType, m_cMicroAdvancedData, m_cMicroAdvancedData.m_byScanDotData);
+                    new CMethodMicroAdvanced().SendDebugReg(galdefen, main.DistributorType, m_cMicroAdvancedData, m_cMicroAdvancedData.GenRegDataForSend());
                     galdefen.CloseSerial();
                 }
             }

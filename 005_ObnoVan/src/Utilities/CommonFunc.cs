@@ -15,6 +15,7 @@ namespace ObnoVan.Utilities
         public static string MainDeviceSerialno { get { return MainViewModel.GetTextValue("MainDeviceSerialno"); } }
         public static string Method1 { get { return MainViewModel.GetTextValue("Method1"); } }
         public static string Method2 { get { return MainViewModel.GetTextValue("Method2"); } }
+        public static string Offline { get { return MainViewModel.GetTextValue("Offline"); } }
         public static string OK { get { return MainViewModel.GetTextValue("OK"); } }
         public static string Ok { get { return MainViewModel.GetTextValue("OK"); } }
     }
