@@ -29,7 +29,7 @@ namespace Tests
             vm.ChangeCommunication(true);
             foreach (string address in addresses)
             {
-                vm.ListMainInfo.Add(new MainInfomationModel { SerialPortName = address, MainType = MainType.Main_C6, ConnectedNormal = true });
+                vm.ListMainInfo.Add(new MainInfomationModel { SerialPortName = address, MainType = MainType.Main_C6, ConnectedNormal = true, DeviceIndex = vm.ListMainInfo.Count });
                 vm.LedConnectData.Add(new CLedConnectData());
             }
             vm.SelectMainIndex = 0;

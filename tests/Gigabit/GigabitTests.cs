@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using DeviceStub;
 using GalaSoft.MvvmLight.Messaging;
 using ObnoVan;
 using ObnoVan.GigabitAdvanced;
@@ -15,6 +16,7 @@ using ObnoVan.Utilities;
 using ObnoVan.WorkProgress;
 using SoldeTia;
 using SoldeTia.GigabitAdvanced;
+using SoldeTia.LedConnect;
 using SoldeTia.MainDevice;
 using Tests.DeviceLink;
 using Xunit;
@@ -90,10 +92,10 @@ namespace Tests.Gigabit
             return strText == MainViewModel.GetTextValue("SendSuccess") || strText == MainViewModel.GetTextValue("SaveSuccess");
         }
 
-        private byte[] Read(int nPort, int nIndex, byte byExtend, byte byType, uint uAddr, bool bFlash, int nLength)
+        private byte[] Read(int nPort, int nIndex, byte byExtend, byte byType, uint uAddr, bool bFlash, int nLength, CGaldefenSystem link = null)
         {
             byte[] data = new byte[nLength];
-            Assert.True(m_cLink.ReadScanMemoryEx(nPort, nIndex, byExtend, byType, uAddr, bFlash, data, nLength, null));
+            Assert.True((link ?? m_cLink).ReadScanMemoryEx(nPort, nIndex, byExtend, byType, uAddr, bFlash, data, nLength, null));
             return data;
         }
 
@@ -112,6 +114,36 @@ namespace Tests.Gigabit
                 Assert.Equal(pairs, Read(1, i, 0x00, 0x09, 0, false, 256).Take(pairs.Length));
             }
             Assert.All(Read(0, 6, 0x00, 0x09, 0, false, 256), b => Assert.Equal(0, b));
+        }
+
+        [Fact]
+        public void WorkGoesToTheChosenControllerAndEachCabinetsCorrectionToItsOwn()
+        {
+            using (CDeviceStub stub = Devices.Stub("127.0.0.122"))
+            {
+                MainViewModel main = Devices.Main(DeviceStubFixture.Address, stub.Address);
+                main.LedConnectData[0].MainPortData[1].ListShapes.Add(new ShapeBase { Index = 0, Location = new Point(0, 0), Size = new Size(2, 1) });
+                main.LedConnectData[1].MainPortData[1].ListShapes.Add(new ShapeBase { Index = 0, Location = new Point(2, 0), Size = new Size(2, 1) });
+                GigabitAdvancedViewModel vm = Sent<GigabitAdvancedViewModel>("CorrectionDlg", () => main.CorrectionDlgCmd.Execute(null));
+                CGaldefenSystem second = new CGaldefenSystem();
+                Assert.True(second.OpenSerial(stub.Address, MainType.Main_C6));
+
+                m_nPort = 5;            // "1B": port B of the second controller
+                m_strRange = "3";
+                Assert.True(Run(() => vm.GigabitSettingViewModel.SendCmd.Execute(null)));
+                byte[] pairs = new GigabitMethodProtocol().GenRegDataForSend(main, false, vm.GigabitSettingViewModel.GigabitSettingData);
+                Assert.Equal(pairs, Read(1, 2, 0x00, 0x09, 0, false, 256, second).Take(pairs.Length));
+                Assert.All(Read(1, 2, 0x00, 0x09, 0, false, 256), b => Assert.Equal(0, b));
+
+                string path = Path.Combine(m_strDir, "screen.txt");   // row, column, 3 x 3 coefficients
+                File.WriteAllLines(path, new[] { "1,1,0.5,0,0,0,1,0,0,0,1", "1,4,1,0,0,0,0.2,0,0,0,1" });
+                Assert.True(vm.GigabitCorrectionViewModel.ImportFile(path));
+                m_strRange = null;      // all controllers
+                Assert.True(Run(() => vm.GigabitCorrectionViewModel.SendCorrectCmd.Execute(null)));
+                Assert.Equal(new byte[] { 127, 0, 0, 0, 255, 0, 0, 0, 255, 255 }, Read(1, 0, 0xFF, 0xFF, 0x20000, false, 10));
+                Assert.Equal(new byte[] { 255, 0, 0, 0, 255, 0, 0, 0, 255, 255, 0, 0, 0, 51 }, Read(1, 0, 0xFF, 0xFF, 0x20000, false, 14, second));
+                second.CloseSerial();
+            }
         }
 
         [Fact]

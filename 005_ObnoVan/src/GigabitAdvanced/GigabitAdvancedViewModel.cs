@@ -75,7 +75,7 @@ namespace ObnoVan.GigabitAdvanced
 
         #region 两个子视图模型共用
         /// <summary>
-        /// 选卡对话框的主端口列表：每个主控4个口（"1A".."1D"）
+        /// 选卡对话框的主端口列表：每个主控4个口（设备编号+"A".."D"）
         /// </summary>
         internal static List<string> GetMainPortList(MainViewModel vmMain)
         {
@@ -84,7 +84,7 @@ namespace ObnoVan.GigabitAdvanced
             {
                 for (int j = 0; j < 4; j++)
                 {
-                    listPort.Add((i + 1).ToString() + (char)('A' + j));
+                    listPort.Add(vmMain.ListMainInfo[i].DeviceIndex.ToString() + (char)('A' + j));
                 }
             }
             return listPort;
@@ -101,29 +101,41 @@ namespace ObnoVan.GigabitAdvanced
         }
 
         /// <summary>
-        /// 在后台线程里打开当前主控执行work，进度与结果由等待框（"SendProgress"）显示
+        /// 在后台线程里依次打开所选的主控（选ALL时为全部，select为null时为当前主控）执行work，进度与结果由等待框（"SendProgress"）显示
         /// </summary>
-        internal static void StartDeviceWork(MainViewModel vmMain, Func<CGaldefenSystem, bool> work, bool isSave)
+        internal static void StartDeviceWork(MainViewModel vmMain, SelectGigabitData select, Func<CGaldefenSystem, MainInfomationModel, bool> work, bool isSave)
         {
             BackgroundWorker bw = new BackgroundWorker();
             bw.WorkerReportsProgress = true;
             bw.DoWork += (sender, e) =>
             {
                 e.Result = false;
-                MainInfomationModel main = vmMain.GetCurMain();
-                CGaldefenSystem galdefen = new CGaldefenSystem();
-                if (main != null && main.ConnectedNormal && CGlobalFunction.StringIsSerialName(main.SerialPortName)
-                    && galdefen.OpenSerial(main.SerialPortName, main.MainType))
+                MainInfomationModel curMain = vmMain.GetCurMain();
+                foreach (MainInfomationModel main in vmMain.ListMainInfo.ToArray())
                 {
-                    try
+                    if ((select == null ? main != curMain : !select.m_isAllGigabit && select.m_nDeviceIndex != main.DeviceIndex)
+                        || !main.ConnectedNormal || !CGlobalFunction.StringIsSerialName(main.SerialPortName))
                     {
-                        e.Result = work(galdefen);
+                        continue;
                     }
-                    catch
+                    e.Result = false;
+                    CGaldefenSystem galdefen = new CGaldefenSystem();
+                    if (galdefen.OpenSerial(main.SerialPortName, main.MainType))
                     {
-                        Console.WriteLine("StartDeviceWork-->Exception!");
+                        try
+                        {
+                            e.Result = work(galdefen, main);
+                        }
+                        catch
+                        {
+                            Console.WriteLine("StartDeviceWork-->Exception!");
+                        }
+                        galdefen.CloseSerial();
                     }
-                    galdefen.CloseSerial();
+                    if (!(bool)e.Result)
+                    {
+                        return;
+                    }
                 }
             };
             List<string> listTips = new List<string>();

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Messaging;
 using SoldeTia.GigabitAdvanced;
+using SoldeTia.MainDevice;
 using SoldeTia.MicroAdvanced;
 using ObnoVan.Commands;
 using ObnoVan.GigabitAdvanced.Method;
@@ -83,7 +84,7 @@ namespace ObnoVan.GigabitAdvanced
             SelectGigabitData select = m_vmSelectRead.SelectGigabitData;
             CMicroPosition position = new CMicroPosition();
             position.m_szLoad = CardSize();
-            GigabitAdvancedViewModel.StartDeviceWork(m_vmMain, galdefen => m_cMethod.ReadAdjustFromScan(galdefen, m_cAdvancedData, strFileName, select.m_nMainPort, select.m_listGigabitIndex[0], position), true);
+            GigabitAdvancedViewModel.StartDeviceWork(m_vmMain, select, (galdefen, main) => m_cMethod.ReadAdjustFromScan(galdefen, m_cAdvancedData, strFileName, select.m_nMainPort, select.m_listGigabitIndex[0], position), true);
         }
 
         /// <summary>
@@ -167,7 +168,10 @@ namespace ObnoVan.GigabitAdvanced
             }
         }
 
-        private bool SendAdjust(CGaldefenSystem galdefen, List<CBoxAdjustData> listBox, SelectGigabitData select, bool isSave)
+        /// <summary>
+        /// 整屏校正时每个箱体只发到它所在的主控
+        /// </summary>
+        private bool SendAdjust(CGaldefenSystem galdefen, MainInfomationModel main, List<CBoxAdjustData> listBox, SelectGigabitData select, bool isSave)
         {
             foreach (CBoxAdjustData box in listBox)
             {
@@ -175,7 +179,7 @@ namespace ObnoVan.GigabitAdvanced
                 byte[] data = box.GetDataForSend(m_cAdvancedData, 8);
                 if (position.m_nMicroIndex >= 0)
                 {
-                    if ((select.m_isAllGigabit || (position.m_nMainPort == select.m_nMainPort && select.m_listGigabitIndex.Contains(position.m_nMicroIndex)))
+                    if (position.m_nDeviceIndex == main.DeviceIndex && (select.m_isAllGigabit || (position.m_nMainPort == select.m_nMainPort && select.m_listGigabitIndex.Contains(position.m_nMicroIndex)))
                         && !m_cMethod.SendAdjustToScan(galdefen, m_cAdvancedData, data, position.m_nMainPort, position.m_nMicroIndex, isSave))
                     {
                         return false;
@@ -214,7 +218,7 @@ namespace ObnoVan.GigabitAdvanced
                 return;
             }
             List<CBoxAdjustData> listBox = m_listBoxData;
-            GigabitAdvancedViewModel.StartDeviceWork(m_vmMain, galdefen => SendAdjust(galdefen, listBox, select, isSave), isSave);
+            GigabitAdvancedViewModel.StartDeviceWork(m_vmMain, select, (galdefen, main) => SendAdjust(galdefen, main, listBox, select, isSave), isSave);
         }
         #endregion
 
@@ -271,7 +275,7 @@ namespace ObnoVan.GigabitAdvanced
                 return new DelegateCommand<object>((param) =>
                 {
                     byte[] byRegImage = new GigabitMethodProtocol().GenRegDataForSend(m_vmMain, true, m_cSettingData);
-                    GigabitAdvancedViewModel.StartDeviceWork(m_vmMain, galdefen => m_cMethod.SendAdjustEn(galdefen, m_cAdvancedData, byRegImage), true);
+                    GigabitAdvancedViewModel.StartDeviceWork(m_vmMain, null, (galdefen, main) => m_cMethod.SendAdjustEn(galdefen, m_cAdvancedData, byRegImage), true);
                 });
             }
         }

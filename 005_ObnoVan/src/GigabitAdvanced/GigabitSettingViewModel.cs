@@ -109,7 +109,7 @@ namespace ObnoVan.GigabitAdvanced
             {
                 return;
             }
-            GigabitAdvancedViewModel.StartDeviceWork(m_vmMain, galdefen => m_cMethod.SendDataToScan(m_vmMain, galdefen, m_cGigabitSettingData, select, isSave), isSave);
+            GigabitAdvancedViewModel.StartDeviceWork(m_vmMain, select, (galdefen, main) => m_cMethod.SendDataToScan(m_vmMain, galdefen, m_cGigabitSettingData, select, isSave), isSave);
         }
         #endregion
 
