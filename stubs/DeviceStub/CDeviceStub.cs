@@ -262,7 +262,7 @@ namespace DeviceStub
                         Array.Copy(frame, 12, byData, 0, 256);
                         Pages(byOp == 0x02 ? strFlash : strRam)[uPage] = byData;
                     }
-                    if (bMicro) Uncover(nPort, frame, byOp == 0x00 ? "/R" : "/F", byOp == 0x20 ? 16u : byOp == 0xD8 ? 256u : 1u);
+                    Uncover(nPort, frame, byOp == 0x00 ? "/R" : "/F", byOp == 0x20 ? 16u : byOp == 0xD8 ? 256u : 1u);
                 }
                 else
                 {
@@ -274,7 +274,7 @@ namespace DeviceStub
                     bool bFlash = byOp == 0x03;
                     byte[] byData;
                     if (!Pages(bFlash ? strFlash : strRam).TryGetValue(uPage, out byData)
-                        && !(bMicro && Broadcast(nPort, frame, bFlash ? "/F" : "/R", uPage, out byData)))
+                        && !Broadcast(nPort, frame, bFlash ? "/F" : "/R", uPage, out byData))
                     {
                         byData = new byte[256];
                         if (bFlash) for (int i = 0; i < 256; i++) byData[i] = 0xFF;
@@ -298,18 +298,19 @@ namespace DeviceStub
             return nPort + "/" + frame[5].ToString("X2") + frame[6].ToString("X2") + frame[7].ToString("X2");
         }
 
-        // Micro boards: distributor 31 / board 511 address every board. A board answers from its own page, else from
-        // the broadcast that covers it; a broadcast write takes the page from the boards it covers.
-        private static string MicroCard(int nDis, int nIndex, byte byType)
+        // Distributor 31 and micro board / scan card 511 address every card of their kind (ctrl bits 0xC0) and type.
+        // A card answers from its own page, else from the broadcast that covers it; a broadcast write takes the page
+        // from the cards it covers.
+        private static string Card(int nKind, int nDis, int nIndex, byte byType)
         {
-            return ((byte)(0x80 | nDis << 1 | nIndex >> 8)).ToString("X2") + ((byte)nIndex).ToString("X2") + byType.ToString("X2");
+            return ((byte)(nKind | nDis << 1 | nIndex >> 8)).ToString("X2") + ((byte)nIndex).ToString("X2") + byType.ToString("X2");
         }
 
         private bool Broadcast(int nPort, byte[] frame, string strMem, uint uPage, out byte[] byData)
         {
-            int nDis = (frame[5] >> 1) & 0x1F, nIndex = ((frame[5] & 0x01) << 8) | frame[6];
+            int nKind = frame[5] & 0xC0, nDis = (frame[5] >> 1) & 0x1F, nIndex = ((frame[5] & 0x01) << 8) | frame[6];
             byData = null;
-            foreach (string strCard in new[] { MicroCard(31, nIndex, frame[7]), MicroCard(nDis, 511, frame[7]), MicroCard(31, 511, frame[7]) })
+            foreach (string strCard in new[] { Card(nKind, 31, nIndex, frame[7]), Card(nKind, nDis, 511, frame[7]), Card(nKind, 31, 511, frame[7]) })
             {
                 if (Pages(nPort + "/" + strCard + strMem).TryGetValue(uPage, out byData)) return true;
             }
@@ -326,7 +327,7 @@ namespace DeviceStub
                 string k = card.Key;
                 if (k == strOwn || !k.StartsWith(strPrefix) || !k.EndsWith(strMem) || k.Length != strPrefix.Length + 8) continue;
                 int c5 = Convert.ToInt32(k.Substring(strPrefix.Length, 2), 16), c6 = Convert.ToInt32(k.Substring(strPrefix.Length + 2, 2), 16);
-                if ((c5 & 0x80) == 0 || Convert.ToInt32(k.Substring(strPrefix.Length + 4, 2), 16) != frame[7]
+                if ((c5 & 0xC0) != (frame[5] & 0xC0) || Convert.ToInt32(k.Substring(strPrefix.Length + 4, 2), 16) != frame[7]
                     || (nDis != 31 && nDis != ((c5 >> 1) & 0x1F)) || (nIndex != 511 && nIndex != (((c5 & 0x01) << 8) | c6))) continue;
                 for (uint p = uFirst; p < uFirst + uCount; p++) card.Value.Remove(p);
             }

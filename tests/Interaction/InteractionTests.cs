@@ -230,10 +230,29 @@ namespace Tests.Interaction
         }
 
         [Fact]
+        public void DeviceListIsSavedBesideTheExeAndReadBack()
+        {
+            // InteractionViewModel's file (that view model needs PresentationCore, which Mono lacks); the build ships it
+            string strFile = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"\Config\Interactive\device_info.config";
+            byte[] shipped = File.ReadAllBytes(strFile);
+            try
+            {
+                Assert.Empty(new DisplayModel().ReadFile(strFile).DisplayList);
+                DisplayModel display = new DisplayModel { DisplayList = new List<DisplayModel> { new DisplayModel { IpAddress = Address, OffsetX = 300 } } };
+                Assert.True(display.SaveFile(strFile));
+                DisplayModel back = new DisplayModel().ReadFile(strFile).DisplayList.Single();
+                Assert.Equal(new object[] { Address, 300 }, new object[] { back.IpAddress, back.OffsetX });
+            }
+            finally
+            {
+                File.WriteAllBytes(strFile, shipped);
+            }
+        }
+
+        [Fact]
         public void PlayerListIsSavedAndOpenedAgainAndTheTouchesReachThePlayerWhilePlaying()
         {
             string strConfig = AppDomain.CurrentDomain.SetupInformation.ApplicationBase + "\\Config\\Interactive\\player.config";
-            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "Interactive"));
             InteractionSettingViewModel setting = new InteractionSettingViewModel(m_main);
             setting.InteractionSettingModel.RespondMode = 1;
             m_main.LedConnectData[0].MainPortData[0].ListShapes.Add(new ShapeBase { Index = 0, Location = new Point(32, 16) });

@@ -122,6 +122,46 @@ namespace Tests.Upgrade
         }
 
         [Fact]
+        public void ScanCardAndMicroBoardFirmwareIsWrittenToAllOfTheirType()
+        {
+            byte[] scan = Devices.Pattern(300, 11), micro = Devices.Pattern(300, 13);
+            FilePackageViewModel package = new FilePackageViewModel();
+            OnlineUpgradeViewModel vm = new OnlineUpgradeViewModel(m_main);
+            Assert.True(vm.ImportUpgradeFile(Package(package, "S58", scan)));
+            Assert.Equal(true, RunUpgrade(vm, new List<WorkState>()));
+            Assert.True(vm.ImportUpgradeFile(Package(package, "1Dot8", micro)));
+            Assert.Equal(true, RunUpgrade(vm, new List<WorkState>()));
+
+            // S58: scan type 2 at 0x80780000; micro 1.8: micro type 8 at 0x80800000; any card of the type holds it
+            byte[] read = new byte[300];
+            CGaldefenSystem link = new CGaldefenSystem();
+            Assert.True(link.OpenSerial(Address, MainType.Main_C6));
+            Assert.True(link.ReadScanMemoryEx(3, 7, 0, 2, 0x80780000, true, read, 300, null));
+            Assert.Equal(scan, read);
+            Assert.True(link.ReadMicroMemoryEx(2, 0, 5, 6, 100, 8, 0x80800000, true, read, 300, null));
+            link.CloseSerial();
+            Assert.Equal(micro, read);
+        }
+
+        [Fact]
+        public void DistributorFirmwareWrittenToAllIsReadBackFromTheFirst()
+        {
+            // distributor 0 (type 1) names itself D4A on its RAM page 0
+            byte[] info = new byte[256], read = new byte[300], data = Devices.Pattern(300, 5);
+            Encoding.ASCII.GetBytes("D4A").CopyTo(info, 160);
+            CGaldefenSystem link = new CGaldefenSystem();
+            Assert.True(link.OpenSerial(Address, MainType.Main_C6) && link.WriteDisPage(1, 0, 0, false, info));
+            link.CloseSerial();
+
+            OnlineUpgradeViewModel vm = new OnlineUpgradeViewModel(m_main);
+            Assert.True(vm.ImportUpgradeFile(Package(new FilePackageViewModel(), "D4A", data)));
+            Assert.Equal(true, RunUpgrade(vm, new List<WorkState>()));
+            Assert.True(link.OpenSerial(Address, MainType.Main_C6) && link.ReadDisMemorryEx(2, 1, 9, 0x807D0000, true, read, 300, null));
+            link.CloseSerial();
+            Assert.Equal(data, read);
+        }
+
+        [Fact]
         public void FirmwareOfAWrongTypeIsRefused()
         {
             FilePackageViewModel package = new FilePackageViewModel();

@@ -141,6 +141,52 @@ namespace ObnoVan.OnlineUpgrade
                         return SetUpgradeType(ControllerType.eController_Distributor, UpgradeType.eUpgradeType_DistributorB);
                     case UpgradeType.Distributor_G3D:
                         return SetUpgradeType(ControllerType.eController_Distributor, UpgradeType.eUpgradeType_DistributorC);
+                    // 扫描卡：扩展1 DMX，扩展3 VCS，S35为类型0（SendScanUpgrade的缺省），其余按扫描类型
+                    case UpgradeType.Scan_DMX:
+                        return SetUpgradeType(ControllerType.eController_Scan, UpgradeType.eUpgradeType_IGI);
+                    case UpgradeType.Scan_Vcs:
+                        return SetUpgradeType(ControllerType.eController_Scan, UpgradeType.eUpgradeType_Id);
+                    case UpgradeType.Scan_S35:
+                        return SetUpgradeType(ControllerType.eController_Scan, UpgradeType.Scan_S35);
+                    case UpgradeType.Scan_S51:
+                        return SetUpgradeType(ControllerType.eController_Scan, UpgradeType.eUpgradeType_IgeGrid);
+                    case UpgradeType.Scan_S55:
+                        return SetUpgradeType(ControllerType.eController_Scan, UpgradeType.eUpgradeType_IGWGrid);
+                    case UpgradeType.Scan_S53:
+                        return SetUpgradeType(ControllerType.eController_Scan, UpgradeType.eUpgradeType_ScanIdGrid);
+                    case UpgradeType.Scan_S38:
+                        return SetUpgradeType(ControllerType.eController_Scan, UpgradeType.eUpgradeType_ScanImpGrid);
+                    case UpgradeType.Scan_S58:
+                        return SetUpgradeType(ControllerType.eController_Scan, UpgradeType.eUpgradeType_ScanImpMcu);
+                    case UpgradeType.Scan_S58A:
+                        return SetUpgradeType(ControllerType.eController_Scan, UpgradeType.eUpgradeType_ScanRelayMcu);
+                    case UpgradeType.Scan_S58B:
+                        return SetUpgradeType(ControllerType.eController_Scan, UpgradeType.eUpgradeType_ScanImpFpga);
+                    case UpgradeType.Scan_S60:
+                        return SetUpgradeType(ControllerType.eController_Scan, UpgradeType.eUpgradeType_ScanRelayFpga);
+                    case UpgradeType.Scan_S65:
+                        return SetUpgradeType(ControllerType.eController_Scan, UpgradeType.eUpgradeType_ImpDpeMcu);
+                    case UpgradeType.Scan_S30:
+                        return SetUpgradeType(ControllerType.eController_Scan, UpgradeType.eUpgradeType_RelayDpeMcu);
+                    // 微刷：按微刷类型（1.6与1.9同为类型2）
+                    case UpgradeType.Micro_1Dot5:
+                        return SetUpgradeType(ControllerType.eController_Micro, UpgradeType.eUpgradeType_ImpGrid);
+                    case UpgradeType.Micro_1Dot6:
+                        return SetUpgradeType(ControllerType.eController_Micro, UpgradeType.eUpgradeType_IdGrid);
+                    case UpgradeType.Micro_1Dot7:
+                        return SetUpgradeType(ControllerType.eController_Micro, UpgradeType.eUpgradeType_ImpGridFPGA);
+                    case UpgradeType.Micro_1Dot8:
+                        return SetUpgradeType(ControllerType.eController_Micro, UpgradeType.eUpgradeType_RelayGridFPGA);
+                    case UpgradeType.Micro_1Dot9:
+                        return SetUpgradeType(ControllerType.eController_Micro, UpgradeType.eUpgradeType_IdcGrid);
+                    case UpgradeType.Micro_2Dot2:
+                        return SetUpgradeType(ControllerType.eController_Micro, UpgradeType.eUpgradeType_IdcGridFPGA);
+                    case UpgradeType.Micro_2Dot3:
+                        return SetUpgradeType(ControllerType.eController_Micro, UpgradeType.eUpgradeType_highVoltageGrid);
+                    case UpgradeType.Micro_2Dot4:
+                        return SetUpgradeType(ControllerType.eController_Micro, UpgradeType.eUpgradeType_softBrakeGrid);
+                    case UpgradeType.Micro_3A:
+                        return SetUpgradeType(ControllerType.eController_Micro, UpgradeType.eUpgradeType_autorotationGrid);
                 }
             }
             return false;
