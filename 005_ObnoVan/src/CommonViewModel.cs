@@ -28,5 +28,17 @@ namespace ObnoVan
         {
             get { return m_cMainModel.CurrentLanguage; }
         }
+
+        /// <summary>
+        /// 切换界面语言（语言代码如"ch"、"en"）：记入MainModel的语言设置并重新加载文字
+        /// </summary>
+        public bool ChangeLanguage(string strCode)
+        {
+            m_cMainModel.LanguageSettings.CurrentSettings.UILanguageCode = strCode;
+            m_cMainModel.LanguageSettings.ApplyChanges();
+            bool bRet = m_cMainModel.UpdateLanguageData();
+            OnPropertyChanged("LanguageDefn");
+            return bRet;
+        }
     }
 }

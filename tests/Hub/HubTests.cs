@@ -8,6 +8,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using System.Xml.Linq;
 using DeviceStub;
 using GalaSoft.MvvmLight.Messaging;
 using Microsoft.Win32;
@@ -289,7 +290,7 @@ namespace Tests.Hub
                 Tuple.Create(m_vm.DisPortModeDlgCmd, "DisPortModeDlg", typeof(DisPortModeViewMode)),
                 Tuple.Create(m_vm.BatchDlgCmd, "BatchDlg", typeof(BatchAddViewModel)),
                 Tuple.Create(m_vm.AddMainDeviceDlgCmd, "AddMainDeviceDlg", typeof(AddDeviceViewModel)),
-                Tuple.Create(m_vm.MainDeviceDetailDlgCmd, "MainDeviceDetailDlg", typeof(MainInfomationModel)),
+                Tuple.Create(m_vm.MainDeviceDetailDlgCmd, "MainDeviceDetailDlg", typeof(MainDeviceDetailViewModel)),
                 Tuple.Create(m_vm.LightSetDlgCmd, "LightSetDlg", typeof(ObnoVan.Light.LightViewModel)),
                 Tuple.Create(m_vm.AutoLightDlgCmd, "AutoLightDlg", typeof(ObnoVan.Light.AutoLightViewModel)),
                 Tuple.Create(m_vm.MicroAdvancedDlgCmd, "MicroAdvancedDlg", typeof(ObnoVan.MicroAdvanced.MicroAdvancedViewModel)),
@@ -314,22 +315,54 @@ namespace Tests.Hub
         }
 
         [Fact]
-        public void ControllerDetailsConfirmedApplyToTheCurrentController()
+        public void ControllerDetailsShowWhatTheControllerReportsAndSendTheChosenDistributorType()
         {
-            MainInfomationModel main = NewMain(m_vm, "COM1");
+            m_vm.ChangeCommunication(true);
+            MainInfomationModel main = NewMain(m_vm, Address);
+            main.ConnectedNormal = true;
+            m_vm.LedConnectData[0].MainPortData[1].ListShapes.Add(new ShapeBase { Index = 0, Location = new Point(0, 0), Size = new Size(64, 32) });
+            Devices.WritePage(Address, 0x10000000, 0, 0x02, (byte)'L', (byte)'E', (byte)'D', (byte)'0', (byte)'6', (byte)'1');
             m_vm.MainDeviceDetailDlgCmd.Execute(null);
-            MainInfomationModel detail = Assert.IsType<MainInfomationModel>(Sent("MainDeviceDetailDlg"));
-            detail.DisTypeIndex = 1;
-            Assert.Equal(240, main.DistributorType);
-            m_vm.SendMcuParameterState(detail);
+            // what MainDeviceDetailView binds
+            MainDeviceDetailViewModel detail = Assert.IsType<MainDeviceDetailViewModel>(Sent("MainDeviceDetailDlg"));
+            Assert.Equal(new object[] { "LED061", Address, 0, "GTM" }, new object[] { detail.SerialNumber, detail.Ip, detail.DisplayCombinationType,
+                detail.DisplayCombinationTypeEnumList[1].Value });
+            Assert.Equal(new[] { "2:64*32" }, detail.ChildScreenDeatils);
+
+            detail.DisplayCombinationType = 1;
+            Assert.True(m_vm.SendMcuParameterState(detail));
             Assert.Equal(2, main.DistributorType);
+            Assert.Equal(2, m_stub.ReadMainByte(MainDeviceDetailViewModel.m_uMcuParamPage));
         }
 
         [Fact]
-        public void TextComesInTheChosenLanguage()
+        public void TextComesInTheLanguageChosenInTheMenu()
         {
             Assert.Equal("是否保存当前文件?", MainViewModel.GetTextValue("SaveFileQ"));
+            m_vm.ChangeLanguageCmd.Execute("en");
+            try
+            {
+                Assert.Equal("Save the current file?", MainViewModel.GetTextValue("SaveFileQ"));
+            }
+            finally
+            {
+                m_vm.ChangeLanguageCmd.Execute("ch");
+            }
+            Assert.Equal("是否保存当前文件?", MainViewModel.GetTextValue("SaveFileQ"));
             Assert.Equal("", MainViewModel.GetTextValue("NoSuchKey"));
+        }
+
+        [Fact]
+        public void DeveloperMenusStartHiddenForTheirKeySequences()
+        {
+            // MainWindow.SetSoftMode: mode 0 collapses these and "debug" shows them; "time" turns Freetime from Hidden to Visible
+            string strDir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(strDir, "002_BridaTro"))) strDir = Path.GetDirectoryName(strDir.TrimEnd('/'));
+            XNamespace x = "http://schemas.microsoft.com/winfx/2006/xaml";
+            Dictionary<string, string> start = XDocument.Load(Path.Combine(strDir, "002_BridaTro", "src", "MainWindow.xaml")).Descendants()
+                .Where(e => e.Attribute(x + "Name") != null).ToDictionary(e => (string)e.Attribute(x + "Name"), e => (string)e.Attribute("Visibility"));
+            Assert.Equal(new[] { "Collapsed", "Collapsed", "Collapsed", "Collapsed", "Collapsed", "Collapsed", "Hidden" },
+                new[] { "miUpgrade", "miSystemDebug", "miPacket", "miDetectSet", "startDetect", "miErrorMonitor", "Freetime" }.Select(n => start[n]));
         }
 
         [Fact]

@@ -113,6 +113,35 @@ namespace Tests.Interaction
             Assert.Equal(0, read[0]);
         }
 
+        [Fact]
+        public void ControllerOfALayoutOpenedAfterStartIsServed()
+        {
+            const string Later = "127.0.0.14";
+            string strPath = Path.GetTempFileName();
+            MainViewModel saved = Devices.Main(Later);
+            saved.LedConnectData[0].MainPortData[0].ListShapes.Add(new ShapeBase { Index = 0 });
+            Assert.True(saved.SaveConfig(strPath));
+            m_main.StartInteraction();
+            try
+            {
+                Assert.True(m_main.ImportConfig(strPath, false));
+                ShapeBase shape = m_main.LedConnectData[0].MainPortData[0].ListShapes[0];
+                using (UdpClient sender = new UdpClient(new IPEndPoint(IPAddress.Parse(Later), 0)))
+                {
+                    Assert.True(SpinWait.SpinUntil(() =>
+                    {
+                        Send(sender, Frame(0, 10, Block(40, 45, 0x0D)));
+                        return SpinWait.SpinUntil(() => shape.Temperature == 45, 200);
+                    }, 3000));
+                }
+            }
+            finally
+            {
+                CUtilities.GetInstanceUdpServer().StopLisen();
+                File.Delete(strPath);
+            }
+        }
+
         private bool ReadCard(int nPort, int nIndex, byte[] read)
         {
             CGaldefenSystem galdefen = new CGaldefenSystem();

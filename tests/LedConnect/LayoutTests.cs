@@ -148,6 +148,20 @@ namespace Tests.LedConnect
         }
 
         [Fact]
+        public void ClearBoxesEmptiesEveryPortOfTheCurrentControllerAndRedraws()
+        {
+            MainViewModel vm = NewMain(SoftVersion.C6M, 1);
+            vm.ListDisPortSelecteds.Add(new CDistributorPortModel { ModeName = "A", SizeX = 16, SizeY = 8, NumX = 2, NumY = 2 });
+            vm.SelectDisPortIndex = 0;
+            vm.CalculateConnectOrder(0, 1, Block(vm, 0, 0, 1, 3), 0);
+            vm.ListMainInfo[0].SelectPort = 2;
+            Block(vm, 0, 64, 1, 1);
+
+            Devices.Await("UpdateLedConnect", () => vm.ClearBoxCmd.Execute(null), 1000);
+            Assert.All(vm.LedConnectData[0].MainPortData, p => Assert.Equal(new[] { 0, 0, 0 }, new[] { p.ListShapes.Count, p.ListDisPortModel.Count, p.IndexOrder }));
+        }
+
+        [Fact]
         public void OverloadedPortIsReportedForMainAndDistributorLoad()
         {
             MainViewModel vm = NewMain(SoftVersion.C6C, 0);

@@ -285,6 +285,26 @@ namespace ObnoVan
         }
 
         /// <summary>
+        /// 清除当前主控所有箱体（连同分配器端口项、序号），画布重画
+        /// </summary>
+        public ICommand ClearBoxCmd
+        {
+            get
+            {
+                return new RelayCommand(() =>
+                {
+                    CLedConnectData data = GetCurLedConnect();
+                    if (data == null) return;
+                    foreach (CMainPortData port in data.MainPortData)
+                    {
+                        DeleteShapes(port.ListShapes.ToList());
+                    }
+                    Messenger.Default.Send<object>(null, "UpdateLedConnect");
+                });
+            }
+        }
+
+        /// <summary>
         /// 按走线方式（0～7）给选中的未编号箱体编号
         /// </summary>
         public void CalculateConnectOrder(int nMainIndex, int nMainPort, List<ShapeBase> listShapes, int nOrder)

@@ -111,6 +111,14 @@ namespace ObnoVan
         {
             return CommonViewModel.Current.LanguageDefn.GetTextValue(key);
         }
+
+        /// <summary>
+        /// 语言菜单：参数为语言代码（"ch"、"en"）
+        /// </summary>
+        public ICommand ChangeLanguageCmd
+        {
+            get { return new RelayCommand<object>((param) => { CommonViewModel.Current.ChangeLanguage(param.ToString()); }); }
+        }
         #endregion
 
         #region 配置文件
@@ -236,15 +244,18 @@ namespace ObnoVan
         }
 
         /// <summary>
-        /// 主控详情对话框确认后：把修改的分配器类型用到当前主控
+        /// 主控详情对话框确认后：把选的分配器类型用到当前主控并写到主控
         /// </summary>
-        public void SendMcuParameterState(object obj)
+        public bool SendMcuParameterState(object obj)
         {
-            MainInfomationModel main = obj as MainInfomationModel;
-            if (main != null && GetCurMain() != null)
+            MainDeviceDetailViewModel detail = obj as MainDeviceDetailViewModel;
+            MainInfomationModel main = GetCurMain();
+            if (detail == null || main == null)
             {
-                GetCurMain().DistributorType = main.DistributorType;
+                return false;
             }
+            main.DisTypeIndex = detail.DisplayCombinationType;
+            return detail.SendDisplayType(main);
         }
         #endregion
 
@@ -291,7 +302,7 @@ namespace ObnoVan
                 {
                     if (GetCurMain() != null)
                     {
-                        Messenger.Default.Send<object>(new MainInfomationModel(GetCurMain()), "MainDeviceDetailDlg");
+                        Messenger.Default.Send<object>(new MainDeviceDetailViewModel(GetCurMain(), GetCurLedConnect()), "MainDeviceDetailDlg");
                     }
                 });
             }

@@ -40,22 +40,10 @@ namespace ObnoVan.MainViewMode
         private int length;
         public ScreenInteraction(MainViewModel mainViewModel, InteractionMonitor monitor)
         {
-            // Keys are taken from ListMainInfo only here, so controllers added later get no buffer
-            // and their packets are ignored; duplicate names make Add throw.
+            // Keys are the controller names in ListMainInfo; a controller added or loaded later
+            // gets its buffers with its first packet (InteractionInBox).
             Dict = new Dictionary<string, List<byte[]>>();
             this.mainViewModel = mainViewModel;
-            int mainCount = mainViewModel.ListMainInfo.Count;
-            for (int i = 0; i < mainCount; i++)
-            {
-                List<byte[]> list = new List<byte[]>();
-                // Each controller has four buffers, so only port values 0 to 3 pass the checks in
-                // InteractionInBox.
-                list.Add(new byte[4393]);
-                list.Add(new byte[4393]);
-                list.Add(new byte[4393]);
-                list.Add(new byte[4393]);
-                Dict.Add(mainViewModel.ListMainInfo[i].SerialPortName, list);
-            }
             // Receives InteractProcess output; SendData reads 32-byte blocks from it starting at
             // byte 8.
             outPutData = new byte[4105];
@@ -74,9 +62,20 @@ namespace ObnoVan.MainViewMode
                 return;
             }
             MainInfomationModel mainInfo = mainViewModel.ListMainInfo.FirstOrDefault(p => p.SerialPortName == serialPorName);
-            if (mainInfo == null || serialPorName == null || !Dict.ContainsKey(serialPorName))
+            if (mainInfo == null || serialPorName == null)
             {
                 return;
+            }
+            if (!Dict.ContainsKey(serialPorName))
+            {
+                List<byte[]> list = new List<byte[]>();
+                // Each controller has four buffers, so only port values 0 to 3 pass the checks
+                // below.
+                list.Add(new byte[4393]);
+                list.Add(new byte[4393]);
+                list.Add(new byte[4393]);
+                list.Add(new byte[4393]);
+                Dict.Add(serialPorName, list);
             }
             int mainIndex = mainViewModel.ListMainInfo.IndexOf(mainInfo);
             int port = byData[4]; //主机端口号，
