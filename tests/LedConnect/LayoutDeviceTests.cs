@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -77,6 +78,73 @@ namespace Tests.LedConnect
 
             vm.ListMainInfo[0].SerialPortName = "127.0.0.72";   // nothing answers there
             Assert.Equal(false, LayoutTests.Capture<object>("SendLedData", () => vm.SendLedDataCmd.Execute(null)));
+        }
+
+        /// <summary>C6M: the port-mode dialog as the window opens it, one mode added and picked in its list.</summary>
+        private static DisPortModeViewMode AddPortMode(MainViewModel vm, int w, int h, int nx, int ny)
+        {
+            vm.ChangeSoftVersion(SoftVersion.C6M);
+            DisPortModeViewMode dlg = LayoutTests.Capture<DisPortModeViewMode>("DisPortModeDlg", () => vm.DisPortModeDlgCmd.Execute(null));
+            dlg.SelectDisMode.ModeName = "M";
+            dlg.SelectDisMode.SizeX = w;
+            dlg.SelectDisMode.SizeY = h;
+            dlg.SelectDisMode.NumX = nx;
+            dlg.SelectDisMode.NumY = ny;
+            dlg.AddDisPortMode.Execute(null);
+            dlg.SelectItemChanged.Execute(null);
+            return dlg;
+        }
+
+        private int[] Words(uint uAddr, int n)
+        {
+            return Enumerable.Range(0, n).Select(i => Word(uAddr + (uint)i * 2)).ToArray();
+        }
+
+        [Fact]
+        public void PortModesAndTheirWiringOrderAreSentAndSaved()
+        {
+            MainViewModel vm = Devices.Main(Address);
+            vm.ListMainInfo[0].SelectPort = 1;
+            DisPortModeViewMode dlg = AddPortMode(vm, 32, 16, 2, 2);
+            // wiring-order dialog: cleared, cell (1,1) wired first, then (0,0), which is turned
+            DisPortOrderViewModel order = LayoutTests.Capture<DisPortOrderViewModel>("DisPortOrderDlg", () => dlg.DisPortOrderDlg.Execute(null));
+            order.ClearCmd.Execute(null);
+            order.SetSelectIndex(new List<Point> { new Point(1, 1) });
+            order.SetSelectIndex(new List<Point> { new Point(0, 0) });
+            order.Rotation = 2;
+            Assert.Equal(true, LayoutTests.Capture<object>("ConfirmCmd", () => order.ConfirmCmd.Execute(null)));
+            vm.SetSelectedPortModels(dlg);
+            List<ShapeBase> block = LayoutTests.Block(vm, 0, 0, 1, 2);
+            vm.CalculateConnectOrder(0, 1, block, 0);
+
+            Assert.Equal(true, LayoutTests.Capture<object>("SendLedData", () => vm.SendLedDataCmd.Execute(null)));
+            uint b = CLedConnectMethod.m_uDisPortBase + 0x100000 + 0x1000;   // port 2, cabinet numbered 1
+            Assert.Equal(new[] { 0, 1, 32, 16, 2, 2, 4 }, Words(b, 7));
+            CDistributorPortOrderModel wiring = vm.ListDisPortSelecteds[0].DisPortOrder;
+            for (int i = 0; i < 4; i++)
+            {
+                Point cell = wiring.CellPoint[i];
+                int nPhy = cell == new Point(1, 1) ? 0 : cell == new Point(0, 0) ? 1 : 0xFFFF;
+                Assert.Equal(new[] { nPhy, wiring.ViewAddress[i].X, wiring.ViewAddress[i].Y, cell == new Point(0, 0) ? 2 : 0 }, Words(b + 16 + (uint)i * 8, 4));
+            }
+
+            Assert.Equal(true, LayoutTests.Capture<object>("SaveLedData", () => vm.SaveLedDataCmd.Execute(null)));
+            Assert.Equal(Words(b, 48), Words(CLedConnectMethod.m_uFlashOffset + b, 48));
+        }
+
+        [Fact]
+        public void PortModeDialogUsesTheGtmCheckOfAGtmController()
+        {
+            MainViewModel vm = Devices.Main(Address);
+            vm.ListMainInfo[0].DistributorType = 2;
+            // 512 x 256 on one distributor port: too much for JudgeMode, not for JudgeModeGtm
+            DisPortModeViewMode dlg = AddPortMode(vm, 128, 64, 4, 4);
+            Assert.Single(dlg.ListDisPortMode);
+            vm.SetSelectedPortModels(dlg);
+            vm.AddShapIndex(LayoutTests.Block(vm, 0, 0, 1, 1)[0]);
+
+            Assert.Equal(true, LayoutTests.Capture<object>("SendLedData", () => vm.SendLedDataCmd.Execute(null)));
+            Assert.Equal(new[] { 128, 64, 4, 4, 16 }, Words(CLedConnectMethod.m_uDisPortBase + 4, 5));
         }
 
         [Fact]

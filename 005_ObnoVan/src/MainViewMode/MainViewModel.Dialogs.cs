@@ -76,6 +76,7 @@ namespace ObnoVan
                     DisPortModeViewMode vm = new DisPortModeViewMode();
                     vm.ListDisPortMode = m_cConfigFile.m_listDisPortModelAll;
                     vm.DisPortNum = m_cConfigFile.m_nDisMaxPortNum;
+                    if (GetCurMain() != null) vm.DisType = GetCurMain().DistributorType;
                     Messenger.Default.Send<object>(new DisPortModeViewMode(vm), "DisPortModeDlg");
                 });
             }
