@@ -66,12 +66,25 @@ namespace Tests
             return got;
         }
 
-        /// <summary>The waiting box a worker command sends on token, once its work has ended.</summary>
+        /// <summary>The waiting box a worker command sends on token, once its work has ended. As on the window's
+        /// thread, the worker's completion runs only once the command has returned (the box is listening then).</summary>
         internal static string Finished(string token, Action send)
         {
-            CircularWaitingBoxViewModel box = (CircularWaitingBoxViewModel)Await(token, send);
+            ManualResetEventSlim returned = new ManualResetEventSlim();
+            SynchronizationContext old = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new AfterContext(returned));
+            CircularWaitingBoxViewModel box;
+            try { box = (CircularWaitingBoxViewModel)Await(token, send); }
+            finally { returned.Set(); SynchronizationContext.SetSynchronizationContext(old); }
             WaitFor(() => box.CircularWaitingBoxModel.IsWorkEnd);
             return box.CircularWaitingBoxModel.TextPrompt;
+        }
+
+        private sealed class AfterContext : SynchronizationContext
+        {
+            private readonly ManualResetEventSlim m_returned;
+            public AfterContext(ManualResetEventSlim returned) { m_returned = returned; }
+            public override void Post(SendOrPostCallback d, object state) { ThreadPool.QueueUserWorkItem(o => { m_returned.Wait(); d(state); }); }
         }
 
         internal static byte[] Pattern(int nLen, int nSeed)

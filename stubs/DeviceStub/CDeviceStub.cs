@@ -201,9 +201,10 @@ namespace DeviceStub
                 }
                 return;
             }
-            if (uAddr == 0x10500500)
+            if (uAddr == 0x10500500 || uAddr == 0x10509000 || uAddr == 0x10509100)
             {
-                // interaction MCU settings: tag/value pairs, the value of tag t is kept at byte t
+                // interaction MCU settings, and the two EDID memories (index/value; EDID byte 0 is 0 anyway):
+                // tag/value pairs, the value of tag t is kept at byte t
                 for (int i = 0; i + 1 < nLen; i += 2)
                 {
                     if (data[nStart + i] != 0) m_dictMain[uAddr + data[nStart + i]] = data[nStart + i + 1];

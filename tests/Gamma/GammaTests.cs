@@ -29,6 +29,9 @@ namespace Tests.Gamma
             {
                 MainViewModel main = Devices.Main("127.0.0.86");
                 GammaSetViewModel vm = (GammaSetViewModel)Devices.Await("GammaSetDlg", () => main.GammaSetDlgCmd.Execute(null));
+                // sent as opened: the table its gamma values give
+                Devices.Finished("SendProgress", () => vm.SendGammaData.Execute(null));
+                Assert.Equal(new GammaSetViewModel(main).GammaModel.ListGammaData.Select(d => d.RED), Table(stub, 0x7900));
                 vm.GammaModel.GammaValue = 22;
                 vm.UpdateGammaData.Execute(null);
                 CGammaAdvanceModel advance = (CGammaAdvanceModel)Devices.Await("GammaAdvanceSetDlg", () => vm.AdvanceDlg.Execute(null));

@@ -56,6 +56,8 @@ namespace Tests.LedMonitor
                 Assert.True(vm.MonitorSetModel.Micro2Dot2);
 
                 Devices.Await("MonitorEnd", () => vm.StartMonitor.Execute(null));
+                // port buffers cleared through the switch register 0x23 (0x40, then 0x01); registers 0x40 and 0x01 untouched
+                Assert.Equal(new byte[] { 0x01, 0, 0 }, new[] { stub.ReadMainByte(0x23), stub.ReadMainByte(0x40), stub.ReadMainByte(0x01) });
                 CMonitorNodeModel device = vm.ListMonitorNodes.Single();
                 Assert.Equal(new object[] { MonitorNodeType.DEVICE, "C6-0", "LED001" }, new object[] { device.MonitorNodeType, device.DeviceName, device.DeviceIdentifier });
                 Assert.Equal(new[] { "Port A" }, Names(device));

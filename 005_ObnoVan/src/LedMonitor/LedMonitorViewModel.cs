@@ -641,6 +641,8 @@ namespace ObnoVan.LedMonitor
             DataReg[60] = 0x23;
             AddrReg[60] = 0x01;
 
+            // DataReg holds the register (0x23, the switch register), AddrReg its values 0x40 then 0x01:
+            // the names are swapped, the (address, data) order of the call is right.
             return galdefen.WriteMainFpgaReg(DataReg, AddrReg);
         }
 

@@ -101,6 +101,7 @@ namespace ObnoVan
                 {
                     GammaSetViewModel vm = new GammaSetViewModel(this);
                     vm.GammaModel = m_cConfigFile.m_cGammaModel;
+                    vm.CalculateGamma();
                     Messenger.Default.Send<object>(vm, "GammaSetDlg");
                 });
             }
