@@ -136,8 +136,9 @@ namespace ObnoVan.MicroAdvanced
                 CGaldefenSystem galdefen = new CGaldefenSystem();
                 if (galdefen.OpenSerial(main.SerialPortName, main.MainType))
                 {
-                    new CMethodMicroAdvanced().SendDebugScanDot(galdefen, main.DistributorType, m_cMicroAdvancedData, m_cMicroAdvancedData.m_byScanDotData);
-                    new CMethodMicroAdvanced().SendDebugReg(galdefen, main.DistributorType, m_cMicroAdvancedData, m_cMicroAdvancedData.GenRegDataForSend());
+                    CMethodMicroAdvanced method = new CMethodMicroAdvanced();
+                    method.SendDebugScanDot(galdefen, main.DistributorType, m_cMicroAdvancedData, m_cMicroAdvancedData.m_byScanDotData);
+                    method.SendDebugReg(galdefen, main.DistributorType, m_cMicroAdvancedData, m_cMicroAdvancedData.GenRegDataForSend());
                     galdefen.CloseSerial();
                 }
             }
