@@ -29,28 +29,32 @@ namespace BelreDor.BLL.Test
         }
         /// <summary>
         /// CheckedChanged fires both when a radio button gains the check and when it loses it. One
-        /// colour switch can therefore send two SetGray calls.
+        /// colour switch therefore sends only from the button that gains the check.
         /// </summary>
         private void rbtnGray_Red_CheckedChanged(object sender, System.EventArgs e)
         {
+            if (sender is RadioButton && !((RadioButton)sender).Checked) return;
             sg.Color = EColor.Red;
             sg.Value = (int)txtGray_ColorValue.Value;
             this._iGrayTest.SetGray(sg);
         }
         private void rbtnGray_Green_CheckedChanged(object sender, System.EventArgs e)
         {
+            if (sender is RadioButton && !((RadioButton)sender).Checked) return;
             sg.Color = EColor.Green;
             sg.Value = (int)txtGray_ColorValue.Value;
             this._iGrayTest.SetGray(sg);
         }
         private void rbtnGray_Blue_CheckedChanged(object sender, System.EventArgs e)
         {
+            if (sender is RadioButton && !((RadioButton)sender).Checked) return;
             sg.Color = EColor.Blue;
             sg.Value = (int)txtGray_ColorValue.Value;
             this._iGrayTest.SetGray(sg);
         }
         private void rbtnGray_White_CheckedChanged(object sender, System.EventArgs e)
         {
+            if (sender is RadioButton && !((RadioButton)sender).Checked) return;
             sg.Color = EColor.White;
             sg.Value = (int)txtGray_ColorValue.Value;
             this._iGrayTest.SetGray(sg);
