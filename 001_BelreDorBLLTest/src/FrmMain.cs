@@ -249,9 +249,9 @@ namespace BelreDor.BLL.Test
                     case EnumMousePointPosition.MouseSizeRight:
                         {
                             int width = c.Width + (e.X - this.p1.X);
-                            // The limit check uses the width before this move, while the new width
-                            // comes from the change since the last move.
-                            width = c.Left + c.Width > this.width ? this.width - c.Left : width;
+                            // The new width comes from the change since the last move, and the
+                            // limit check uses that new width.
+                            width = c.Left + width > this.width ? this.width - c.Left : width;
                             c.Width = width;
                             this.p1.X = e.X;
                             this.p1.Y = e.Y;
@@ -321,7 +321,7 @@ namespace BelreDor.BLL.Test
                             int height = c.Height - (e.Y - this.p.Y);
                             height = top < 0 ? c.Height + c.Top : height;
                             top = top < 0 ? 0 : top;
-                            width = c.Left + c.Width > this.width ? this.width - c.Left : width;
+                            width = c.Left + width > this.width ? this.width - c.Left : width;
                             // If the new height would be under 10, the height is set to 10 and Top
                             // is placed 10 above the current bottom, so the bottom edge stays
                             // fixed.
