@@ -79,7 +79,6 @@ namespace BelreDor.BLL.Test {
         private void LocationTest_Paint(object sender, PaintEventArgs e) {
             var g = e.Graphics;
             _color = _count;
-            this.CreateGraphics();
             // The three text lines sit 200 pixels from the right edge and 100, 80 and 60 pixels
             // from the bottom, so they stack 20 pixels apart in the lower-right corner.
             int width = Screen.PrimaryScreen.Bounds.Width;
@@ -101,6 +100,7 @@ namespace BelreDor.BLL.Test {
                     Point start = new Point(i, 0);
                     Point end = new Point(i, Screen.PrimaryScreen.Bounds.Height);
                     g.DrawLine(_pen, start, end);
+                    _pen.Dispose();
                     _color++;
                 }
 
@@ -114,6 +114,7 @@ namespace BelreDor.BLL.Test {
                     Point start = new Point(i, 0);
                     Point end = new Point(i, Screen.PrimaryScreen.Bounds.Height);
                     g.DrawLine(_pen, start, end);
+                    _pen.Dispose();
                     _color++;
                 }
 
@@ -127,6 +128,7 @@ namespace BelreDor.BLL.Test {
                     Point start = new Point(i, 0);
                     Point end = new Point(i, Screen.PrimaryScreen.Bounds.Height);
                     g.DrawLine(_pen, start, end);
+                    _pen.Dispose();
                     _color++;
                 }
 
@@ -142,6 +144,7 @@ namespace BelreDor.BLL.Test {
                     Point start = new Point(i, 0);
                     Point end = new Point(i, Screen.PrimaryScreen.Bounds.Height);
                     g.DrawLine(_pen, start, end);
+                    _pen.Dispose();
                     _color++;
                 }
 
@@ -149,6 +152,8 @@ namespace BelreDor.BLL.Test {
                 g.DrawString(str2, font, brush, new Point(width - 200, height - 80));
                 g.DrawString(str3, font, brush, new Point(width - 200, height - 60));
             }
+            font.Dispose();
+            brush.Dispose();
         }
         /// <summary>
         /// Each menu item resets both shade fields so that the new channel starts at 0.
