@@ -195,7 +195,7 @@ namespace BridaTro.Aptitude
         {
             Point ptCurDraw = new Point(m_ptCurDraw.X, m_ptCurDraw.Y);
 
-            if (ptCurDraw.X >= m_nMaxX && ptCurDraw.Y >= m_nMaxY)
+            if (ptCurDraw.Y >= m_nMaxY)
             {
                 return;
             }
@@ -214,7 +214,7 @@ namespace BridaTro.Aptitude
                 System.Windows.Controls.Grid path = DraingRectangle(m_bhWhite, ptCurDraw.X, ptCurDraw.Y, 1, 1);
                 m_listLinePaths.Add(path);
                 gdAssist.Children.Add(path);
-                if (ptCurDraw.X >= m_nMaxX && ptCurDraw.Y >= m_nMaxY)
+                if (m_ptCurDraw.Y >= m_nMaxY)
                 {
                     tmGlobal.Stop();
                     gdAssist.Children.Remove(m_pathShine);
@@ -234,6 +234,7 @@ namespace BridaTro.Aptitude
             if (ptCurDraw.X == m_nMaxX || ptCurDraw.Y == m_nMaxY)
             {
                 m_pathShine = DraingRectangle(m_bhBlack, m_ptCurDraw.X, m_ptCurDraw.Y, 1, 1);
+                gdAssist.Children.Add(m_pathShine);
                 tmGlobal.Start();
             }
 
@@ -388,17 +389,20 @@ namespace BridaTro.Aptitude
                     tmScanLine.Stop();
                     int nY = m_vmAssist.MicroAdvancedData.m_nDotY;
                     int nX = m_nMaxX;
-                    int nCount = m_listLinePaths.Count - 1;
-                    if (nCount < 0)
-                    {
-                        return;
-                    }
-                    System.Windows.Controls.Grid grid = m_listLinePaths[nCount];
-                    gdAssist.Children.Remove(m_listLinePaths[nCount]);
-                    m_listLinePaths.RemoveAt(nCount);
-                    MoveShine(m_pathShine, m_ptCurDraw.X, m_ptCurDraw.Y, 1, 1);
+                    gdAssist.Children.Remove(m_pathShine);
+                    m_pathShine = DraingRectangle(m_bhWhite, m_ptCurDraw.X, m_ptCurDraw.Y, 1, 1);
+                    gdAssist.Children.Add(m_pathShine);
                     tmSingleLine.Start();
                 }
+                int nCount = m_listLinePaths.Count - 1;
+                if (nCount < 0)
+                {
+                    return;
+                }
+                System.Windows.Controls.Grid grid = m_listLinePaths[nCount];
+                gdAssist.Children.Remove(m_listLinePaths[nCount]);
+                m_listLinePaths.RemoveAt(nCount);
+                MoveShine(m_pathShine, m_ptCurDraw.X, m_ptCurDraw.Y, 1, 1);
             }
             else if(m_vmAssist.MicroAdvancedData.m_nScanDirection == (int)enumScanDirectionType.enSMT_DOWN_RIGHT_DIRECTION)
             {
@@ -414,16 +418,19 @@ namespace BridaTro.Aptitude
                 {
                     tmScanLine.Stop();
                     int nY = m_vmAssist.MicroAdvancedData.m_nDotX;
-                    int nCount = m_listLinePaths.Count - 1;
-                    if (nCount < 0)
-                    {
-                        return;
-                    }
-                    gdAssist.Children.Remove(m_listLinePaths[nCount]);
-                    m_listLinePaths.RemoveAt(nCount);
-                    MoveShine(m_pathShine, m_ptCurDraw.X, m_ptCurDraw.Y, 1, 1);
+                    gdAssist.Children.Remove(m_pathShine);
+                    m_pathShine = DraingRectangle(m_bhWhite, m_ptCurDraw.X, m_ptCurDraw.Y, 1, 1);
+                    gdAssist.Children.Add(m_pathShine);
                     tmSingleLine.Start();
                 }
+                int nCount = m_listLinePaths.Count - 1;
+                if (nCount < 0)
+                {
+                    return;
+                }
+                gdAssist.Children.Remove(m_listLinePaths[nCount]);
+                m_listLinePaths.RemoveAt(nCount);
+                MoveShine(m_pathShine, m_ptCurDraw.X, m_ptCurDraw.Y, 1, 1);
             }
         }
         /// <summary>
@@ -503,7 +510,7 @@ namespace BridaTro.Aptitude
                 gdAssist.Children.Add(path);
                 MoveShine(m_pathShine, m_nCurScanLineIndex * nDotX, 0, nDotX, 1);
             }
-            if (m_nCurScanLineIndex >= m_vmAssist.MicroAdvancedData.m_nScanNumMultiplier)
+            if (m_nCurScanLineIndex > m_vmAssist.MicroAdvancedData.m_nScanNumMultiplier)
             {
                 tmScanLine.Stop();
                 gdAssist.Children.Remove(m_pathShine);
@@ -582,6 +589,11 @@ namespace BridaTro.Aptitude
         /// </summary>
         public void ResetGroupLine(object sender, EventArgs e)
         {
+            StopAllTimer();
+            if (m_pathShine != null)
+            {
+                gdAssist.Children.Remove(m_pathShine);
+            }
             m_nCurGroupLineIndex = 0;
             tmGroupLine.Start();
             int nCount = m_listGroupPaths.Count;
