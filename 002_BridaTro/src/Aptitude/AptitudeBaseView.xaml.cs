@@ -166,7 +166,7 @@ namespace BridaTro.Aptitude
                     ucStepSingle.Visibility = Visibility.Collapsed;
                     ucStepGlobal.Visibility = Visibility.Collapsed;
                     ucStepGroup.Visibility = Visibility.Collapsed;
-                    ucStepClock.Visibility = Visibility.Visible;
+                    ucStepClock.Visibility = Visibility.Collapsed;
                     ucStepRGB.Visibility = Visibility.Visible;
                     m_viewAptitudeAssist.StopScanDot();
                     break;
