@@ -27,12 +27,13 @@ namespace BridaTro.GigabitAdvanced
                 dlg.Filters.Add(new CommonFileDialogFilter(MainViewModel.GetTextValue("ConfigFile"), "*.ycfg;*.txt"));
                 if (dlg.ShowDialog(m_wOnwer) == CommonFileDialogResult.Ok)
                 {
-                   (this.DataContext as ObnoVan.GigabitAdvanced.GammaTableViewModel).ImportFile(dlg.FileName );
+                   if (!(this.DataContext as ObnoVan.GigabitAdvanced.GammaTableViewModel).ImportFile(dlg.FileName ))
+                       MessageBoxX.Error(MainViewModel.GetTextValue("ImportFileFail"), m_wOnwer);
                 }
             }
-            catch
+            catch (System.Exception ex)
             {
-
+                MessageBoxX.Error(ex.Message, m_wOnwer);
             }
         }
     }
