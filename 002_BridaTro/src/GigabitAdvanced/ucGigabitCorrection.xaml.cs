@@ -142,6 +142,8 @@ namespace BridaTro.GigabitAdvanced
         /// </summary>
         private void dgCorrection_CellEditEnding(object sender, DataGridCellEditEndingEventArgs e)
         {
+            if (e.EditAction == DataGridEditAction.Cancel)
+                return;
             string StrValue = (e.EditingElement as TextBox).Text;
             int setvalue = 0;
             if (StrValue != null && int.TryParse(StrValue, out setvalue) == true)
