@@ -38,6 +38,7 @@ namespace BridaTro.Interaction
             // The event is static on InteractionViewModel, so this window hears refreshes from the
             // class as a whole, not only from its own DataContext.
             ObnoVan.Interaction.InteractionViewModel.refresh_event += new EventHandler(InteractionViewModel_refresh_event);
+            this.Closed += delegate( object senders, EventArgs es ) { ObnoVan.Interaction.InteractionViewModel.refresh_event -= new EventHandler(InteractionViewModel_refresh_event); };
             this.Loaded += Window_Loaded;
         }
 
