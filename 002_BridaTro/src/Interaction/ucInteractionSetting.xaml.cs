@@ -30,9 +30,14 @@ namespace BridaTro.Interaction
             dgSensor.RowHeaderWidth = 30;
             dgArea.LoadingRow += dgArea_LoadingRow;
             dgArea.RowHeaderWidth = 30;
-            // Registered for the control's lifetime and removed on Unloaded, so a discarded panel
+            // Registered here and again on each Loaded, and removed on Unloaded, so a discarded panel
             // stops receiving errors.
             Messenger.Default.Register<object>(this, "SocketError", ActionSocketError);
+            Loaded += (sender, e) =>
+            {
+                Messenger.Default.Unregister<object>(this, "SocketError");
+                Messenger.Default.Register<object>(this, "SocketError", ActionSocketError);
+            };
             Unloaded += (sender, e) => Messenger.Default.Unregister<object>(this, "SocketError");
         }
 
