@@ -176,7 +176,7 @@ namespace BridaTro.LedConnect
         }
         private void ShapePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (_isUpdating) return;
+            if (_isUpdating || m_mainViewModel.SelectMainIndex == -1) return;
             var shape = sender as ShapeBase;
             UpdateUIElement(shape,m_mainViewModel.ListMainInfo[m_mainViewModel.SelectMainIndex].SelectPort);
         }
@@ -225,7 +225,7 @@ namespace BridaTro.LedConnect
                     }
                     else if (shape.CardException == 1)
                     {
-                        bd.Background = new SolidColorBrush(m_PowerException);
+                        bd.Background = new SolidColorBrush(m_CardException);
                     }
                     else
                     {
