@@ -439,8 +439,9 @@ namespace BridaTro
                     {
                         btnSaveFile_Click(null, null);
                     }
-                    if (res != MessageBoxResult.No)
+                    if (res != MessageBoxResult.Yes && res != MessageBoxResult.No)
                     {
+                        ver = (this.DataContext as MainViewModel).SoftVersion;
                         return;
                     }
                 }
@@ -471,8 +472,9 @@ namespace BridaTro
                     {
                         btnSaveFile_Click(null, null);
                     }
-                    if (res != MessageBoxResult.No)
+                    if (res != MessageBoxResult.Yes && res != MessageBoxResult.No)
                     {
+                        ver = (this.DataContext as MainViewModel).SoftVersion;
                         return;
                     }
                 }
@@ -805,7 +807,7 @@ namespace BridaTro
                     {
                         btnSaveFile_Click(null, null);
                     }
-                    if (res != MessageBoxResult.No)
+                    if (res != MessageBoxResult.Yes && res != MessageBoxResult.No)
                     {
                         return;
                     }
@@ -1014,13 +1016,17 @@ namespace BridaTro
                     {
                         strFileName = strFileName + ".CON";
                     }
-                    (this.DataContext as MainViewModel).SaveConfig(strFileName);
+                    if (!(this.DataContext as MainViewModel).SaveConfig(strFileName))
+                    {
+                        System.Windows.MessageBoxX.Error(MainViewModel.GetTextValue("SaveFail"), this);
+                    }
 
                 }
             }
             catch 
             {
                 Console.WriteLine("btnSaveFile_Click-->Exception!");
+                System.Windows.MessageBoxX.Error(MainViewModel.GetTextValue("SaveFail"), this);
             }
         }
 
