@@ -30,9 +30,9 @@ namespace BridaTro.MicroAdvanced.Table
                     (this.DataContext as DotTableViewModel).ImportFile(dialog.FileName);
                 }
             }
-            catch
+            catch (System.Exception ex)
             {
-
+                System.Windows.MessageBox.Show(ex.Message);
             }
         }
     }
