@@ -27,12 +27,15 @@ namespace BridaTro.MicroAdvanced.Table
                 CommonFileDialogResult result = dialog.ShowDialog(m_wOnwer);
                 if (result == CommonFileDialogResult.Ok)
                 {                 
-                    (this.DataContext as GammaTableViewModel).ImportFile(dialog.FileName);
+                    if (!(this.DataContext as GammaTableViewModel).ImportFile(dialog.FileName))
+                    {
+                        System.Windows.MessageBoxX.Error(MainViewModel.GetTextValue("ImportFileFail"), m_wOnwer);
+                    }
                 }
             }
-            catch
+            catch (System.Exception ex)
             {
-
+                System.Windows.MessageBox.Show(ex.Message);
             }
         }
     }
