@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace BridaTro.MultiFunction
@@ -25,6 +26,20 @@ namespace BridaTro.MultiFunction
             if (treeCard.Items.Count != 0)
             {
                 TreeViewItem treeNode = (TreeViewItem)this.treeCard.ItemContainerGenerator.ContainerFromIndex(0);
+                if (treeNode == null)
+                {
+                    EventHandler handler = null;
+                    handler = delegate(Object s, EventArgs e)
+                    {
+                        if (this.treeCard.ItemContainerGenerator.Status == GeneratorStatus.ContainersGenerated)
+                        {
+                            this.treeCard.ItemContainerGenerator.StatusChanged -= handler;
+                            this.TreeViewSelected(obj);
+                        }
+                    };
+                    this.treeCard.ItemContainerGenerator.StatusChanged += handler;
+                    return;
+                }
                 treeNode.IsSelected = true;
             }
         }
