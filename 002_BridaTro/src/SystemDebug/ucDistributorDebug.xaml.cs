@@ -2,7 +2,7 @@
  * A user control for distributor debugging. Import picks one .dat configuration file and hands its
  * path to the DistributorDebugViewModel in DataContext as the file to write. Read asks for a save
  * path, forces a .dat extension and has the view model read distributor data into that file. Both
- * handlers catch every exception and write only a fixed line to the console.
+ * handlers catch every exception and write a fixed line to the console; Read also shows the error.
  */
 using Microsoft.WindowsAPICodePack.Dialogs;
 using System;
@@ -63,9 +63,10 @@ namespace BridaTro.SystemDebug
                     (this.DataContext as ObnoVan.SystemDebug.DistributorDebugViewModel).ReadDistributorData(filename);
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 Console.WriteLine("btnRead_Click-->Exception!");
+                MessageBox.Show(ex.Message);
             }
         }
     }
