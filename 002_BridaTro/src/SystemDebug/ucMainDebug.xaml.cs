@@ -38,9 +38,10 @@ namespace BridaTro.SystemDebug
                     (this.DataContext as MainDebugViewModel).ReadMainData(t);
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 Console.WriteLine("btnRead_Click-->Exception!");
+                MessageBox.Show(ex.Message);
             }
         }
 
