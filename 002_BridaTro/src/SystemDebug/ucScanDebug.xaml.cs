@@ -59,9 +59,10 @@ namespace BridaTro.SystemDebug
                     (this.DataContext as ScanDebugViewModel).ReadScanData(t);
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 Console.WriteLine("btnRead_Click-->Exception!");
+                MessageBox.Show(ex.Message);
             }
         }
     }
