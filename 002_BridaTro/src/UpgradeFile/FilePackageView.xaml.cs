@@ -2,9 +2,9 @@
  * A window with three buttons. Import lets the user pick one .bin upgrade file and passes its path
  * to the FilePackageViewModel held in DataContext. Export asks for a save path, forces an .sbin
  * extension and has that same view model save the package there. Exit closes the window. Both file
- * handlers expect DataContext to be a FilePackageViewModel and catch every exception, writing only
- * a fixed line to the console, so a cancelled or failed step leaves the window open with no
- * message shown.
+ * handlers expect DataContext to be a FilePackageViewModel and catch every exception, writing a
+ * fixed line to the console; a cancelled step or failed import leaves the window open with no
+ * message shown, while an error that reaches Export is also shown in a message box.
  */
 using Microsoft.WindowsAPICodePack.Dialogs;
 using System;
@@ -72,9 +72,10 @@ namespace BridaTro.UpgradeFile
                     vm.SaveFile(filename);
                 }
             }
-            catch
+            catch (Exception ex)
             {
                 Console.WriteLine("btnExport_Click-->Exception!");
+                MessageBox.Show(ex.Message);
             }
         }
 
