@@ -627,7 +627,7 @@ namespace SoldeTia
                 bool nGet = false;
                 for (int i = 0; i < m_listShapes.Count; ++i)
                 {
-                    if (m_listShapes[i].Index == m_nIndexOrder - 1)
+                    if (m_nIndexOrder > 0 && m_listShapes[i].Index == m_nIndexOrder - 1)
                     {
                         m_listShapes[i].Index = -1;
                         nGet = true;
