@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
@@ -49,9 +50,26 @@ namespace SoldeTia.Interaction
                 {
                     XmlSerializer serializer = string.IsNullOrEmpty(xmlRootName)
                         ? new XmlSerializer(type)
-                        : new XmlSerializer(type, new XmlRootAttribute(xmlRootName));
+                        : GetRootSerializer(type, xmlRootName);
                     serializer.Serialize(stream, srcObject);
                 }
+            }
+        }
+
+        private static readonly Dictionary<Tuple<Type, string>, XmlSerializer> rootSerializers = new Dictionary<Tuple<Type, string>, XmlSerializer>();
+
+        private static XmlSerializer GetRootSerializer(Type type, string xmlRootName)
+        {
+            Tuple<Type, string> key = Tuple.Create(type, xmlRootName);
+            lock (rootSerializers)
+            {
+                XmlSerializer serializer;
+                if (!rootSerializers.TryGetValue(key, out serializer))
+                {
+                    serializer = new XmlSerializer(type, new XmlRootAttribute(xmlRootName));
+                    rootSerializers[key] = serializer;
+                }
+                return serializer;
             }
         }
     }
