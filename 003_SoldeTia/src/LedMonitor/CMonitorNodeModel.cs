@@ -122,7 +122,7 @@ namespace SoldeTia.LedMonitor
         public MonitorNodeType MonitorNodeType
         {
             get { return m_MonitorNode; }
-            set { m_MonitorNode = value; OnPropertyChanged("MonitorNode"); }
+            set { m_MonitorNode = value; OnPropertyChanged("MonitorNodeType"); }
         }
 
         // MCU硬件
