@@ -60,6 +60,7 @@ namespace SoldeTia.MainDevice
             m_strDeviceName = model.m_strDeviceName;
             m_isSelected = model.m_isSelected;
             m_strDeviceIp = model.m_strDeviceIp;
+            m_DeviceType = model.m_DeviceType;
         }
     }
 }
