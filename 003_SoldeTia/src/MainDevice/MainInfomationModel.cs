@@ -167,6 +167,7 @@ namespace SoldeTia.MainDevice
                 m_nDistributorType = value;
                 m_nDisTypeIndex = m_nDistributorType - 1;
                 this.OnPropertyChanged("DistributorType");
+                this.OnPropertyChanged("DisTypeIndex");
             }
         }
 
