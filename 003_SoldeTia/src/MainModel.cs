@@ -46,9 +46,11 @@ namespace SoldeTia
         private void LoadLanguageList()
         {
             String path = Constants.LanguageNamesPath;
-            Stream layoutStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(path);
             XmlDocument layoutDoc = new XmlDocument();
-            layoutDoc.Load(layoutStream);
+            using (Stream layoutStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(path))
+            {
+                layoutDoc.Load(layoutStream);
+            }
             UILanguageDefn.LoadLanguageNames(layoutDoc.DocumentElement);
         }
 
@@ -61,9 +63,11 @@ namespace SoldeTia
             }
 
             String path = String.Format(Constants.LanguageDefnPathTemplate, languageCode.ToUpper());
-            Stream layoutStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(path);
             XmlDocument layoutDoc = new XmlDocument();
-            layoutDoc.Load(layoutStream);
+            using (Stream layoutStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(path))
+            {
+                layoutDoc.Load(layoutStream);
+            }
 
             _languageMapping = new UILanguageDefn();
             _languageMapping.LoadLanguageData(layoutDoc.DocumentElement);
