@@ -260,8 +260,8 @@ namespace SoldeTia.MicroAdvanced
                     {
                         byte[] byValue = new byte[9];
 
-                        int nindex = (pt.Y + i) * (m_ptEnd.X) + pt.X + j;
-                        if ((pt.Y + i)  < m_ptEnd.Y && (pt.X + j) < m_ptEnd.X)
+                        int nindex = (pt.Y + i) * (m_ptEnd.X + 1) + pt.X + j;
+                        if ((pt.Y + i)  <= m_ptEnd.Y && (pt.X + j) <= m_ptEnd.X)
                         {
                             for (int n = 0; n < 9; n++)
                             {
