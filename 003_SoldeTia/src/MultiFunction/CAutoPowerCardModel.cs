@@ -110,6 +110,9 @@ namespace SoldeTia.MultiFunction
             m_dtStart = model.m_dtStart;
             m_strStartTime = model.m_strStartTime;
             m_strShowTime = model.m_strShowTime;
+            m_bPowerState = model.m_bPowerState;
+            m_strPowerState = model.m_strPowerState;
+            m_bExecuteState = model.m_bExecuteState;
         }
     }
 }
