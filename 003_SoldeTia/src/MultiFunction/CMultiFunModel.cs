@@ -117,6 +117,7 @@ namespace SoldeTia.MultiFunction
             m_strControlType = listType[m_nControlType];
             m_dtStart = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
             m_strStartTime = DateTime.Now.ToString("HH:mm");
+            m_strShowTime = m_dtStart.ToString("yyyy/MM/dd") + " " + m_strStartTime;
         }
 
         public CAutoPowerModel(CAutoPowerModel model)
