@@ -160,8 +160,8 @@ namespace SolsaVo.Utilities
             try
             {
                 //获取所有网卡
-                ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
-                ManagementObjectCollection moc = mc.GetInstances();
+                using (ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration"))
+                using (ManagementObjectCollection moc = mc.GetInstances())
                 foreach (ManagementObject mo in moc)
                 {
                     string serviceName = mo["ServiceName"] as string;
@@ -183,8 +183,8 @@ namespace SolsaVo.Utilities
                                 }
                             }
                         }
-                        mo.Dispose();
                     }
+                    mo.Dispose();
 
                 }
                 if (ipStr.Count > 0)
