@@ -105,7 +105,7 @@ namespace SolsaVo
 
 
             //IP
-            Array.Copy(StringUtil.GetArrValueFromString(person.IpAddress), 0, arrMsgSend, 14 + nPersonNickeName + nPassword, 4);
+            Array.Copy(IPAddress.Parse(person.IpAddress).GetAddressBytes(), 0, arrMsgSend, 14 + nPersonNickeName + nPassword, 4);
             return arrMsgSend;
         }
 
