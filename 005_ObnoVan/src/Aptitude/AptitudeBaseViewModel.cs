@@ -54,7 +54,7 @@ namespace ObnoVan.Aptitude
             set
             {
                 m_cMicroAdvanceData = value;
-                OnPropertyChanged("AptitudeParViewModel");
+                OnPropertyChanged("MicroAdvancedData");
             }
             get
             {
@@ -514,6 +514,7 @@ namespace ObnoVan.Aptitude
                     break;
                 case 2: // 单点扫描，开始下一步
                     this.AptitudeOeViewModel.StopAutoChange();
+                    this.AptitudeRGBViewModel.StopAutoChange();
                     // Every entry to step 2, forward or back, calls InitScanDot again for the
                     // active scan type.
                     if (m_cMicroAdvanceData.m_nScanDotType == 1)
