@@ -82,7 +82,7 @@ namespace ObnoVan.Aptitude
                                     {
                                         if (group[0].X != group[j].X)
                                         {
-                                            tempData = yIndex * AdvanceData.m_nLoadX + AdvanceData.m_nDotX - xIndex - 1;
+                                            tempData = yIndex * AdvanceData.m_nLoadX + group[j].X * AdvanceData.m_nDotX + AdvanceData.m_nDotX - dot[k].X - 1;
                                         }
                                     }
 
@@ -163,7 +163,7 @@ namespace ObnoVan.Aptitude
                                     {
                                         int temppoint = 0;
                                         int tempindex;
-                                        if (dot[k].X == 0xffff || dot[k].Y == 0b1111_1111_1111)
+                                        if (dot[k].X == 0xffff || dot[k].Y == 0xffff)
                                         {
                                             temppoint = 0xffff;
                                         }
@@ -243,7 +243,7 @@ namespace ObnoVan.Aptitude
                                 {
                                     int temppoint = 0;
                                     int tempindex;
-                                    if (dot[k].X == 0xffff || dot[k].Y == 0b1111_1111_1111)
+                                    if (dot[k].X == 0xffff || dot[k].Y == 0xffff)
                                     {
                                         temppoint = 0xffff;
                                     }
@@ -279,7 +279,7 @@ namespace ObnoVan.Aptitude
                                         int tempindex = l * AdvanceData.m_nDataGroup + k;
                                         tempindex += i * AdvanceData.m_nDataGroup * X * AdvanceData.m_nDotY;
                                         tempindex += j * RealScanNum * AdvanceData.m_nDataGroup * X * AdvanceData.m_nDotY;
-                                        if (dot[l].X == 0xffff || dot[l].Y == 0b1111_1111_1111)
+                                        if (dot[l].X == 0xffff || dot[l].Y == 0xffff)
                                         {
                                             temppoint = 0xffff;
                                         }
@@ -329,7 +329,7 @@ namespace ObnoVan.Aptitude
                     for (int k = 0; k < dot.Count; k++)
                     {
                         int temppoint = 0;
-                        if (dot[k].X == 0xffff || dot[k].Y == 0b1111_1111_1111)
+                        if (dot[k].X == 0xffff || dot[k].Y == 0xffff)
                         {
                             temppoint = 0xffff;
                         }
