@@ -14,6 +14,7 @@ namespace ObnoVan
                 if (!File.Exists(fileName))
                 {
                     sRet = MainViewModel.GetTextValue("PathNoExit");
+                    return sRet;
                 }
                 string name = fileName.Substring(fileName.LastIndexOf(@"\") + 1);
                 reg = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run\", true);
@@ -31,8 +32,8 @@ namespace ObnoVan
                     reg.DeleteValue(name, false);
                 }
             }
-            catch
-            {  }
+            catch (System.Exception ex)
+            { sRet = ex.Message; }
             finally
             {
                 if (reg != null)
