@@ -183,11 +183,11 @@ namespace ObnoVan.Interaction
             try
             {
                 string MacAddress = "";
-                ManagementClass mc;
-                mc = new ManagementClass("Win32_NetworkAdapterConfiguration");
-                ManagementObjectCollection moc = mc.GetInstances();
+                using (ManagementClass mc = new ManagementClass("Win32_NetworkAdapterConfiguration"))
+                using (ManagementObjectCollection moc = mc.GetInstances())
                 foreach (ManagementObject mo in moc)
                 {
+                    using (mo)
                     if ((bool)mo["IPEnabled"] == true)
                     {
                         MacAddress = mo["MacAddress"].ToString();
