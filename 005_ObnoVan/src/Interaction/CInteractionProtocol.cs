@@ -73,7 +73,7 @@ namespace ObnoVan.Interaction
             byBuffer[7] = Convert.ToByte('e');
             byBuffer[8] = Convert.ToByte('a');
 
-            byBuffer[9] = (byte)listP.Count;
+            byBuffer[9] = (byte)listP.Count(p => rtArea.Contains(p));
 
             int nBufPos = 16;
             for (int i = 0; i < listP.Count; i++)
