@@ -16,8 +16,16 @@ namespace ObnoVan.Interaction
 
             //实例发送口令
             m_socketSend = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-            m_socketSend.SendTimeout = 5;
-            m_socketSend.Bind(localIPEP);
+            try
+            {
+                m_socketSend.SendTimeout = 5;
+                m_socketSend.Bind(localIPEP);
+            }
+            catch
+            {
+                m_socketSend.Close();
+                throw;
+            }
         }
 
         public void SendData(byte[] data)
