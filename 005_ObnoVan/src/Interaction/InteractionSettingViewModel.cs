@@ -424,9 +424,9 @@ namespace ObnoVan.Interaction
             }
             else if (nGroup == 2) //  2*2
             {
-                for (int i = 0; i < 4; ++i)
+                for (int i = 0; i < 2; ++i)
                 {
-                    for (int j = 0; j < 4; ++j)
+                    for (int j = 0; j < 2; ++j)
                     {
                         int nI = i * 4 + j;
                         this.InteractionSettingModel.m_cSensorLocation[nI].m_ptStart = new Point(this.InteractionSettingModel.BoxWidth / 2 * j,
