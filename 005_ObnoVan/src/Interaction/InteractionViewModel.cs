@@ -62,6 +62,8 @@ namespace ObnoVan.Interaction
                 OnPropertyChanged("BoxTesting");
             }
         }
+        private bool m_isInteracting;
+        private System.Drawing.Rectangle m_rtBaseArea;
         private KeyboardHook m_keyBoardHook; 
         private InteractionUdpSever m_cInteractionSever { get; set; }        
         private MainViewModel m_vmMain;
@@ -104,6 +106,7 @@ namespace ObnoVan.Interaction
 
             this.ledPoint = ledPoint;
             m_rtInteractiveArea = rtArea;
+            m_rtBaseArea = rtArea;
 
             m_keyBoardHook = new KeyboardHook();
             m_keyBoardHook.KeyDownArrived += new KeyboardHook.KeyDownHandler(hook_MainKeyDown);
@@ -127,7 +130,7 @@ namespace ObnoVan.Interaction
 
         private void DeviceOperationWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Result != null && (bool)e.Result)
+            if (e.Error == null && e.Result != null && (bool)e.Result)
                 Messenger.Default.Send<object>((bool)e.Result, "SendLedData");
             return;
         }
@@ -231,7 +234,7 @@ namespace ObnoVan.Interaction
             {
                 return new DelegateCommand<object>((param) =>
                 {
-                    if (m_isBoxTesting)
+                    if (m_isBoxTesting || m_isInteracting)
                     {
                         StopInteractive();
                     }
@@ -342,7 +345,7 @@ namespace ObnoVan.Interaction
         /// <param name="e"></param>
         private void bwReadConfig_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            if (e.Result == null)
+            if (e.Error != null || e.Result == null)
             {
                 return;
             }
@@ -802,7 +805,7 @@ namespace ObnoVan.Interaction
                 Messenger.Default.Send<object>(false, "BoxTestState");
             }
 
-            System.Drawing.Point pt = new System.Drawing.Point(this.m_rtInteractiveArea.X + this.InteractionSettingViewModel.InteractionSettingModel.LedStartX, this.m_rtInteractiveArea.Y + this.InteractionSettingViewModel.InteractionSettingModel.LedStartY);
+            System.Drawing.Point pt = new System.Drawing.Point(this.m_rtBaseArea.X + this.InteractionSettingViewModel.InteractionSettingModel.LedStartX, this.m_rtBaseArea.Y + this.InteractionSettingViewModel.InteractionSettingModel.LedStartY);
             System.Drawing.Size sz = new System.Drawing.Size(this.m_rtInteractiveArea.Width, this.m_rtInteractiveArea.Height);
             m_rtInteractiveArea = new System.Drawing.Rectangle(pt, sz);
             InitInteractive();
@@ -823,6 +826,7 @@ namespace ObnoVan.Interaction
                 if (!m_isBoxTesting)
                 {
                     SetSystemCursor(LoadCursorFromFile(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"Config\Interactive\hyaline.cur"), 32512);
+                    m_isInteracting = true;
                     Messenger.Default.Send<object>(true, "StartInteraction");
                 }
                 return true;
@@ -845,6 +849,7 @@ namespace ObnoVan.Interaction
             if (!m_isBoxTesting)
             {
                 SetSystemCursor(LoadCursorFromFile(AppDomain.CurrentDomain.SetupInformation.ApplicationBase + @"Config\Interactive\aero_arrow_l.cur"), 32512);
+                m_isInteracting = false;
                 Messenger.Default.Send<object>(false, "StartInteraction");
             }
             return true;
