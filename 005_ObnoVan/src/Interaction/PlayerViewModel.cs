@@ -482,7 +482,7 @@ namespace ObnoVan.Interaction
             CGaldefenSystem cGaldefenSystem = new CGaldefenSystem();
             if (!cLightMethod.SendLightSet(cGaldefenSystem, lightInfo, isSave))
             {
-                isSuccess = true;
+                isSuccess = false;
             }
             else
             {
@@ -675,8 +675,9 @@ namespace ObnoVan.Interaction
             {
                 ModelToXml.SerializeToXml(PlayerList, typeof(PlayerListModel), xmlFilePath, null);
             }
-            catch
+            catch (Exception ex)
             {
+                System.Windows.Forms.MessageBox.Show(MainViewModel.GetTextValue("SaveFail") + "\n" + ex.Message);
             }
         }
 
