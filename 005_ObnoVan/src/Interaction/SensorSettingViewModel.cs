@@ -238,7 +238,15 @@ namespace ObnoVan.Interaction
                     }
                     for (int j = 0; j < strData.Length; j++)
                     {
-                        byte b = Convert.ToByte(strData[j], 16);
+                        byte b;
+                        try
+                        {
+                            b = Convert.ToByte(strData[j], 16);
+                        }
+                        catch
+                        {
+                            return false;
+                        }
                         listData.Add(b);
                     }
                 }
@@ -251,7 +259,7 @@ namespace ObnoVan.Interaction
             else if (strExt == ".hex")
             {
                 List<byte> listData = new List<byte>();
-                if (listString.Count < 6)
+                if (listString.Count < 6 || listString[0].Length < 265)
                 {
                     return false;
                 }
@@ -418,6 +426,7 @@ namespace ObnoVan.Interaction
                 }
                 if (!bRet)
                 {
+                    galdefen.CloseSerial();
                     return false;
                 }
 
@@ -425,20 +434,24 @@ namespace ObnoVan.Interaction
                 //读扫描卡，擦除Scan FALSH
                 if (!galdefen.EraseScanFalsh(0x1FF, 0xFF, 0xFF, 0x808C0000u, 0))
                 {
+                    galdefen.CloseSerial();
                     return false;
                 }
                 //停2000ms再写，不然不能读到刚写的内容
                 System.Threading.Thread.Sleep(2000);
                 if (!galdefen.WriteScanPage(0x1FF, 0xFF, 0xFF, 0x808C0000u, true, address0))
                 {
+                    galdefen.CloseSerial();
                     return false;
                 }
                 if (!galdefen.WriteScanPage(0x1FF, 0xFF, 0xFF, 0x808C0100u, true, address1))
                 {
+                    galdefen.CloseSerial();
                     return false;
                 }
                 if (!galdefen.WriteScanPage(0x1FF, 0xFF, 0xFF, 0x808C0200u, true, address2))
                 {
+                    galdefen.CloseSerial();
                     return false;
                 }
                 //3.循环发送配置数据
