@@ -125,7 +125,7 @@ namespace ObnoVan.LedConnect
                 disStart.Add(s);
                 disEnd.Add(e);
             }
-            Point mainLeast = new Point() { X = mainPoint.X + szMainLoadMode.Width, Y = mainPoint.Y + szMainLoadMode.Height };
+            Point mainLeast = new Point() { X = szMainLoadMode.Width, Y = szMainLoadMode.Height };
             Point disMin = c.GetBorderPoint(disStart.ToArray(), true);
             Size disfinal = c.GetSize(disStart.ToArray(), disEnd.ToArray());
             Point disMostLeast = new Point() { X = disMin.X + disfinal.Width, Y = disMin.Y + disfinal.Height };
@@ -163,7 +163,7 @@ namespace ObnoVan.LedConnect
                 disStart.Add(s);
                 disEnd.Add(e);
             }
-            Point mainLeast = new Point() { X = mainPoint.X + szMainLoadMode.Width, Y = mainPoint.Y + szMainLoadMode.Height };
+            Point mainLeast = new Point() { X = szMainLoadMode.Width, Y = szMainLoadMode.Height };
             Point disMin = c.GetBorderPoint(disStart.ToArray(), true);
             Size disfinal = c.GetSize(disStart.ToArray(), disEnd.ToArray());
             Point disMostLeast = new Point() { X = disMin.X + disfinal.Width, Y = disMin.Y + disfinal.Height };
