@@ -28,7 +28,7 @@ namespace ObnoVan.LedConnect
             set
             {
                 m_nRotation = value;
-                if (m_listSelectIndex!=null)
+                if (m_listSelectIndex!=null && IsUpdateGrid)
                 {                    
                     for (int i = 0; i < m_listSelectIndex.Count; i++)
                     {
@@ -104,7 +104,7 @@ namespace ObnoVan.LedConnect
             set
             {
                 m_listSelectIndex = value;
-                OnPropertyChanged("ListSelectPhy");
+                OnPropertyChanged("ListSelectIndex");
             }
         }
 
