@@ -74,7 +74,7 @@ namespace ObnoVan.Light
         //执行添加数组的方法
         private void ExecuteAddSensorSet()
         {
-            if (m_vmAutoLight.ListAutoLightModel == null || m_vmAutoLight.ListAutoLightModel.Count == 0 || m_vmAutoLight.SelectIndex == -1 || m_vmAutoLight.SelectIndex >= m_vmAutoLight.ListAutoLightModel.Count)
+            if (m_vmAutoLight != null && (m_vmAutoLight.ListAutoLightModel == null || m_vmAutoLight.ListAutoLightModel.Count == 0 || m_vmAutoLight.SelectIndex == -1 || m_vmAutoLight.SelectIndex >= m_vmAutoLight.ListAutoLightModel.Count))
             {
                 return;
             }
