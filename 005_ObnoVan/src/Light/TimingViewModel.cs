@@ -93,7 +93,8 @@ namespace ObnoVan.Light
         {
             // Adding is allowed only while the owning auto-light view model has a selected entry
             // that lies inside its list bounds.
-            if (this.m_vmAutoLight.ListAutoLightModel == null ||
+            if (this.m_vmAutoLight == null ||
+                this.m_vmAutoLight.ListAutoLightModel == null ||
                 this.m_vmAutoLight.ListAutoLightModel.Count == 0 ||
                 this.m_vmAutoLight.SelectIndex == -1 ||
                 this.m_vmAutoLight.SelectIndex >= m_vmAutoLight.ListAutoLightModel.Count)
