@@ -115,6 +115,8 @@ namespace ObnoVan.MainDevice
             // A fresh list is made for each search so earlier results do not carry over;
             // UdpCallBack fills it while this thread waits.
             m_listSearch = new List<CAddDeviceNetModel>();
+            m_cAsyUdpSever = null;
+            m_cAsyUdpClient = null;
             UDPReceiveCallBackDelegate callBack = new UDPReceiveCallBackDelegate(UdpCallBack);
             m_cAsyUdpSever = new AsyncUdpSever(callBack);
             m_cAsyUdpClient = new AsyncUdpClient();
@@ -134,8 +136,14 @@ namespace ObnoVan.MainDevice
             // This also runs after a cancelled search. The bound collection is cleared and
             // refilled, not replaced, so no property change is raised for it.
             Searching = false;
-            m_cAsyUdpClient.StopAsynchronousSocket();
-            m_cAsyUdpSever.StopAsynchronousSocket();
+            if (m_cAsyUdpClient != null)
+            {
+                m_cAsyUdpClient.StopAsynchronousSocket();
+            }
+            if (m_cAsyUdpSever != null)
+            {
+                m_cAsyUdpSever.StopAsynchronousSocket();
+            }
             ListAddDeviceNetModel.Clear();
             for (int i = 0; i < m_listSearch.Count; i++)
             {
