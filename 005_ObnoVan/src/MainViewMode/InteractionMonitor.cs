@@ -147,8 +147,9 @@ namespace ObnoVan.MainViewMode
             }
 
             m_cInteractionSever.StartListen();
-            // Start stops listening but does not detach, and adding the same handler twice makes
-            // it run twice per packet, so each Start must be paired with a Stop.
+            // Start detaches any earlier subscription before attaching, so the handler runs once
+            // per packet even when Start is called again without Stop.
+            UnBindUdpServer();
             BindUdpServer();
         }
 
