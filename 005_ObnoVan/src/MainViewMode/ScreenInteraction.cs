@@ -30,6 +30,8 @@ namespace ObnoVan.MainViewMode
 
         private CGaldefenSystem galdefen;
 
+        private readonly object sendLock = new object();
+
         private InteractionMonitor monitor;
 
         private BackgroundWorker sendWorker;
@@ -98,12 +100,10 @@ namespace ObnoVan.MainViewMode
                 return;
             }
 
-            // These fields are shared with SendData, which reads them when it runs and not when
-            // the thread starts.
-            this.serialPorName = serialPorName;
-            mainPort = port;
-            mainType = mainInfo.MainType;
-            length = shapeCount;
+            // The fields shared with SendData are set only by the send thread, under sendLock.
+            int mainPort = port;
+            MainType mainType = mainInfo.MainType;
+            int length = shapeCount;
 
             switch (Type)
             {
@@ -141,11 +141,23 @@ namespace ObnoVan.MainViewMode
                         Array.Copy(byData, StartScreen, Dict[serialPorName][mainPort], (i) * 34 + 34, 8);
                     }
                     // Once the buffer is complete, it gets its checksum, InteractProcess writes
-                    // into outPutData, and a new background thread sends the result, so this
+                    // into a new output buffer, and a new background thread sends the result, so this
                     // handler returns without waiting for the serial writes.
                     SetSum(Dict[serialPorName][mainPort]);
-                    ScreenInteraction.InteractProcess(Dict[serialPorName][mainPort], outPutData);
-                    Thread thread = new Thread(new ThreadStart(SendData));
+                    byte[] result = new byte[outPutData.Length];
+                    ScreenInteraction.InteractProcess(Dict[serialPorName][mainPort], result);
+                    Thread thread = new Thread(() =>
+                    {
+                        lock (sendLock)
+                        {
+                            this.serialPorName = serialPorName;
+                            this.mainPort = mainPort;
+                            this.mainType = mainType;
+                            this.length = length;
+                            outPutData = result;
+                            SendData();
+                        }
+                    });
                     thread.IsBackground = true;
                     thread.Start();
                     break;
