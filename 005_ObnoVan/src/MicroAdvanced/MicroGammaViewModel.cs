@@ -273,17 +273,22 @@ namespace ObnoVan.MicroAdvanced
 							CGaldefenSystem cCGaldefenSystem = new CGaldefenSystem();
 							if (cCGaldefenSystem.OpenSerial(m_vmMain.ListMainInfo[i].SerialPortName, m_vmMain.ListMainInfo[i].MainType))
 							{
-								if (method.SendGammaToScan(cCGaldefenSystem, m_vmMain.ListMainInfo[i].DistributorType, m_cMicroAdvancedData, byGammaData, 
-									m_vmSelectMicro.SelectMicroData, isSave))
+								try
 								{
-									e.Result = true;
+									if (method.SendGammaToScan(cCGaldefenSystem, m_vmMain.ListMainInfo[i].DistributorType, m_cMicroAdvancedData, byGammaData, 
+										m_vmSelectMicro.SelectMicroData, isSave))
+									{
+										e.Result = e.Result == null || (bool)e.Result;
+									}
+									else
+									{
+										e.Result = false;
+									}
 								}
-								else
+								finally
 								{
-									e.Result = false;
+									cCGaldefenSystem.CloseSerial();
 								}
-
-								cCGaldefenSystem.CloseSerial();
 							}
 						}
 					}
