@@ -97,7 +97,7 @@ namespace ObnoVan.MicroAdvanced.Table
                 byReturn[i] = 0xff;
             }
 
-            for (int i = 0; i < str.Length; i++)
+            for (int i = 0; i < str.Length && i * 2 + 1 < byReturn.Length; i++)
             {
                 byte[] bytes = BitConverter.GetBytes(Convert.ToUInt16(str[i]));
                 byReturn[i * 2] = bytes[0];
