@@ -230,14 +230,20 @@ namespace ObnoVan.MicroAdvanced.Table
 
                     if (apiClass.OpenSerial(m_vmMain.GetCurMain().SerialPortName,m_vmMain.GetCurMain().MainType))
                     {
-                        if (method.SendDebugReg(apiClass, m_vmMain.GetCurMain().DistributorType, m_cMicroAdvancedData, regData))
+                        try
                         {
-                            Messenger.Default.Send<object>(true, "SendResult");
+                            if (method.SendDebugReg(apiClass, m_vmMain.GetCurMain().DistributorType, m_cMicroAdvancedData, regData))
+                            {
+                                Messenger.Default.Send<object>(true, "SendResult");
+                            }
+                            else {
+                                Messenger.Default.Send<object>(false, "SendResult");
+                            }
                         }
-                        else {
-                            Messenger.Default.Send<object>(false, "SendResult");
+                        finally
+                        {
+                            apiClass.CloseSerial();
                         }
-                        apiClass.CloseSerial();
                     }
                 }   
             }
@@ -267,14 +273,20 @@ namespace ObnoVan.MicroAdvanced.Table
 
                     if (apiClass.OpenSerial(m_vmMain.GetCurMain().SerialPortName, m_vmMain.GetCurMain().MainType))
                     {
-                        if (method.SendDebugGamma(apiClass, m_vmMain.GetCurMain().DistributorType, m_cMicroAdvancedData, gammaData,false))
+                        try
                         {
-                            Messenger.Default.Send<object>(true, "SendResult");
+                            if (method.SendDebugGamma(apiClass, m_vmMain.GetCurMain().DistributorType, m_cMicroAdvancedData, gammaData,false))
+                            {
+                                Messenger.Default.Send<object>(true, "SendResult");
+                            }
+                            else {
+                                Messenger.Default.Send<object>(false, "SendResult");
+                            }
                         }
-                        else {
-                            Messenger.Default.Send<object>(false, "SendResult");
+                        finally
+                        {
+                            apiClass.CloseSerial();
                         }
-                        apiClass.CloseSerial();
                     }
                 }
             }
@@ -299,15 +311,21 @@ namespace ObnoVan.MicroAdvanced.Table
 
                     if (apiClass.OpenSerial(m_vmMain.GetCurMain().SerialPortName, m_vmMain.GetCurMain().MainType))
                     {
-                        if (method.SendDebugGray(apiClass, m_vmMain.GetCurMain().DistributorType, m_cMicroAdvancedData, m_cMicroAdvancedData.GetGrayTableForSend()))
+                        try
                         {
-                            Messenger.Default.Send<object>(true, "SendResult");
+                            if (method.SendDebugGray(apiClass, m_vmMain.GetCurMain().DistributorType, m_cMicroAdvancedData, m_cMicroAdvancedData.GetGrayTableForSend()))
+                            {
+                                Messenger.Default.Send<object>(true, "SendResult");
+                            }
+                            else
+                            {
+                                Messenger.Default.Send<object>(false, "SendResult");
+                            }
                         }
-                        else
+                        finally
                         {
-                            Messenger.Default.Send<object>(false, "SendResult");
+                            apiClass.CloseSerial();
                         }
-                        apiClass.CloseSerial();
                     }
                 }
             }
@@ -334,15 +352,21 @@ namespace ObnoVan.MicroAdvanced.Table
 
                     if (apiClass.OpenSerial(m_vmMain.GetCurMain().SerialPortName, m_vmMain.GetCurMain().MainType))
                     {
-                        if (method.SendDebugPwm(apiClass, m_vmMain.GetCurMain().DistributorType, m_cMicroAdvancedData, m_cMicroAdvancedData.m_byPWMTable))
+                        try
                         {
-                            Messenger.Default.Send<object>(true, "SendResult");
+                            if (method.SendDebugPwm(apiClass, m_vmMain.GetCurMain().DistributorType, m_cMicroAdvancedData, m_cMicroAdvancedData.m_byPWMTable))
+                            {
+                                Messenger.Default.Send<object>(true, "SendResult");
+                            }
+                            else
+                            {
+                                Messenger.Default.Send<object>(false, "SendResult");
+                            }
                         }
-                        else
+                        finally
                         {
-                            Messenger.Default.Send<object>(false, "SendResult");
+                            apiClass.CloseSerial();
                         }
-                        apiClass.CloseSerial();
                     }
                 }
             }
@@ -370,14 +394,20 @@ namespace ObnoVan.MicroAdvanced.Table
 
                     if (apiClass.OpenSerial(m_vmMain.GetCurMain().SerialPortName, m_vmMain.GetCurMain().MainType))
                     {
-                        if (method.SendDebugScanDot(apiClass, m_vmMain.GetCurMain().DistributorType, m_cMicroAdvancedData, m_cMicroAdvancedData.GetScanDotForSend()))
+                        try
                         {
-                            Messenger.Default.Send<object>(true, "SendResult");
+                            if (method.SendDebugScanDot(apiClass, m_vmMain.GetCurMain().DistributorType, m_cMicroAdvancedData, m_cMicroAdvancedData.GetScanDotForSend()))
+                            {
+                                Messenger.Default.Send<object>(true, "SendResult");
+                            }
+                            else {
+                                Messenger.Default.Send<object>(false, "SendResult");
+                            }
                         }
-                        else {
-                            Messenger.Default.Send<object>(false, "SendResult");
+                        finally
+                        {
+                            apiClass.CloseSerial();
                         }
-                        apiClass.CloseSerial();
                     }
                 }
             }
@@ -415,16 +445,22 @@ namespace ObnoVan.MicroAdvanced.Table
 
                     if (apiClass.OpenSerial(m_vmMain.GetCurMain().SerialPortName, m_vmMain.GetCurMain().MainType))
                     {
-                        if (method.SendNCPinTable(apiClass, m_vmMain.GetCurMain().DistributorType, m_cMicroAdvancedData, m_cMicroAdvancedData.m_byPinNCArray))
+                        try
                         {
+                            if (method.SendNCPinTable(apiClass, m_vmMain.GetCurMain().DistributorType, m_cMicroAdvancedData, m_cMicroAdvancedData.m_byPinNCArray))
+                            {
 
-                            Messenger.Default.Send<object>(true, "SendResult");
+                                Messenger.Default.Send<object>(true, "SendResult");
+                            }
+                            else
+                            {
+                                Messenger.Default.Send<object>(false, "SendResult");
+                            }
                         }
-                        else
+                        finally
                         {
-                            Messenger.Default.Send<object>(false, "SendResult");
+                            apiClass.CloseSerial();
                         }
-                        apiClass.CloseSerial();
                     }
                 }
             }
