@@ -150,20 +150,26 @@ namespace ObnoVan.MultiFunction
             string str = parent.GetSerialPort();
             if (cGaldefen.OpenSerial(str, MainType.Succar2200))
             {
-                for (int i = 0; i < 4; i++)
+                try
                 {
-                    byte[] sendData;
-                    if (m_listAutoPowerModel.Count > i)
-                        sendData = GetSendProtocal(m_listAutoPowerModel[i]);
-                    else
-                        sendData = GetSendProtocal(null);
-                    if(!cGaldefen.WriteMainPage(GetSendAddress(i),sendData,256))
+                    for (int i = 0; i < 4; i++)
                     {
-                        ret = false;
-                        break;
+                        byte[] sendData;
+                        if (m_listAutoPowerModel.Count > i)
+                            sendData = GetSendProtocal(m_listAutoPowerModel[i]);
+                        else
+                            sendData = GetSendProtocal(null);
+                        if(!cGaldefen.WriteMainPage(GetSendAddress(i),sendData,256))
+                        {
+                            ret = false;
+                            break;
+                        }
                     }
                 }
-                cGaldefen.CloseSerial();
+                finally
+                {
+                    cGaldefen.CloseSerial();
+                }
             }
             else
                 ret = false;
