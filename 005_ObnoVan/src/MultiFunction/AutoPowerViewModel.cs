@@ -274,6 +274,8 @@ namespace ObnoVan.MultiFunction
                             bIsComplete = false;
                         cGaldefen.CloseSerial();
                     }
+                    else
+                        bIsComplete = false;
                 }
             }
             return bIsComplete;
