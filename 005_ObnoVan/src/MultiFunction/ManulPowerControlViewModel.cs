@@ -160,7 +160,7 @@ namespace ObnoVan.MultiFunction
 
         private void bwManulSend_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            bool bFlags = (bool)e.Result;
+            bool bFlags = e.Error == null && !e.Cancelled && (bool)e.Result;
             GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<object>(bFlags, "SendDataResult");
         }
         #endregion
