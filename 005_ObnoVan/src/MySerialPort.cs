@@ -26,8 +26,11 @@ namespace ObnoVan
             byte[] received_buf = new byte[i];       //声明一个临时数组存储当前来自PORT的数据
             if (m_serialPort.Read(received_buf, 0, i) == i)   //读取port，用received_buf 数组接收
             {
-                m_byReceiveDataList.AddRange(received_buf);   //缓存以前数据
-                m_nReceiveLength += i;                                  //统计长度
+                lock (m_byReceiveDataList)
+                {
+                    m_byReceiveDataList.AddRange(received_buf);   //缓存以前数据
+                    m_nReceiveLength += i;                                  //统计长度
+                }
             }
         }
 
@@ -36,15 +39,18 @@ namespace ObnoVan
         {
             try
             {
-                if (nLen > m_nReceiveLength)
+                lock (m_byReceiveDataList)
                 {
-                    return false;
-                }
+                    if (nLen > m_nReceiveLength)
+                    {
+                        return false;
+                    }
 
-                //把缓存中的数据按照长度完全读出
-                Array.Copy(m_byReceiveDataList.ToArray(), data, nLen);
-                m_byReceiveDataList.RemoveRange(0, nLen);
-                m_nReceiveLength -= (int)nLen;
+                    //把缓存中的数据按照长度完全读出
+                    Array.Copy(m_byReceiveDataList.ToArray(), data, nLen);
+                    m_byReceiveDataList.RemoveRange(0, nLen);
+                    m_nReceiveLength -= (int)nLen;
+                }
             }
             catch
             {
@@ -92,10 +98,13 @@ namespace ObnoVan
             try
             {
                 //清空接收缓存
-                m_serialPort.DiscardInBuffer();
-                m_serialPort.DiscardOutBuffer();
-                m_nReceiveLength = 0;
-                m_byReceiveDataList.Clear();
+                lock (m_byReceiveDataList)
+                {
+                    m_serialPort.DiscardInBuffer();
+                    m_serialPort.DiscardOutBuffer();
+                    m_nReceiveLength = 0;
+                    m_byReceiveDataList.Clear();
+                }
 
                 m_serialPort.Write(data, 0, nLen);
             }
