@@ -81,6 +81,7 @@ namespace ObnoVan.NetTool
                 counter++;
                 lock (this)
                 {
+                    sendDone.Reset();
                     udpSend.BeginSend(sendbytes, sendbytes.Length, new AsyncCallback(SendCallback), udpSendState);
                     sendDone.WaitOne();
                     Thread.Sleep(m_nDelayTime);
@@ -102,6 +103,7 @@ namespace ObnoVan.NetTool
             try
             {
                 UdpState udpState = (UdpState)iar.AsyncState;
+                udpState.udpClient.EndSend(iar);
                 if (iar.IsCompleted)
                 {
                     sendDone.Set();
@@ -110,6 +112,7 @@ namespace ObnoVan.NetTool
             catch (Exception e)
             {
                 Console.WriteLine("UdpClient: ReceiveCallback-->Exception:" + e.Message);
+                sendDone.Set();
             }
         }
         public void StopAsynchronousSocket()
