@@ -12,6 +12,7 @@ namespace ObnoVan.NetTool
     public class CServerClient
     {
         private static ManualResetEvent sendDone = new ManualResetEvent(false);
+        private static volatile bool sendFailed;
         // 服务端用TCPSocket
         private TcpClient client;
         // 客户端写(发送)/读(接收)用的数据流
@@ -39,7 +40,17 @@ namespace ObnoVan.NetTool
                 return false;
             }
             bool bRet = true;
-            FileStream fs = new FileStream(file.strPath, FileMode.Open, FileAccess.Read);
+            FileStream fs;
+            try
+            {
+                fs = new FileStream(file.strPath, FileMode.Open, FileAccess.Read);
+            }
+            catch (Exception ex)
+            {
+                System.Console.WriteLine(ex.Message);
+                CloseSocket();
+                return false;
+            }
             byte[] buffer = new byte[Convert.ToInt32(NetUtilites.FilePageLen)];
             int bytesSend;
             int sendByte = 0;
@@ -49,9 +60,12 @@ namespace ObnoVan.NetTool
                 byte[] sendData = TransferFileInfo(file.strPath, file.nFilter, file.lBreakPoint);
 
                 int nCount = 1;
+                sendFailed = false;
                 sendDone.Reset();
                 streamToServer.BeginWrite(sendData, 0, sendData.Length, new AsyncCallback(EndSend), streamToServer);
                 sendDone.WaitOne();
+                if (sendFailed)
+                    throw new IOException("Write failed");
                 Thread.Sleep(1100);
                 fs.Seek(file.lBreakPoint, SeekOrigin.Begin);
                 do
@@ -63,6 +77,8 @@ namespace ObnoVan.NetTool
                     sendDone.Reset();
                     streamToServer.BeginWrite(buffer, 0, bytesSend, new AsyncCallback(EndSend), streamToServer);
                     sendDone.WaitOne();
+                    if (sendFailed)
+                        throw new IOException("Write failed");
                     sendByte += bytesSend;
                     System.Console.WriteLine("nCount {0} Done!", nCount);
                 } while (bytesSend > 0);
@@ -90,6 +106,7 @@ namespace ObnoVan.NetTool
             catch
             {
                 System.Console.WriteLine("EndSend异常!");
+                sendFailed = true;
                 sendDone.Set();
             }
         }
