@@ -56,8 +56,11 @@ namespace ObnoVan.NetTool
         {
             try
             {
-                m_nReceiveLength = 0;
-                m_byReceiveDataList.Clear();
+                lock (m_byReceiveDataList)
+                {
+                    m_nReceiveLength = 0;
+                    m_byReceiveDataList.Clear();
+                }
                 return m_cAsyTcp.SendMsg(data);
             }
             catch
@@ -70,12 +73,15 @@ namespace ObnoVan.NetTool
         {
             try
             {
-                if (nLen > m_nReceiveLength)
-                    return false;
-                Array.Copy(m_byReceiveDataList.ToArray(), data, nLen);
-                m_byReceiveDataList.RemoveRange(0, nLen);
-                m_nReceiveLength -= nLen;
-                return true;
+                lock (m_byReceiveDataList)
+                {
+                    if (nLen > m_nReceiveLength)
+                        return false;
+                    Array.Copy(m_byReceiveDataList.ToArray(), data, nLen);
+                    m_byReceiveDataList.RemoveRange(0, nLen);
+                    m_nReceiveLength -= nLen;
+                    return true;
+                }
             }
             catch
             {
