@@ -25,8 +25,12 @@ namespace ObnoVan.NetTool
 
         public bool OpenTcp(string strIp)
         {
+            Utilities.CUtilities.GetInstanceUdpServer().MessageArrived -= handler;
             Utilities.CUtilities.GetInstanceUdpServer().MessageArrived += handler;
-            return m_cAsyUdp.ConnectDevice(strIp, 8080);
+            bool bConnected = m_cAsyUdp.ConnectDevice(strIp, 8080);
+            if (!bConnected)
+                Utilities.CUtilities.GetInstanceUdpServer().MessageArrived -= handler;
+            return bConnected;
         }
 
         public bool CloseTcp()
@@ -50,8 +54,11 @@ namespace ObnoVan.NetTool
         {
             try
             {
-                m_nReceiveLength = 0;
-                m_byReceiveDataList.Clear();
+                lock (m_byReceiveDataList)
+                {
+                    m_nReceiveLength = 0;
+                    m_byReceiveDataList.Clear();
+                }
                 return m_cAsyUdp.SendMsg(data);
             }
             catch
@@ -64,12 +71,15 @@ namespace ObnoVan.NetTool
         {
             try
             {
-                if (nLen > m_nReceiveLength)
-                    return false;
-                Array.Copy(m_byReceiveDataList.ToArray(), data, nLen);
-                m_byReceiveDataList.RemoveRange(0, nLen);
-                m_nReceiveLength -= nLen;
-                return true;
+                lock (m_byReceiveDataList)
+                {
+                    if (nLen > m_nReceiveLength)
+                        return false;
+                    Array.Copy(m_byReceiveDataList.ToArray(), data, nLen);
+                    m_byReceiveDataList.RemoveRange(0, nLen);
+                    m_nReceiveLength -= nLen;
+                    return true;
+                }
             }
             catch
             {
