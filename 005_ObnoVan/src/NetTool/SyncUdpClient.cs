@@ -67,6 +67,7 @@ namespace ObnoVan.NetTool
                     Console.WriteLine("Send data: {0}", strInput);
                     //开始异步发送
                     udpSendState.counter = counter;
+                    sendDone.Reset();
                     udpSend.BeginSend(sendBytes, sendBytes.Length, new AsyncCallback(SendCallback), udpSendState);
                     sendDone.WaitOne();
                     Thread.Sleep(10);
@@ -136,7 +137,8 @@ namespace ObnoVan.NetTool
                 sendDone.Set();
                 receiveDone.Set();
                 udpSend.Close();
-                udpReceive.Close();
+                if (udpReceive != null)
+                    udpReceive.Close();
                 return true;
             }
             catch
