@@ -294,7 +294,14 @@ namespace ObnoVan.SystemDebug
             {
                 return false;
             }
-            m_unOprAddr = Convert.ToUInt32(OprAddr, 16);
+            try
+            {
+                m_unOprAddr = Convert.ToUInt32(OprAddr, 16);
+            }
+            catch
+            {
+                return false;
+            }
             if (!m_bwDistributorDebug.IsBusy)
             {
                 m_bwDistributorDebug.RunWorkerAsync();
@@ -400,8 +407,14 @@ namespace ObnoVan.SystemDebug
                         return;
                     }
                     bool bResult = false;
-                    bResult = galdefenSys.ReadDisMemorryEx(MainPortIndex, (byte)(DistributorTypeIndex + 1), nDistributorIndex, m_unOprAddr, IsFlash, data, nPageCount, m_bwDistributorDebug);
-                    galdefenSys.CloseSerial();
+                    try
+                    {
+                        bResult = galdefenSys.ReadDisMemorryEx(MainPortIndex, (byte)(DistributorTypeIndex + 1), nDistributorIndex, m_unOprAddr, IsFlash, data, nPageCount, m_bwDistributorDebug);
+                    }
+                    finally
+                    {
+                        galdefenSys.CloseSerial();
+                    }
                     if (bResult)
                     {
                         File.WriteAllBytes(strFileName, data);
@@ -426,8 +439,15 @@ namespace ObnoVan.SystemDebug
                         e.Result = false;
                         return;
                     }
-                    bool bResult = galdefenSys.WriteDisMemorryEx(EraseIndex, MainPortIndex, (byte)(DistributorTypeIndex + 1), nDistributorIndex, m_unOprAddr, IsFlash, data, nPageCount, m_bwDistributorDebug);
-                    galdefenSys.CloseSerial();
+                    bool bResult;
+                    try
+                    {
+                        bResult = galdefenSys.WriteDisMemorryEx(EraseIndex, MainPortIndex, (byte)(DistributorTypeIndex + 1), nDistributorIndex, m_unOprAddr, IsFlash, data, nPageCount, m_bwDistributorDebug);
+                    }
+                    finally
+                    {
+                        galdefenSys.CloseSerial();
+                    }
                     e.Result = bResult;
                 }
             }
@@ -482,8 +502,18 @@ namespace ObnoVan.SystemDebug
             {
                 return false;
             }
-            galdefenSys.WriteDisMemorryEx(0, 255, (byte)(m_nDistributorTypeIndex + 1), 31, 0u, false, data, 256, null);
-            galdefenSys.CloseSerial();
+            try
+            {
+                galdefenSys.WriteDisMemorryEx(0, 255, (byte)(m_nDistributorTypeIndex + 1), 31, 0u, false, data, 256, null);
+            }
+            catch
+            {
+                return false;
+            }
+            finally
+            {
+                galdefenSys.CloseSerial();
+            }
             return true;
         }
 
@@ -504,9 +534,18 @@ namespace ObnoVan.SystemDebug
             {
                 return false;
             }
-            galdefenSys.WriteDisMemorryEx(0, 255, (byte)(m_nDistributorTypeIndex + 1), 31, 0u, false, data, 256, null);
-
-            galdefenSys.CloseSerial();
+            try
+            {
+                galdefenSys.WriteDisMemorryEx(0, 255, (byte)(m_nDistributorTypeIndex + 1), 31, 0u, false, data, 256, null);
+            }
+            catch
+            {
+                return false;
+            }
+            finally
+            {
+                galdefenSys.CloseSerial();
+            }
             return true;
         }
     }
