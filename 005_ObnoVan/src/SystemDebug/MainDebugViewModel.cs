@@ -195,7 +195,14 @@ namespace ObnoVan.SystemDebug
             }
 
             //写主机
-            m_unOprAddr = Convert.ToUInt32(OprAddr,16);
+            try
+            {
+                m_unOprAddr = Convert.ToUInt32(OprAddr,16);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
 
             int nPageCount = (int)Math.Ceiling(OprLength/(double)256);
             PageCount = nPageCount;
@@ -350,7 +357,7 @@ namespace ObnoVan.SystemDebug
 
                     if (bResult)
                     {
-                        File.WriteAllBytes(strFileName, listRecv.ToArray());
+                        File.WriteAllBytes(strFileName, listRecv.Take(OprLength).ToArray());
                     }
                     e.Result = bResult;
                 }
