@@ -580,7 +580,14 @@ namespace ObnoVan.SystemDebug
 
             // Parsed here on the UI thread so the worker can read m_unOprAddr. A call while the
             // worker is busy starts nothing and still returns true.
-            m_unOprAddr = Convert.ToUInt32(OprAddr, 16);
+            try
+            {
+                m_unOprAddr = Convert.ToUInt32(OprAddr, 16);
+            }
+            catch
+            {
+                return false;
+            }
             if (!m_bwScanDebug.IsBusy)
                 m_bwScanDebug.RunWorkerAsync();
 
@@ -705,25 +712,30 @@ namespace ObnoVan.SystemDebug
                     }
 
                     bool bRet = false;
-                    // Extend types 0, 1 and 3 address the scan board directly. Other types route
-                    // through a distributor, sending its type + 1, hex index and port, plus the
-                    // micro type byte.
-                    if (ScanExtendIndex == 0 || ScanExtendIndex == 1 || ScanExtendIndex == 3)
+                    try
                     {
-                        bRet = galdefenSystem.ReadScanMemoryEx(MainPortIndex, nSidAddr,
-                        ScanExtendIndex, ScanTypeIndex, m_unOprAddr, IsFlash, byDebugData, nScanPageCount, m_bwScanDebug);
+                        // Extend types 0, 1 and 3 address the scan board directly. Other types route
+                        // through a distributor, sending its type + 1, hex index and port, plus the
+                        // micro type byte.
+                        if (ScanExtendIndex == 0 || ScanExtendIndex == 1 || ScanExtendIndex == 3)
+                        {
+                            bRet = galdefenSystem.ReadScanMemoryEx(MainPortIndex, nSidAddr,
+                            ScanExtendIndex, ScanTypeIndex, m_unOprAddr, IsFlash, byDebugData, nScanPageCount, m_bwScanDebug);
+                        }
+                        else
+                        {
+                            bRet = galdefenSystem.ReadMicroMemoryEx(MainPortIndex,
+                                  (byte)(DistributorTypeIndex + 1), Convert.ToInt32(DistributorIndex, 16), DistributorPortIndex,
+                                  nSidAddr, m_byMicroType[ScanTypeIndex],
+                                  m_unOprAddr, IsFlash, byDebugData, nScanPageCount, m_bwScanDebug);
+                        }
                     }
-                    else
+                    finally
                     {
-                        bRet = galdefenSystem.ReadMicroMemoryEx(MainPortIndex,
-                              (byte)(DistributorTypeIndex + 1), Convert.ToInt32(DistributorIndex, 16), DistributorPortIndex,
-                              nSidAddr, m_byMicroType[ScanTypeIndex],
-                              m_unOprAddr, IsFlash, byDebugData, nScanPageCount, m_bwScanDebug);
+                        // The port is closed before the file is written, whether or not the read
+                        // succeeded.
+                        galdefenSystem.CloseSerial();
                     }
-
-                    // The port is closed before the file is written, whether or not the read
-                    // succeeded.
-                    galdefenSystem.CloseSerial();
                     if (bRet)
                     {
                         File.WriteAllBytes(strSaveFile, byDebugData);
@@ -758,25 +770,30 @@ namespace ObnoVan.SystemDebug
                     }
 
                     bool bRet = false;
-                    if (ScanExtendIndex == 0 || ScanExtendIndex == 1 || ScanExtendIndex == 3)
+                    try
                     {
-                        // EraseIndex applies only to writes and leads the argument list.
-                        bRet = galdefenSystem.WriteScanMemoryEx(EraseIndex, MainPortIndex,
-                            nSidAddr,
-                            ScanExtendIndex, ScanTypeIndex, m_unOprAddr, IsFlash,
-                            byWriteData, nScanPageCount, m_bwScanDebug);
+                        if (ScanExtendIndex == 0 || ScanExtendIndex == 1 || ScanExtendIndex == 3)
+                        {
+                            // EraseIndex applies only to writes and leads the argument list.
+                            bRet = galdefenSystem.WriteScanMemoryEx(EraseIndex, MainPortIndex,
+                                nSidAddr,
+                                ScanExtendIndex, ScanTypeIndex, m_unOprAddr, IsFlash,
+                                byWriteData, nScanPageCount, m_bwScanDebug);
+                        }
+                        else
+                        {
+                            bRet = galdefenSystem.WriteMicroMemoryEx(EraseIndex, MainPortIndex,
+                                (byte)(DistributorTypeIndex + 1), Convert.ToInt32(DistributorIndex, 16), DistributorPortIndex,
+                                nSidAddr,
+                                m_byMicroType[ScanTypeIndex],
+                                m_unOprAddr, IsFlash,
+                                byWriteData, nScanPageCount, m_bwScanDebug);
+                        }
                     }
-                    else
+                    finally
                     {
-                        bRet = galdefenSystem.WriteMicroMemoryEx(EraseIndex, MainPortIndex,
-                            (byte)(DistributorTypeIndex + 1), Convert.ToInt32(DistributorIndex, 16), DistributorPortIndex,
-                            nSidAddr,
-                            m_byMicroType[ScanTypeIndex],
-                            m_unOprAddr, IsFlash,
-                            byWriteData, nScanPageCount, m_bwScanDebug);
+                        galdefenSystem.CloseSerial();
                     }
-
-                    galdefenSystem.CloseSerial();
                     e.Result = bRet;
                 }
             }
@@ -833,7 +850,7 @@ namespace ObnoVan.SystemDebug
         /// <summary>
         /// Sends a fixed 256-byte buffer, with '#' then 1 and zeros after, to address 0 with
         /// IsFlash false. It runs on the calling thread with no progress worker. The write's result
-        /// is not checked, so true means only that the checks passed and the port opened.
+        /// is not checked, so true means only that the checks passed, the port opened and nothing threw.
         /// </summary>
         bool InitScanData()
         {
@@ -864,27 +881,36 @@ namespace ObnoVan.SystemDebug
                 return false;
             }
 
-            // Parsed after the port is opened; a bad hex ScanIndex throws here and skips
-            // CloseSerial.
-            int nSidAddr = Convert.ToInt32(ScanIndex, 16);
-            if (ScanExtendIndex == 0 || ScanExtendIndex == 1 || ScanExtendIndex == 3)
+            try
             {
-                galdefenSystem.WriteScanMemoryEx(EraseIndex, MainPortIndex,
-                    nSidAddr,
-                    ScanExtendIndex, ScanTypeIndex, 0, false,
+                // Parsed after the port is opened; a bad hex ScanIndex throws here and ends
+                // the command with false.
+                int nSidAddr = Convert.ToInt32(ScanIndex, 16);
+                if (ScanExtendIndex == 0 || ScanExtendIndex == 1 || ScanExtendIndex == 3)
+                {
+                    galdefenSystem.WriteScanMemoryEx(EraseIndex, MainPortIndex,
+                        nSidAddr,
+                        ScanExtendIndex, ScanTypeIndex, 0, false,
+                        byBuf, 256, null);
+                }
+                else
+                {
+                    galdefenSystem.WriteMicroMemoryEx(EraseIndex, MainPortIndex,
+                         (byte)(DistributorTypeIndex + 1), Convert.ToInt32(DistributorIndex, 16), DistributorPortIndex,
+                         nSidAddr,
+                   m_byMicroType[ScanTypeIndex],
+                    0, false,
                     byBuf, 256, null);
+                }
             }
-            else
+            catch
             {
-                galdefenSystem.WriteMicroMemoryEx(EraseIndex, MainPortIndex,
-                     (byte)(DistributorTypeIndex + 1), Convert.ToInt32(DistributorIndex, 16), DistributorPortIndex,
-                     nSidAddr,
-               m_byMicroType[ScanTypeIndex],
-                0, false,
-                byBuf, 256, null);
+                return false;
             }
-
-            galdefenSystem.CloseSerial();
+            finally
+            {
+                galdefenSystem.CloseSerial();
+            }
             return true;
         }
 
@@ -912,25 +938,34 @@ namespace ObnoVan.SystemDebug
                 return false;
             }
 
-            int nSidAddr = Convert.ToInt32(ScanIndex, 16);
-            if (ScanExtendIndex == 0 || ScanExtendIndex == 1 || ScanExtendIndex == 3)
+            try
             {
-                galdefenSystem.WriteScanMemoryEx(EraseIndex, MainPortIndex,
-                    nSidAddr,
-                    ScanExtendIndex, ScanTypeIndex, 0, false,
+                int nSidAddr = Convert.ToInt32(ScanIndex, 16);
+                if (ScanExtendIndex == 0 || ScanExtendIndex == 1 || ScanExtendIndex == 3)
+                {
+                    galdefenSystem.WriteScanMemoryEx(EraseIndex, MainPortIndex,
+                        nSidAddr,
+                        ScanExtendIndex, ScanTypeIndex, 0, false,
+                        byBuf, 256, null);
+                }
+                else
+                {
+                    galdefenSystem.WriteMicroMemoryEx(EraseIndex, MainPortIndex,
+                         (byte)(DistributorTypeIndex + 1), Convert.ToInt32(DistributorIndex, 16), DistributorPortIndex,
+                         nSidAddr,
+                   m_byMicroType[ScanTypeIndex],
+                    0, false,
                     byBuf, 256, null);
+                }
             }
-            else
+            catch
             {
-                galdefenSystem.WriteMicroMemoryEx(EraseIndex, MainPortIndex,
-                     (byte)(DistributorTypeIndex + 1), Convert.ToInt32(DistributorIndex, 16), DistributorPortIndex,
-                     nSidAddr,
-               m_byMicroType[ScanTypeIndex],
-                0, false,
-                byBuf, 256, null);
+                return false;
             }
-
-            galdefenSystem.CloseSerial();
+            finally
+            {
+                galdefenSystem.CloseSerial();
+            }
             return true;
         }
 
