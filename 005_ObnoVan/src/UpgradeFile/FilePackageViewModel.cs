@@ -102,9 +102,10 @@ namespace ObnoVan.UpgradeFile
                 
                 return true;
             }
-            catch (FileNotFoundException)
+            catch (Exception)
             {
                 Console.WriteLine("ExportFileCmd-->Exception!");
+                FilePackageModel.ListState.Add(MainViewModel.GetTextValue("GenerateFail"));
                 return false;
             }
         }
@@ -153,7 +154,7 @@ namespace ObnoVan.UpgradeFile
                 }
                 // 文件生成时间[17]
                 StrData = new ASCIIEncoding().GetBytes(m_cFilePackage.FileCreateTime.Trim());
-                Array.Copy(StrData, 0, privateDate, startIndex, StrData.Length);
+                Array.Copy(StrData, 0, privateDate, startIndex, Math.Min(StrData.Length, 17));
                 startIndex += 17;
 
                 //硬件信息
