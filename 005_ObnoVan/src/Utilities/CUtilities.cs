@@ -103,11 +103,13 @@ namespace ObnoVan.Utilities
                 dcjs.WriteObject(ms, obj);
                 ms.Position = 0;
                 string strJson = new StreamReader(ms, Encoding.UTF8).ReadToEnd();
-                FileStream fs = new FileStream(path, FileMode.Create);
-                byte[] data = Encoding.UTF8.GetBytes(strJson);
-                fs.Write(data, 0, data.Length);
-                fs.Flush();
-                fs.Close();
+                using (FileStream fs = new FileStream(path, FileMode.Create))
+                {
+                    byte[] data = Encoding.UTF8.GetBytes(strJson);
+                    fs.Write(data, 0, data.Length);
+                    fs.Flush();
+                    fs.Close();
+                }
                 return true;
             }
             catch (Exception ex)
