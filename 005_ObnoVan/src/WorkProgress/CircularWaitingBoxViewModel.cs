@@ -126,7 +126,7 @@ namespace ObnoVan.WorkProgress
             }
             catch
             {
-                CircularWaitingBoxModel.TextPrompt = (string)e.Result;
+                CircularWaitingBoxModel.TextPrompt = (e.Cancelled || null != e.Error) ? m_listTips[2] : (string)e.Result;
                 CircularWaitingBoxModel.PicPrompt = "\ue644";
                 m_bWorkResult = false;
             }
