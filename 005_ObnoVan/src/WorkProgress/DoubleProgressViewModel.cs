@@ -102,7 +102,7 @@ namespace ObnoVan.WorkProgress
                 else if (WorkState.Normal == workState)
                 {
                     DoubleProgressModel.ProgressValue2 = (e.ProgressPercentage > DoubleProgressModel.ProgressMax2) ? DoubleProgressModel.ProgressMax2 : e.ProgressPercentage;
-                    double percent = (double)e.ProgressPercentage / (double)DoubleProgressModel.ProgressMax2;
+                    double percent = (double)DoubleProgressModel.ProgressValue2 / (double)DoubleProgressModel.ProgressMax2;
                     DoubleProgressModel.ProgressPercentage2 = string.Format("{0:p}", percent);
 
                 }
