@@ -978,7 +978,7 @@ namespace BridaTro
                         {
                             btnSaveFile_Click(null, null);
                         }
-                        if (res != MessageBoxResult.No)
+                        if (res != MessageBoxResult.Yes && res != MessageBoxResult.No)
                         {
                             return;
                         }
