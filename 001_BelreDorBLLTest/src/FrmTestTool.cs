@@ -205,6 +205,7 @@ namespace BelreDor.BLL.Test
         /// <param name="e"></param>
         private void rbRed_CheckedChanged(object sender, EventArgs e)
         {
+            if (sender is RadioButton && !((RadioButton)sender).Checked) return;
             //设置灰色
             sg.Color = EColor.Red;
             sg.Value = (int)Gray_ColorValue.Value;
@@ -218,6 +219,7 @@ namespace BelreDor.BLL.Test
         /// <param name="e"></param>
         private void rbGreen_CheckedChanged(object sender, EventArgs e)
         {
+            if (sender is RadioButton && !((RadioButton)sender).Checked) return;
             sg.Color = EColor.Green;
             sg.Value = (int)Gray_ColorValue.Value;
             _iGrayTest.SetGray(sg);
@@ -230,6 +232,7 @@ namespace BelreDor.BLL.Test
         /// <param name="e"></param>
         private void rbBlue_CheckedChanged(object sender, EventArgs e)
         {
+            if (sender is RadioButton && !((RadioButton)sender).Checked) return;
             sg.Color = EColor.Blue;
             sg.Value = (int)Gray_ColorValue.Value;
             _iGrayTest.SetGray(sg);
@@ -242,6 +245,7 @@ namespace BelreDor.BLL.Test
         /// <param name="e"></param>
         private void rbWhite_CheckedChanged(object sender, EventArgs e)
         {
+            if (sender is RadioButton && !((RadioButton)sender).Checked) return;
             sg.Color = EColor.White;
             sg.Value = (int)Gray_ColorValue.Value;
             _iGrayTest.SetGray(sg);
