@@ -435,6 +435,7 @@ namespace BelreDor.BLL.Test
                     Point start = new Point(i, 0);
                     Point end = new Point(i, _ctrl.Size.Height);
                     g.DrawLine(_penRed, start, end);
+                    _penRed.Dispose();
                     _color++;
                 }
             }
@@ -447,6 +448,7 @@ namespace BelreDor.BLL.Test
                     Point start = new Point(i, 0);
                     Point end = new Point(i, _ctrl.Size.Height);
                     g.DrawLine(_penGreen, start, end);
+                    _penGreen.Dispose();
                     _color++;
                 }
             }
@@ -459,6 +461,7 @@ namespace BelreDor.BLL.Test
                     Point start = new Point(i, 0);
                     Point end = new Point(i, _ctrl.Size.Height);
                     g.DrawLine(_penBlue, start, end);
+                    _penBlue.Dispose();
                     _color++;
                 }
             }
@@ -471,6 +474,7 @@ namespace BelreDor.BLL.Test
                     Point start = new Point(i, 0);
                     Point end = new Point(i, _ctrl.Size.Height);
                     g.DrawLine(_penWhite, start, end);
+                    _penWhite.Dispose();
                     _color++;
                 }
             }
@@ -483,6 +487,8 @@ namespace BelreDor.BLL.Test
                 g.DrawString(increase, font, brush, new Point(Width - 140, Height - 30));
                 g.DrawString(exit, font, brush, new Point(Width - 140, Height - 15));
             }
+            font.Dispose();
+            brush.Dispose();
         }
 
 
