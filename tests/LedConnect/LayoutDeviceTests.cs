@@ -133,6 +133,22 @@ namespace Tests.LedConnect
         }
 
         [Fact]
+        public void SelectingSeveralCellsKeepsTheTurnOfEach()
+        {
+            MainViewModel vm = Devices.Main(Address);
+            DisPortModeViewMode dlg = AddPortMode(vm, 32, 16, 2, 2);
+            DisPortOrderViewModel order = LayoutTests.Capture<DisPortOrderViewModel>("DisPortOrderDlg", () => dlg.DisPortOrderDlg.Execute(null));
+            order.SetSelectIndex(new List<Point> { new Point(1, 1) });
+            order.Rotation = 2;
+            // (0,0) and (1,1) selected together: the first one's turn is shown, neither is changed
+            order.SetSelectIndex(new List<Point> { new Point(0, 0), new Point(1, 1) });
+            Assert.Equal(0, order.Rotation);
+            Assert.Equal(true, LayoutTests.Capture<object>("ConfirmCmd", () => order.ConfirmCmd.Execute(null)));
+            CDistributorPortOrderModel wiring = dlg.ListDisPortMode[dlg.SelectModeIndex].DisPortOrder;
+            Assert.Equal(new[] { 0, 2 }, new[] { new Point(0, 0), new Point(1, 1) }.Select(pt => (int)wiring.Rotation[Array.IndexOf(wiring.CellPoint, pt)]));
+        }
+
+        [Fact]
         public void PortModeDialogUsesTheGtmCheckOfAGtmController()
         {
             MainViewModel vm = Devices.Main(Address);
