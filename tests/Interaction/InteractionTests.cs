@@ -114,6 +114,46 @@ namespace Tests.Interaction
         }
 
         [Fact]
+        public void ResultGoesToTheCardsOfItsOwnPortWhileAnotherPortsFramesArrive()
+        {
+            ObservableCollection<ShapeBase>[] ports = m_main.LedConnectData[0].MainPortData.Select(p => p.ListShapes).ToArray();
+            for (int n = 0; n < 2; n++)
+            {
+                ports[1].Add(new ShapeBase { Index = n });
+                ports[2].Add(new ShapeBase { Index = n });
+            }
+            byte[] read = new byte[256];
+            m_main.StartInteraction();
+            try
+            {
+                Assert.True(SpinWait.SpinUntil(() =>
+                {
+                    for (int t = 11; t <= 14; t++)
+                    {
+                        byte[] block = Block(0x11, 0x22, 0x33, 0x44, 0x55, 0x66, 0x77, (byte)t);
+                        Send(m_sender, Frame(1, t, block, block));
+                    }
+                    // port 2's frames keep coming while port 1's result is sent, one cabinet after the other
+                    return SpinWait.SpinUntil(() =>
+                    {
+                        Send(m_sender, Frame(2, 11, Block(), Block()));
+                        return ReadCard(1, 1, read) && read[0] == 0xD3;
+                    }, 500);
+                }, 5000));
+            }
+            finally
+            {
+                CUtilities.GetInstanceUdpServer().StopLisen();
+            }
+            Assert.Equal((byte)14, read[35]);
+            for (int n = 0; n < 2; n++)
+            {
+                Assert.True(ReadCard(2, n, read));
+                Assert.Equal(0, read[0]);
+            }
+        }
+
+        [Fact]
         public void ControllerOfALayoutOpenedAfterStartIsServed()
         {
             const string Later = "127.0.0.14";
