@@ -267,6 +267,17 @@ namespace Tests.Interaction
         }
 
         [Fact]
+        public void TouchPositionFrameCountsOnlyThePointsItCarries()
+        {
+            // CInteractionProtocol is internal: InteractionViewModel.SendPosition sends this frame
+            Type protocol = typeof(InteractionSettingViewModel).Assembly.GetType("ObnoVan.Interaction.CInteractionProtocol");
+            List<Point> points = new List<Point> { new Point(10, 20), new Point(500, 20), new Point(30, 40) };
+            byte[] frame = (byte[])protocol.GetMethod("GenLocationUdp").Invoke(Activator.CreateInstance(protocol), new object[] { points, new Rectangle(0, 0, 100, 100) });
+            Assert.Equal(2, frame[9]);
+            Assert.Equal(new[] { 10, 20, 30, 40, 0 }, Enumerable.Range(0, 5).Select(i => BitConverter.ToInt32(frame, 16 + 4 * i)));
+        }
+
+        [Fact]
         public void SensorSettingsSavedToTheScanCardFlashAreReadBack()
         {
             string strFile = Path.GetTempFileName() + ".txt";
