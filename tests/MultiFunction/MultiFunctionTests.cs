@@ -89,5 +89,16 @@ namespace Tests.MultiFunction
             Assert.Equal(new object[] { new DateTime(2025, 6, 1), "20:15", 6, false, 1 },
                          new object[] { list[1].StartDate, list[1].StartTime, list[1].PowerIndex, list[1].PowerState, list[1].ControlType });
         }
+
+        [Fact]
+        public void ScheduleSendReportsFailureWhenAControllerCannotBeOpened()
+        {
+            // a second controller with nothing answering at its address
+            MultiFunctionViewModel vm = new MultiFunctionViewModel(Devices.Main(Address, "127.0.0.139"));
+            AutoPowerViewModel auto = vm.AutoPowerViewModel;
+            auto.AutoPowerModel = new CAutoPowerModel { StartDate = new DateTime(2025, 6, 1), StartTime = "08:30", PowerIndex = 1, PowerState = true };
+            auto.AddCmd.Execute(null);
+            Assert.Equal(false, Devices.Await("SendDataResult", () => auto.SendDataCmd.Execute(null), 10000));
+        }
     }
 }
