@@ -163,9 +163,12 @@ namespace ObnoVan.NetTool
             bool bRet = true;
             try
             {
+                sendFailed = false;
                 sendDone.Reset();
                 streamToServer.BeginWrite(data, 0, data.Length, new AsyncCallback(EndSend), streamToServer);
                 sendDone.WaitOne();
+                if (sendFailed)
+                    throw new IOException("Write failed");
                 Thread.Sleep(1100);
                 System.Console.WriteLine("Total {0} bytes sent, Done!", data.Length);
             }
