@@ -417,7 +417,7 @@ namespace ObnoVan.SystemDebug
                     }
                     if (bResult)
                     {
-                        File.WriteAllBytes(strFileName, data);
+                        File.WriteAllBytes(strFileName, data.Take(OprLength).ToArray());
                     }
                     e.Result = bResult;
                 }
