@@ -700,8 +700,8 @@ namespace ObnoVan.SystemDebug
                 {
                     //读闪存中数据
                     byte[] byDebugData = new byte[nScanPageCount];
-                    // The file is written only when the read succeeds, and it gets the whole
-                    // rounded buffer, so OprLength 300 produces a 512-byte file.
+                    // The file is written only when the read succeeds, and it gets the first
+                    // OprLength bytes of the rounded buffer, so OprLength 300 produces a 300-byte file.
                     string strSaveFile = e.Argument as string;
                     CGaldefenSystem galdefenSystem = new CGaldefenSystem();
                     if (!galdefenSystem.OpenSerial(m_vmMain.GetCurMain().SerialPortName,
@@ -738,6 +738,7 @@ namespace ObnoVan.SystemDebug
                     }
                     if (bRet)
                     {
+                        Array.Resize(ref byDebugData, OprLength);
                         File.WriteAllBytes(strSaveFile, byDebugData);
                     }
 
