@@ -204,6 +204,32 @@ namespace Tests.MicroAdvanced
         }
 
         [Fact]
+        public void MainTabReadSavesTheLengthAskedFor()
+        {
+            MainDebugViewModel vm = new SystemDebugViewModel(m_main).MainDebugViewModel;
+            byte[] data = Devices.Pattern(100, 3);
+            string strFile = Path.Combine(m_strDir, "main.dat"), strRead = Path.Combine(m_strDir, "read.dat");
+            File.WriteAllBytes(strFile, data);
+            vm.OprAddr = "30000";
+            Assert.True(vm.SetWriteFile(strFile));
+            vm.FileSelect = true;
+            Assert.Equal(true, Devices.Await("SystemDebugResult", () => vm.StartWriteCmd.Execute(null)));
+            Assert.Equal(true, Devices.Await("SystemDebugResult", () => vm.ReadMainData(strRead)));
+            Assert.Equal(data, File.ReadAllBytes(strRead));
+        }
+
+        [Fact]
+        public void DebugCommandsWithAFieldLeftEmptyStartNothing()
+        {
+            SystemDebugViewModel vmDebug = new SystemDebugViewModel(m_main);
+            vmDebug.MainDebugViewModel.FileSelect = false;
+            vmDebug.MainDebugViewModel.OprAddr = "";
+            vmDebug.MainDebugViewModel.StartWriteCmd.Execute(null);
+            vmDebug.ScanDebugViewModel.ScanIndex = "";
+            vmDebug.ScanDebugViewModel.InitScanCmd.Execute(null);
+        }
+
+        [Fact]
         public void RegisterSetDialogWritesItsRegistersToTheChosenBoard()
         {
             ScanDebugViewModel vm = new SystemDebugViewModel(m_main).ScanDebugViewModel;
