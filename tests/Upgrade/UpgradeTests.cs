@@ -180,6 +180,17 @@ namespace Tests.Upgrade
         }
 
         [Fact]
+        public void ExportIntoAMissingFolderFailsAndSaysSo()
+        {
+            string strFile = Path.Combine(m_strDir, "C6M.bin");
+            File.WriteAllBytes(strFile, Devices.Pattern(300, 1));
+            FilePackageViewModel package = new FilePackageViewModel();
+            Assert.True(package.ImportUpgradeFile(strFile));
+            Assert.False(package.SaveFile(Path.Combine(m_strDir, "missing", "C6M.sbin")));
+            Assert.Equal(MainViewModel.GetTextValue("GenerateFail"), package.FilePackageModel.ListState.Last());
+        }
+
+        [Fact]
         public void PackageHoldsHeaderFileAndSumAndABrokenOneIsNotTaken()
         {
             byte[] data = Devices.Pattern(300, 9);
