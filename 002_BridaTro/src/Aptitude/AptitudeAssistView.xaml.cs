@@ -747,6 +747,11 @@ namespace BridaTro.Aptitude
         public void ResetClockLine(object sender, EventArgs e)
         {
             Console.WriteLine("ResetClockLine");
+            StopAllTimer();
+            if (m_pathShine != null)
+            {
+                gdAssist.Children.Remove(m_pathShine);
+            }
             m_nCurClockLineIndex = 0;
             int nHeight = 0;
             if (m_vmAssist.MicroAdvancedData.m_nScanDotType == (int)enumScanType.enSMT_NONCONTINUOUS)
