@@ -190,13 +190,18 @@ namespace ObnoVan.MicroAdvanced
 					}
 
                     //发送Gamma数据并保存
-					bool bRes = method.SendDebugGamma(cCGaldefenSystem, m_vmMain.ListMainInfo[i].DistributorType, m_cMicroAdvancedData, byGammaData, true);
-                    if(!bRes)
-                    {
-                        bSendResult = false;
-                    }
-
-					cCGaldefenSystem.CloseSerial();
+					try
+					{
+						bool bRes = method.SendDebugGamma(cCGaldefenSystem, m_vmMain.ListMainInfo[i].DistributorType, m_cMicroAdvancedData, byGammaData, true);
+						if(!bRes)
+						{
+							bSendResult = false;
+						}
+					}
+					finally
+					{
+						cCGaldefenSystem.CloseSerial();
+					}
 				}
 
                 Messenger.Default.Send<object>(bSendResult, "SendResult");
@@ -305,17 +310,22 @@ namespace ObnoVan.MicroAdvanced
 							CGaldefenSystem cCGaldefenSystem = new CGaldefenSystem();
 							if (cCGaldefenSystem.OpenSerial(m_vmMain.ListMainInfo[i].SerialPortName, m_vmMain.ListMainInfo[i].MainType))
 							{
-								if (method.SendGammaToScan(cCGaldefenSystem, m_vmMain.ListMainInfo[i].DistributorType, m_cMicroAdvancedData, byGammaData, 
-									m_vmSelectMicro.SelectMicroData, isSave))
+								try
 								{
-									e.Result = true;
+									if (method.SendGammaToScan(cCGaldefenSystem, m_vmMain.ListMainInfo[i].DistributorType, m_cMicroAdvancedData, byGammaData, 
+										m_vmSelectMicro.SelectMicroData, isSave))
+									{
+										e.Result = true;
+									}
+									else
+									{
+										e.Result = false;
+									}
 								}
-								else
+								finally
 								{
-									e.Result = false;
+									cCGaldefenSystem.CloseSerial();
 								}
-
-								cCGaldefenSystem.CloseSerial();
 							}
 						}
 					}
