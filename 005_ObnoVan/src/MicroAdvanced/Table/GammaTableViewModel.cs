@@ -162,7 +162,8 @@ namespace ObnoVan.MicroAdvanced.Table
         {
             try
             {
-                m_cMicroAdvancedData.LoadGammaFile(strFileName);
+                if (!m_cMicroAdvancedData.LoadGammaFile(strFileName))
+                    return false;
                 InitParameter();
                 return true;
             }
