@@ -180,5 +180,15 @@ namespace Tests.Aptitude
             Assert.Equal(new[] { 0, 1, 2, 3, 0xFFFF }, arr.Take(5));
             Assert.Equal(12288, arr.Length);
         }
+
+        [Fact]
+        public void ReversedStaticGroupWithClockExtensionIsMirroredInsideItsOwnColumns()
+        {
+            // the second group (columns 2-3) runs right to left: its dots 0 and 1 are pixels 3 and 2
+            CMicroAdvancedData d = new CMicroAdvancedData { m_nLoadX = 4, m_nDotX = 2, m_nDotY = 1, m_nDataGroup = 2, m_bClockExtendEn = true, m_nIsReverse = true };
+            int[] arr = CCalScanDotData.CalScanDota_Static(d, new List<Point> { new Point(0, 0), new Point(1, 0) },
+                new List<Point> { new Point(0, 0), new Point(1, 0) }, new List<Point> { new Point(0, 0) });
+            Assert.Equal(new[] { 0, 3, 1, 2, 0xFFFF }, arr.Take(5));
+        }
     }
 }
