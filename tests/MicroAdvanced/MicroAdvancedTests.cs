@@ -174,6 +174,30 @@ namespace Tests.MicroAdvanced
         }
 
         [Fact]
+        public void GammaTableRefusesASettingsFileThatDoesNotLoad()
+        {
+            CMicroAdvancedData data = new CMicroAdvancedData();
+            GammaTableViewModel vm = new GammaTableViewModel(data);
+            byte[] byGamma = data.m_byGamaTable;
+            string strBad = Path.Combine(m_strDir, "bad.ycfg");
+            File.WriteAllText(strBad, "no settings");
+            Assert.False(vm.ImportFile(strBad));
+            Assert.Same(byGamma, data.m_byGamaTable);
+        }
+
+        [Fact]
+        public void DotTableImportKeepsTheFirstValuesOfAFileLongerThanTheTable()
+        {
+            CMicroAdvancedData data = new CMicroAdvancedData();
+            DotTableViewModel vm = new DotTableViewModel(data);
+            string strFile = Path.Combine(m_strDir, "dots.txt");
+            File.WriteAllText(strFile, string.Join(",", Enumerable.Range(0, data.m_TotalDot + 2)));
+            vm.ImportFile(strFile);
+            Assert.Equal(data.m_TotalDot, vm.ListDotTableModel.Count);
+            Assert.Equal(new[] { 0, 1, data.m_TotalDot - 1 }, new[] { vm.ListDotTableModel[0].DotValue, vm.ListDotTableModel[1].DotValue, vm.ListDotTableModel[data.m_TotalDot - 1].DotValue });
+        }
+
+        [Fact]
         public void FileWrittenToScanCardMemoryIsReadBackToAnEqualDatAndTheTabKeepsItsSettings()
         {
             SystemDebugViewModel vmDebug = new SystemDebugViewModel(m_main);
