@@ -174,6 +174,30 @@ namespace Tests.MicroAdvanced
         }
 
         [Fact]
+        public void GammaTableRefusesASettingsFileThatDoesNotLoad()
+        {
+            CMicroAdvancedData data = new CMicroAdvancedData();
+            GammaTableViewModel vm = new GammaTableViewModel(data);
+            byte[] byGamma = data.m_byGamaTable;
+            string strBad = Path.Combine(m_strDir, "bad.ycfg");
+            File.WriteAllText(strBad, "no settings");
+            Assert.False(vm.ImportFile(strBad));
+            Assert.Same(byGamma, data.m_byGamaTable);
+        }
+
+        [Fact]
+        public void DotTableImportKeepsTheFirstValuesOfAFileLongerThanTheTable()
+        {
+            CMicroAdvancedData data = new CMicroAdvancedData();
+            DotTableViewModel vm = new DotTableViewModel(data);
+            string strFile = Path.Combine(m_strDir, "dots.txt");
+            File.WriteAllText(strFile, string.Join(",", Enumerable.Range(0, data.m_TotalDot + 2)));
+            vm.ImportFile(strFile);
+            Assert.Equal(data.m_TotalDot, vm.ListDotTableModel.Count);
+            Assert.Equal(new[] { 0, 1, data.m_TotalDot - 1 }, new[] { vm.ListDotTableModel[0].DotValue, vm.ListDotTableModel[1].DotValue, vm.ListDotTableModel[data.m_TotalDot - 1].DotValue });
+        }
+
+        [Fact]
         public void FileWrittenToScanCardMemoryIsReadBackToAnEqualDatAndTheTabKeepsItsSettings()
         {
             SystemDebugViewModel vmDebug = new SystemDebugViewModel(m_main);
@@ -201,6 +225,32 @@ namespace Tests.MicroAdvanced
             vmDebug.Closing.Execute(null);
             ScanDebugViewModel vmNext = new SystemDebugViewModel(m_main).ScanDebugViewModel;
             Assert.Equal(new object[] { "20000", "3", 1024, strFile, 1, true }, new object[] { vmNext.OprAddr, vmNext.ScanIndex, vmNext.OprLength, vmNext.FileName, vmNext.MainPortIndex, vmNext.FileSelect });
+        }
+
+        [Fact]
+        public void MainTabReadSavesTheLengthAskedFor()
+        {
+            MainDebugViewModel vm = new SystemDebugViewModel(m_main).MainDebugViewModel;
+            byte[] data = Devices.Pattern(100, 3);
+            string strFile = Path.Combine(m_strDir, "main.dat"), strRead = Path.Combine(m_strDir, "read.dat");
+            File.WriteAllBytes(strFile, data);
+            vm.OprAddr = "30000";
+            Assert.True(vm.SetWriteFile(strFile));
+            vm.FileSelect = true;
+            Assert.Equal(true, Devices.Await("SystemDebugResult", () => vm.StartWriteCmd.Execute(null)));
+            Assert.Equal(true, Devices.Await("SystemDebugResult", () => vm.ReadMainData(strRead)));
+            Assert.Equal(data, File.ReadAllBytes(strRead));
+        }
+
+        [Fact]
+        public void DebugCommandsWithAFieldLeftEmptyStartNothing()
+        {
+            SystemDebugViewModel vmDebug = new SystemDebugViewModel(m_main);
+            vmDebug.MainDebugViewModel.FileSelect = false;
+            vmDebug.MainDebugViewModel.OprAddr = "";
+            vmDebug.MainDebugViewModel.StartWriteCmd.Execute(null);
+            vmDebug.ScanDebugViewModel.ScanIndex = "";
+            vmDebug.ScanDebugViewModel.InitScanCmd.Execute(null);
         }
 
         [Fact]
