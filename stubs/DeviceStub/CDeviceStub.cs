@@ -1,5 +1,5 @@
 // Stand-in for the LED controller (the sending card with its distributors, scan cards and micro
-// boards); not a real device. It answers on loopback what 004_SolsaVo's frames ask and ObnoVan's
+// boards); not a real device. It answers on loopback what SolsaVo's frames ask and ObnoVan's
 // CMainDevice expects: the handshake (DD C6), main-page writes (DD 80) and reads (DD 80, data, sum),
 // keeping the pages in memory. Main page 0 is the FPGA register page (a write holds addr/value pairs;
 // register 0x24 selects the main ports; main page 0x10500500, the interaction settings, takes tag/value

@@ -25,7 +25,7 @@ namespace Tests.Edid
         [Fact]
         public void EveryOfferedResolutionShipsAnEdidOfThatTiming()
         {
-            XDocument view = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../002_BridaTro/src/Edid/EdidView.xaml"));
+            XDocument view = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../BridaTro/src/Edid/EdidView.xaml"));
             string[] offered = view.Descendants(XName.Get("String", "clr-namespace:System;assembly=mscorlib")).Select(e => e.Value).ToArray();
             Assert.Equal(4, offered.Length);
             foreach (int[] wh in offered.Select(s => s.Split('*').Select(int.Parse).ToArray()))

@@ -357,9 +357,9 @@ namespace Tests.Hub
         {
             // MainWindow.SetSoftMode: mode 0 collapses these and "debug" shows them; "time" turns Freetime from Hidden to Visible
             string strDir = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(strDir, "002_BridaTro"))) strDir = Path.GetDirectoryName(strDir.TrimEnd('/'));
+            while (!Directory.Exists(Path.Combine(strDir, "BridaTro"))) strDir = Path.GetDirectoryName(strDir.TrimEnd('/'));
             XNamespace x = "http://schemas.microsoft.com/winfx/2006/xaml";
-            Dictionary<string, string> start = XDocument.Load(Path.Combine(strDir, "002_BridaTro", "src", "MainWindow.xaml")).Descendants()
+            Dictionary<string, string> start = XDocument.Load(Path.Combine(strDir, "BridaTro", "src", "MainWindow.xaml")).Descendants()
                 .Where(e => e.Attribute(x + "Name") != null).ToDictionary(e => (string)e.Attribute(x + "Name"), e => (string)e.Attribute("Visibility"));
             Assert.Equal(new[] { "Collapsed", "Collapsed", "Collapsed", "Collapsed", "Collapsed", "Collapsed", "Hidden" },
                 new[] { "miUpgrade", "miSystemDebug", "miPacket", "miDetectSet", "startDetect", "miErrorMonitor", "Freetime" }.Select(n => start[n]));
