@@ -1,59 +1,63 @@
+/*
+ * Turns messages sent under the "RGBState" token into ChangeRGB events for the host. The control
+ * subscribes when it loads and unsubscribes when it unloads, so messages reach the host only while
+ * it is loaded.
+ */
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using GalaSoft.MvvmLight.Messaging;
+using ObnoVan;
+using BridaTro.MainDevice;
 using SoldeTia;
-using Aga.Diagrams;
+using GalaSoft.MvvmLight.Messaging;
+using ObnoVan.Aptitude;
+
+using SoldeTia.Aptitude;
 
 namespace BridaTro.Aptitude
 {
     /// <summary>
     /// ucAptitudeRGB.xaml 的交互逻辑
     /// </summary>
+
     public partial class ucAptitudeRGB : UserControl
     {
+        #region Public Event
         public event EventHandler ChangeRGB;
+        #endregion
 
+        #region Constructor
         public ucAptitudeRGB()
         {
-            this.InitializeComponent();
-
-            Loaded += UserControl_Loaded;
+            InitializeComponent();
+            // Registration waits for Loaded so that the Unloaded handler added there can undo it.
+            this.Loaded += new RoutedEventHandler(UserControl_Loaded);
         }
-
-        void UserControl_Loaded(object sender1, RoutedEventArgs e1)
+        private void UserControl_Loaded(object sender1, RoutedEventArgs e1)
         {
-            Messenger.Default.Register<object>(this, "ErrorTip", ErrorTipMsg);
-            Unloaded += delegate { Messenger.Default.Unregister<object>(this, "ErrorTip"); };
-
-            Messenger.Default.Register<object>(this, "ResetSizeRaster", ResetSizeRasterMsg);
-            Unloaded += delegate { Messenger.Default.Unregister<object>(this, "ResetSizeRaster"); };
-        }
-
-        #region 消息
-
-        private void ErrorTipMsg(object obj)
-        {
-            MessageBoxX.Error((string)obj, VisualHelper.FindParent<Window>(this));
-        }
-
-        private void ResetSizeRasterMsg(object obj)
-        {
-            if (!((bool)obj))
+            #region RGB State Change
+            Messenger.Default.Register<object>(this, "RGBState",
+                                            (obj) =>
+                                            {
+                                                RGBStateChange(obj);
+                                            }
+                                            );
+            this.Unloaded += delegate(object sender, RoutedEventArgs e)
             {
-                try
-                {
-                    var vutiColor = new ColorUtility(Aga.Diagrams.VisualHelper.FindParent<Window>(this));
-                    vutiColor.RestoreSystem();
-                }
-                catch
-                {
-                    Console.WriteLine("ucAptitudeRGB - > ResetSizeRasterMsg Error!!");
-                }
-                
-            }
+                Messenger.Default.Unregister<object>(this, "RGBState");
+            };
+            #endregion
         }
+        #endregion
 
+        #region Number Control
+        private void RGBStateChange(object obj)
+        {
+            // The message payload must be a boxed int; any other type makes this cast throw.
+            int num = (int)obj;
+            // The number travels as the sender argument, with no event data.
+            ChangeRGB(num, null);
+        }
         #endregion
     }
 }
