@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using SoldeTia.Gamma;
 using ObnoVan.Utilities;
+using ObnoVan.LedConnect;
 
 namespace ObnoVan.Gamma
 {
@@ -18,11 +19,11 @@ namespace ObnoVan.Gamma
         {
             List<byte[]> listGammaRet = CGlobalFunction.SplitArray(GetGammaDataToSend(gamma),256, false);
             //写配置参数
-            bool bRet = galdefen.WriteMainPage((uint)0x10000000, GetGammaReg(gamma), 256);
+            bool bRet = galdefen.WriteMainPage(0x10000000, GetGammaReg(gamma), 256);
             if(!bRet)
                 return bRet;
             //写Gamma数据（保存时写到Flash：地址 + 0x80000000）
-            uint uOffset = isSave ? 0x80000000 : 0;
+            uint uOffset = isSave ? CLedConnectMethod.m_uFlashOffset : 0;
             bRet = galdefen.WriteMainPage(uOffset + 0x00007900, listGammaRet[0], 256);
             if (!bRet)
                 return bRet;

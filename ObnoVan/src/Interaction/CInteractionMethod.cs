@@ -2,6 +2,7 @@ using log4net;
 using System;
 using System.Windows.Forms;
 using ObnoVan.Interaction;
+using ObnoVan.Utilities;
 using Newtonsoft.Json;
 using SoldeTia.Interaction;
 using System.Net;
@@ -36,7 +37,7 @@ namespace ObnoVan.Interaction
         public bool ReadConfigurationFromMCU(CGaldefenSystem galdefen,DisplayModel model)
         {
             byte[] byteData = new byte[256];
-            if (!galdefen.ReadMainPage(0x10500500, byteData, 256)) return false;
+            if (!galdefen.ReadMainPage(CConstant.InteractionDataForMCU, byteData, 256)) return false;
 
             model.WorkMode = (int)byteData[1];
             model.SensorNum = (int)byteData[7];
@@ -98,7 +99,7 @@ namespace ObnoVan.Interaction
                 CInteractionProtocol proto = new CInteractionProtocol();                                                    
                 byte[] temp = new byte[256];
                 Array.Copy(byData, temp, byData.Length);
-                if (!galdefen.WriteMainPage(0x10500500, temp, 256)) return false;
+                if (!galdefen.WriteMainPage(CConstant.InteractionDataForMCU, temp, 256)) return false;
 
                 return true;
 
