@@ -633,17 +633,15 @@ namespace ObnoVan.LedMonitor
 
         private bool ClearMainPortBuffer(CGaldefenSystem galdefen)
         {
-            byte[] DataReg = new byte[128];
             byte[] AddrReg = new byte[128];
+            byte[] DataReg = new byte[128];
 
-            DataReg[0] = 0x23;
-            AddrReg[0] = 0x40;
-            DataReg[60] = 0x23;
-            AddrReg[60] = 0x01;
+            AddrReg[0] = 0x23;
+            DataReg[0] = 0x40;
+            AddrReg[60] = 0x23;
+            DataReg[60] = 0x01;
 
-            // DataReg holds the register (0x23, the switch register), AddrReg its values 0x40 then 0x01:
-            // the names are swapped, the (address, data) order of the call is right.
-            return galdefen.WriteMainFpgaReg(DataReg, AddrReg);
+            return galdefen.WriteMainFpgaReg(AddrReg, DataReg);
         }
 
         private bool ReadMain(CGaldefenSystem galdefen, CMonitorNodeModel NodeMain)
