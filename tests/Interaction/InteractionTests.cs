@@ -116,40 +116,47 @@ namespace Tests.Interaction
         [Fact]
         public void ResultGoesToTheCardsOfItsOwnPortWhileAnotherPortsFramesArrive()
         {
-            ObservableCollection<ShapeBase>[] ports = m_main.LedConnectData[0].MainPortData.Select(p => p.ListShapes).ToArray();
-            for (int n = 0; n < 2; n++)
+            // its own controller: the monitors of the other tests' view models stay on the shared listener
+            const string Own = "127.0.0.15";
+            using (CDeviceStub stub = Devices.Stub(Own))
+            using (UdpClient sender = new UdpClient(new IPEndPoint(IPAddress.Parse(Own), 0)))
             {
-                ports[1].Add(new ShapeBase { Index = n });
-                ports[2].Add(new ShapeBase { Index = n });
-            }
-            byte[] read = new byte[256];
-            m_main.StartInteraction();
-            try
-            {
-                Assert.True(SpinWait.SpinUntil(() =>
+                MainViewModel main = Devices.Main(Own);
+                ObservableCollection<ShapeBase>[] ports = main.LedConnectData[0].MainPortData.Select(p => p.ListShapes).ToArray();
+                for (int n = 0; n < 2; n++)
                 {
+                    ports[1].Add(new ShapeBase { Index = n });
+                    ports[2].Add(new ShapeBase { Index = n });
+                }
+                byte[] read = new byte[256];
+                main.StartInteraction();
+                try
+                {
+                    Assert.True(SpinWait.SpinUntil(() =>
+                    {
+                        Send(sender, Frame(1, 10, Block(40, 45), Block(40, 45)));
+                        return SpinWait.SpinUntil(() => ports[1][1].Temperature == 45, 200);
+                    }, 5000));
                     for (int t = 11; t <= 14; t++)
                     {
                         byte[] block = Block(0x11, 0x22, 0x33, 0x44, 0x55, 0x66, 0x77, (byte)t);
-                        Send(m_sender, Frame(1, t, block, block));
+                        Send(sender, Frame(1, t, block, block));
                     }
-                    // port 2's frames keep coming while port 1's result is sent, one cabinet after the other
-                    return SpinWait.SpinUntil(() =>
-                    {
-                        Send(m_sender, Frame(2, 11, Block(), Block()));
-                        return ReadCard(1, 1, read) && read[0] == 0xD3;
-                    }, 500);
-                }, 5000));
-            }
-            finally
-            {
-                CUtilities.GetInstanceUdpServer().StopLisen();
-            }
-            Assert.Equal((byte)14, read[35]);
-            for (int n = 0; n < 2; n++)
-            {
-                Assert.True(ReadCard(2, n, read));
-                Assert.Equal(0, read[0]);
+                    // port 2's frames keep coming while port 1's result is sent, one cabinet after the other;
+                    // the cards are read only afterwards, as a read switches the controller's port too
+                    SpinWait.SpinUntil(() => { Send(sender, Frame(2, 11, Block(), Block())); Thread.Sleep(5); return false; }, 2000);
+                }
+                finally
+                {
+                    CUtilities.GetInstanceUdpServer().StopLisen();
+                }
+                for (int n = 0; n < 2; n++)
+                {
+                    Assert.True(ReadCard(Own, 1, n, read));
+                    Assert.Equal(new byte[] { 0xD3, 14 }, new[] { read[0], read[35] });
+                    Assert.True(ReadCard(Own, 2, n, read));
+                    Assert.Equal(0, read[0]);
+                }
             }
         }
 
@@ -184,8 +191,13 @@ namespace Tests.Interaction
 
         private bool ReadCard(int nPort, int nIndex, byte[] read)
         {
+            return ReadCard(Address, nPort, nIndex, read);
+        }
+
+        private static bool ReadCard(string strAddress, int nPort, int nIndex, byte[] read)
+        {
             CGaldefenSystem galdefen = new CGaldefenSystem();
-            bool bOk = galdefen.OpenSerial(Address, MainType.Main_C6) && galdefen.ReadScanMemoryEx(nPort, nIndex, 0, 2, 1024, false, read, 256, null);
+            bool bOk = galdefen.OpenSerial(strAddress, MainType.Main_C6) && galdefen.ReadScanMemoryEx(nPort, nIndex, 0, 2, 1024, false, read, 256, null);
             galdefen.CloseSerial();
             return bOk;
         }
