@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 
@@ -24,23 +23,6 @@ namespace ObnoVan.Interaction
             return result;
         }
 
-        private static readonly Dictionary<Tuple<Type, string>, XmlSerializer> rootedSerializers = new Dictionary<Tuple<Type, string>, XmlSerializer>();
-
-        private static XmlSerializer GetRootedSerializer(Type type, string xmlRootName)
-        {
-            Tuple<Type, string> key = Tuple.Create(type, xmlRootName);
-            lock (rootedSerializers)
-            {
-                XmlSerializer serializer;
-                if (!rootedSerializers.TryGetValue(key, out serializer))
-                {
-                    serializer = new XmlSerializer(type, new XmlRootAttribute(xmlRootName));
-                    rootedSerializers[key] = serializer;
-                }
-                return serializer;
-            }
-        }
-
         /// <summary>
         /// 将对象序列化到XML文件
         /// </summary>
@@ -53,7 +35,7 @@ namespace ObnoVan.Interaction
                 {
                     XmlSerializer serializer = string.IsNullOrEmpty(xmlRootName)
                         ? new XmlSerializer(type)
-                        : GetRootedSerializer(type, xmlRootName);
+                        : SoldeTia.Interaction.XmlHelper.GetRootSerializer(type, xmlRootName);
                     serializer.Serialize(writer, srcObject);
                 }
             }

@@ -58,7 +58,7 @@ namespace SoldeTia.Interaction
 
         private static readonly Dictionary<Tuple<Type, string>, XmlSerializer> rootSerializers = new Dictionary<Tuple<Type, string>, XmlSerializer>();
 
-        private static XmlSerializer GetRootSerializer(Type type, string xmlRootName)
+        public static XmlSerializer GetRootSerializer(Type type, string xmlRootName)
         {
             Tuple<Type, string> key = Tuple.Create(type, xmlRootName);
             lock (rootSerializers)
