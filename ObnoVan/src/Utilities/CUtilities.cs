@@ -107,8 +107,6 @@ namespace ObnoVan.Utilities
                 {
                     byte[] data = Encoding.UTF8.GetBytes(strJson);
                     fs.Write(data, 0, data.Length);
-                    fs.Flush();
-                    fs.Close();
                 }
                 return true;
             }
