@@ -130,6 +130,18 @@ namespace Tests.Aptitude
         }
 
         [Fact]
+        public void GlobalTraceCountsABlankDotOnceInTheDotIndices()
+        {
+            AptitudeScanGlobalViewModel global = new AptitudeScanGlobalViewModel(new CMicroAdvancedData { m_nLoadX = 4, m_nLoadY = 1, m_nDataGroup = 1 }, m_main);
+            global.InitScanDot();
+            global.SetSelectIndex(new Point(0, 0));
+            global.BlankDotCmd.Execute(null);
+            global.SetSelectIndex(new Point(1, 0));
+            Assert.Equal(new[] { 1, 2, 3 }, global.m_listDotState.Select(d => d.m_nDotIndex));
+            Assert.Equal("1-3", global.ScanDot.Rows[0][1]);
+        }
+
+        [Fact]
         public void TooManyDotsAtStepZeroShowTheErrorAndStay()
         {
             AptitudeBaseViewModel wiz = Open(new MicroSettingViewModel(new CMicroAdvancedData { m_nLoadX = 128, m_nLoadY = 128 }, m_main));

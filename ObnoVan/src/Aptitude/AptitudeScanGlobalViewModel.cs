@@ -178,11 +178,11 @@ namespace ObnoVan.Aptitude
 
         private void AddBlankDot()
         {
-            m_nIndex++;
             BlankDotCount++;
             Messenger.Default.Send<object>(null, "DrawPointGlobal");
             DotState ds = new DotState(GroupIndex, m_nIndex, 65535, 65535);
             m_listDotState.Add(ds);
+            m_nIndex++;
         }
 
         /// <summary>
