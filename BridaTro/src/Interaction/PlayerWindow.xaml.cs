@@ -136,7 +136,7 @@ namespace BridaTro.Interaction
 
         /// <summary>
         /// Index of the current item; it keeps its previous value when a requested item is not
-        /// found in a new list.
+        /// found in a new list, unless that list is too short for it, which brings it back to 0.
         /// </summary>
         private int playIndex;
 
@@ -277,6 +277,10 @@ namespace BridaTro.Interaction
             // starts.
             flashList = param.FlashList;
             player = param.PlayerInfo;
+            if (playIndex >= flashList.Count)
+            {
+                playIndex = 0;
+            }
             // Flag 1 starts or restarts playback and flag 2 stops it; any other value only updates
             // flashList and player.
             if (param.OperationFlag == 1)
@@ -293,7 +297,7 @@ namespace BridaTro.Interaction
                 }
                 // Finds the requested item by == comparison. For example, PlayItem equal to the
                 // third entry gives playIndex 2. A null PlayItem gives 0, and an item not in the
-                // list leaves playIndex unchanged.
+                // list leaves playIndex as it is (0 if the list was too short for it).
                 for (int i = 0; i < flashList.Count; i++)
                 {
                     if (param.PlayItem == null)
@@ -395,11 +399,16 @@ namespace BridaTro.Interaction
         private void tmrPlayLoop_Tick(object sender, EventArgs e)
         {
             // SetPlayMode returns early on an empty list without stopping this timer, so the tick
-            // stops it here instead of indexing an empty list.
+            // stops it here instead of indexing an empty list. The play list window edits the same
+            // list, so an item removed during playback can also leave playIndex past its end.
             if (flashList.Count == 0)
             {
                 tmrPlayLoop.Enabled = false;
                 return;
+            }
+            if (playIndex >= flashList.Count)
+            {
+                playIndex = 0;
             }
             LoopTick();
         }
@@ -525,7 +534,8 @@ namespace BridaTro.Interaction
         /// </summary>
         private void StopPlay()
         {
-            // Stops both timers, so after a stop nothing advances items or swaps cursors.
+            // Stops both timers, so after a stop nothing advances items or swaps cursors, and
+            // reloads the system cursors that the cursor timer may have replaced.
             if (tmrPlayLoop.Enabled)
             {
                 tmrPlayLoop.Enabled = false;
@@ -533,6 +543,7 @@ namespace BridaTro.Interaction
             if (tmrHideCursor.Enabled)
             {
                 tmrHideCursor.Enabled = false;
+                Win32.SystemParametersInfo(Win32.SPI_SETCURSORS, 0, IntPtr.Zero, Win32.SPIF_SENDWININICHANGE);
             }
             if (axFlashPlayer != null)
             {
