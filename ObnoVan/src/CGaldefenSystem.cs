@@ -128,7 +128,7 @@ namespace ObnoVan
                         }
                     }
 
-                    return bStatus;
+                    if (bStatus[0] && bStatus[1] && bStatus[2] && bStatus[3]) return bStatus;
                 }
             }
             return bStatus;
@@ -223,7 +223,11 @@ namespace ObnoVan
                     {
                         bByte[j] = new byte[256];
                     }
-                    bStatus = ReadDistributorPage4Port(byDistributorType, nIndex, (uint)(nAddr + i * 256), bFlash, bByte);
+                    bool[] bPage = ReadDistributorPage4Port(byDistributorType, nIndex, (uint)(nAddr + i * 256), bFlash, bByte);
+                    for (int j = 0; j < 4; j++)
+                    {
+                        bStatus[j] = bPage[j] && (i == 0 || bStatus[j]);
+                    }
                     if (!bStatus[0] && !bStatus[1] && !bStatus[2] && !bStatus[3]) return bStatus;
 
                     for (int j = 0; j < 4; j++)
