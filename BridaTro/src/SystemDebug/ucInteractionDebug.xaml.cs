@@ -3,7 +3,8 @@
  * InteractionDebugViewModel in DataContext save its last frame into that file. Import picks one .dat
  * configuration file and passes its path to the same view model, which shows it as hex. For each
  * dialog the parent Window is looked up so that the dialog opens owned by the hosting window. Each
- * handler catches every exception and logs only a fixed console line.
+ * handler catches every exception and logs only a fixed console line; a frame that can't be saved
+ * is also shown as a save failure.
  */
 using Microsoft.WindowsAPICodePack.Dialogs;
 using System;
@@ -40,7 +41,10 @@ namespace BridaTro.SystemDebug
                     {
                         filename = filename + ".dat";
                     }
-                    (this.DataContext as ObnoVan.SystemDebug.InteractionDebugViewModel).ReadMainData(filename);
+                    if (!(this.DataContext as ObnoVan.SystemDebug.InteractionDebugViewModel).ReadMainData(filename))
+                    {
+                        MessageBoxX.Error(ObnoVan.MainViewModel.GetTextValue("SaveFail"), window);
+                    }
                 }
             }
             catch
