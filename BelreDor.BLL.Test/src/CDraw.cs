@@ -510,8 +510,8 @@ namespace BelreDor.BLL.Test
         /// <param name="e"></param>
         private void ctrl_SizeChanged(object sender, EventArgs e)
         {
-            // Restarts the ramp at level 0 on the left edge, since the previous paint left _color
-            // advanced by the old width.
+            // Sets _color back from where the previous paint left it; the repaint then starts the
+            // ramp at the chosen level, as every gray-bar paint does.
             _color = 0;
             _ctrl.Refresh();
 
